@@ -1,0 +1,21 @@
+/*
+ * Company types for KjbData records. UNDEFINED is -1, so an unset value of this enum is
+ * BUDGET_HOLDERS_0 rather than UNDEFINED.
+ */
+namespace Velvetro.Atlas.External;
+
+public enum PredefinedKjbCompanyType
+{
+    UNDEFINED = -1,
+    BUDGET_HOLDERS_0 = 0,
+    BUDGET_DIRECT_CONSUMERS_1 = 1,
+    BUDGET_INDIRECT_CONSUMERS_2 = 2,
+    ORG_UNITS_OF_BUDGET_DIRECT_CONSUMERS_4 = 4,
+    DEDICATED_FUNDS_OF_BUDGET_DIRECT_CONSUMERS_5 = 5,
+    SECONDARY_CONSUMERS_OF_PUBLIC_FUNDS_6 = 6,
+    OTHER_CONSUMERS_OF_PUBLIC_FUNDS_7 = 7,
+    NON_BUDGET_COMPANIES_8 = 8,
+    SOCIAL_SECURITY_9 = 9,
+    HEALTH_SECURITY_10 = 10,
+    ORG_UNITS_OF_SOCIAL_SECURITY_FUNDS = 11
+}
