@@ -1,9 +1,10 @@
 /*
  * Reads an RSA key in the XML key format through RSACryptoServiceProvider and keeps the modulus,
- * the public exponent and, for private keys, the private exponent D, each built with new
- * BigInteger(byte[]). The constructor is private, so instances come only from the two static
- * loaders, and both set the block size to the modulus length.
+ * the public exponent and, for private keys, the private exponent D, each read as the unsigned
+ * big-endian number that the XML key format holds. The constructor is private, so instances come
+ * only from the two static loaders, and both set the block size to the modulus length.
  */
+using System.Numerics;
 using System.Security.Cryptography;
 using Velvetro.Framework.Exceptions;
 
@@ -49,8 +50,8 @@ public class RsaCryptoData
         // which gives 256.
         return new RsaCryptoData
         {
-            Exponent = new BigInteger(xmlParams.Exponent),
-            Modulus = new BigInteger(xmlParams.Modulus),
+            Exponent = new BigInteger(xmlParams.Exponent, isUnsigned: true, isBigEndian: true),
+            Modulus = new BigInteger(xmlParams.Modulus, isUnsigned: true, isBigEndian: true),
             RsaBlockSize = xmlParams.Modulus.Length
         };
     }
@@ -77,9 +78,9 @@ public class RsaCryptoData
 
         return new RsaCryptoData
         {
-            D = new BigInteger(xmlParams.D),
-            Exponent = new BigInteger(xmlParams.Exponent),
-            Modulus = new BigInteger(xmlParams.Modulus),
+            D = new BigInteger(xmlParams.D, isUnsigned: true, isBigEndian: true),
+            Exponent = new BigInteger(xmlParams.Exponent, isUnsigned: true, isBigEndian: true),
+            Modulus = new BigInteger(xmlParams.Modulus, isUnsigned: true, isBigEndian: true),
             RsaBlockSize = xmlParams.Modulus.Length
         };
     }

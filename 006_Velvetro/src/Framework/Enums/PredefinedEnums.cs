@@ -293,6 +293,12 @@ public enum PredefinedHttpClientConfig
 
     EFAKTURE_API = 6,
 
+    TxApi = 7,
+
+    GENERAL = 8,
+
+    SENTRY = 9,
+
     QUICK_TIMEOUT_NO_RETRY = 99
 }
 
@@ -509,4 +515,24 @@ public enum PredefinedVatInterval
     MONTHLY = 2,
 
     QUARTERLY = 3,
+}
+
+/// <summary>
+/// Fixed ids of the companies that the Atlas seeder creates.
+/// </summary>
+public static class PredefinedCompanyId
+{
+    public static readonly Guid DEMO_COMPANY = new("99a2dc15-3751-4699-8c5a-07ca962b993e");
+
+    public static readonly Guid VELVETRO_COMPANY = new("35708d01-c1d7-408e-b488-207d8c8c4118");
+}
+
+/// <summary>
+/// Fixed ids of the locations that the seeded company addresses point at.
+/// </summary>
+public static class PredefinedLocationId
+{
+    public static readonly Guid BELGRADE = new("03a597ef-6dde-4e68-9aca-e1a1ea3f81b2");
+
+    public static readonly Guid SVILAJNAC = new("8f688f98-5449-4ff7-97a9-d7e3cbf3d76e");
 }

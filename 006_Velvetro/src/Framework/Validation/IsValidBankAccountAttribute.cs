@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using Velvetro.Framework.Exceptions;
 
 namespace Velvetro.Framework.Validation
 {

@@ -4,6 +4,7 @@
  */
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using Velvetro.Framework.Exceptions;
 
 namespace Velvetro.Framework.Validation
 {

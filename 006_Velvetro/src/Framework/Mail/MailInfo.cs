@@ -1,0 +1,8 @@
+/*
+ * One mail for IMailService to send.
+ */
+namespace Velvetro.Framework.Mail;
+
+public class MailInfo
+{
+}
