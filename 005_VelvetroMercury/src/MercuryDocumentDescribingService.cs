@@ -45,8 +45,8 @@ namespace Velvetro.Mercury
 
             switch (documentType)
             {
-                case PredefinedDocumentType.OutgoingServiceInvoice:
-                case PredefinedDocumentType.OutgoingGoodsInvoice:
+                case PredefinedDocumentType.SERVICE_CUSTOMER_INVOICE:
+                case PredefinedDocumentType.WHOLESALE_SALES_INVOICE:
                     {
                         var invoice = await documentRepository.GetAsync(documentId, tenantId, cancellationToken);
                         if (invoice == null) throw new InvalidOperationException($"No document found for id:{documentId}, tenant:{tenantId}");
@@ -62,9 +62,9 @@ namespace Velvetro.Mercury
                         // partial descriptor is returned.
                         switch (type)
                         {
-                            case PredefinedArchiveItemType.TaxConfirmation:
-                            case PredefinedArchiveItemType.PaymentRecord:
-                            case PredefinedArchiveItemType.ProformIssued:
+                            case PredefinedArchiveItemType.SEF_SIGNATURE_PACKAGE:
+                            case PredefinedArchiveItemType.SEF_XML_FILE:
+                            case PredefinedArchiveItemType.SEF_PDF_FILE:
                                 fileName = "sef_" + fileName;
                                 break;
                             default:

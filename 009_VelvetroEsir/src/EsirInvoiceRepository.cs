@@ -33,6 +33,15 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
     }
 
     /// <summary>
+    /// An InvoiceInfo is not an entity type of the context, so a plain Invoice copy of it is stored.
+    /// </summary>
+    public override Task AddAsync(Invoice entity, CancellationToken cancellationToken) =>
+        base.AddAsync(entity is InvoiceInfo ? (Invoice)entity.Clone() : entity, cancellationToken);
+
+    public override Task AddOrUpdateAsync(Invoice entity, CancellationToken cancellationToken) =>
+        base.AddOrUpdateAsync(entity is InvoiceInfo ? (Invoice)entity.Clone() : entity, cancellationToken);
+
+    /// <summary>
     /// Retrieves all invoices associated with the specified business unit and tenant, performing the operation asynchronously and respecting cancellation.
     /// </summary>
     /// <param name="businessUnitId">The unique identifier of the business unit.</param>
@@ -61,18 +70,18 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
         CancellationToken cancellationToken)
     {
         // A draft is an invoice with no InvoiceResponseId, and a fiscalized one has it set. Rows
-        // are ordered by Id and the last match is taken, so the result is the matching row with
-        // the highest Id, or null if none match.
+        // are ordered by DateCreated and the last match is taken, so the result is the newest
+        // matching row, or null if none match.
         if (draft)
         {
-            return await Data.OrderBy(p => p.Id).LastOrDefaultAsync(p =>
+            return await Data.OrderBy(p => p.DateCreated).LastOrDefaultAsync(p =>
                 p.PartitionKey == tenantId && p.BusinessUnitId == businessUnitId
                                            && p.TransactionType == transactionType
                                            && p.EsirInvoiceType == esirInvoiceType
                                            && p.InvoiceResponseId == null,
                 cancellationToken);
         }
-        return await Data.OrderBy(p => p.Id).LastOrDefaultAsync(p =>
+        return await Data.OrderBy(p => p.DateCreated).LastOrDefaultAsync(p =>
             p.PartitionKey == tenantId && p.BusinessUnitId == businessUnitId
                                        && p.TransactionType == transactionType
                                        && p.EsirInvoiceType == esirInvoiceType
@@ -81,19 +90,19 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
     }
 
     /// <summary>
-    /// Uses the same draft rule and Id ordering as the overload above, but without the invoice type
-    /// and transaction type filters, so it returns the newest match of any type in the business
-    /// unit.
+    /// Uses the same draft rule and DateCreated ordering as the overload above, but without the
+    /// invoice type and transaction type filters, so it returns the newest match of any type in the
+    /// business unit.
     /// </summary>
     public async Task<Invoice> GetLastAsync(bool draft, Guid businessUnitId, Guid tenantId, CancellationToken cancellationToken)
     {
         if (draft)
         {
-            return await Data.OrderBy(p => p.Id).LastOrDefaultAsync(p =>
+            return await Data.OrderBy(p => p.DateCreated).LastOrDefaultAsync(p =>
                 p.PartitionKey == tenantId && p.BusinessUnitId == businessUnitId && p.InvoiceResponseId == null,
                 cancellationToken);
         }
-        return await Data.OrderBy(p => p.Id).LastOrDefaultAsync(p =>
+        return await Data.OrderBy(p => p.DateCreated).LastOrDefaultAsync(p =>
             p.PartitionKey == tenantId && p.BusinessUnitId == businessUnitId && p.InvoiceResponseId != null,
             cancellationToken);
     }
@@ -155,7 +164,7 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
         // ReferringInvoiceId, so refunded or already referenced sales are left out in the database
         // query.
         var result = await Data.Where(p => p.PartitionKey == tenantId && p.BusinessUnitId == businessUnitId && p.EsirInvoiceType == esirInvoiceType
-                                          && p.TransactionType == PredefinedTransactionType.Sale && string.IsNullOrWhiteSpace(p.RefundingDocumentNumber)
+                                          && p.TransactionType == PredefinedTransactionType.SALE && string.IsNullOrWhiteSpace(p.RefundingDocumentNumber)
                                           && p.ReferringInvoiceId == null)
             .ToListAsync(cancellationToken);
         // This in-memory pass uses the same refund test as the query above, so it removes no

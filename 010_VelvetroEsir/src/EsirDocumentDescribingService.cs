@@ -1,7 +1,7 @@
 /*
- * Works out where an archived document is filed and what describes it. For receipt, A4 and XML
- * renderings it loads the invoice by id and tenant and files it under the invoice's issue year and
- * month. For shift reports it uses the current UTC time. Any other document type yields null, and
+ * Works out where an archived document is filed and what describes it. For eSIR invoice document
+ * types it loads the invoice by id and tenant and files it under the invoice's issue year and
+ * month. For eSIR reports it uses the current UTC time. Any other document type yields null, and
  * a description without a DocumentId is rejected.
  */
 using System;
@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using System.Threading;
 using Velvetro.Framework.Enums;
 using Velvetro.Framework.i18n;
-using Velvetro.Framework.Tools;
 
 namespace Velvetro.Esir
 {
@@ -45,9 +44,7 @@ namespace Velvetro.Esir
 
          switch (documentType)
          {
-            case PredefinedDocumentType.POS_RECEIPT:
-            case PredefinedDocumentType.A4_FORMAT:
-            case PredefinedDocumentType.XML_FORMAT:
+            case >= PredefinedDocumentType.ESIR_INVOICE_SALE and <= PredefinedDocumentType.ESIR_TRAINING_REFUND:
 
                // A missing invoice throws rather than returning null, unlike an unknown document
                // type.
@@ -68,7 +65,7 @@ namespace Velvetro.Esir
 
                break;
 
-            case PredefinedDocumentType.SHIFT_REPORT:
+            case PredefinedDocumentType.ESIR_REPORTS:
 
                folder = $"{DateTime.UtcNow.Year}/{DateTime.UtcNow.Month}/esir/reports";
                fileName =
@@ -80,7 +77,7 @@ namespace Velvetro.Esir
                   Year = DateTime.UtcNow.Year,
                   Month = (byte)DateTime.UtcNow.Month,
                   DocumentNumber = fileName,
-                  TypeId = PredefinedDocumentType.SHIFT_REPORT,
+                  TypeId = PredefinedDocumentType.ESIR_REPORTS,
                   DateUtc = DateTime.UtcNow,
                   DocumentId = Guid.Empty
                };

@@ -46,9 +46,9 @@ namespace Velvetro.Esir
       /// </summary>
       public Settings()
       {
-         Locale = PredefinedLocale.SL;
+         Locale = PredefinedLocale.SERBIAN_LATIN;
          PaperWidth = PredefinedPaperWidth.WIDE_80MM;
-         Theme = PredefinedTheme.DEFAULT;
+         Theme = PredefinedTheme.SYSTEM;
       }
 
 

@@ -28,11 +28,12 @@ public enum PredefinedDocumentNumberingOption : long
     COUNT_BUSINESS_UNIT = 41,
     COUNT_DOC_TYPE_OBJ = 42,
     /// <summary>
-    /// The implicit values continue from 42, so this member is 43, followed by 44, 45 and 46;
+    /// The implicit values continue from 42, so this member is 43, followed by 44, 45, 46 and 47;
     /// inserting a member here shifts all of them.
     /// </summary>
     COUNT_DOC_TYPE_OBJ_DATE,
     COUNT_DOC_TYPE_OBJ_MONTH,
     COUNT_PARTNER,
-    COUNT_DOC_TYPE_PARTNER
+    COUNT_DOC_TYPE_PARTNER,
+    COUNT_DOC_TYPE_OBJ_YEAR
 }

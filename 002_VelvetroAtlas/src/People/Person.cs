@@ -188,7 +188,7 @@ public class Person : Entity<Person>
             NationalIdentifier = IdentificationNumber,
             TaxIdentifier = IdentificationNumber,
             Telephone = Telephone,
-            Type = PredefinedCompanyType.NATURAL_PERSON_AS_CLIENT
+            Type = PredefinedCompanyType.PERSON_5
         };
 
         // A bank account is added only when AccountNumber has visible characters, so a null, empty

@@ -25,7 +25,7 @@ public class MercurySeeder(MercuryDbContext dbContext, IExceptionHandlingService
         catch (Exception e)
         {
             exceptionHandlingService.HandleException(e);
-            if (ApplicationContext.Environment == PredefinedEnvironment.Production) throw;
+            if (ApplicationContext.Environment == PredefinedEnvironment.PRODUCTION) throw;
         }
     }
 }

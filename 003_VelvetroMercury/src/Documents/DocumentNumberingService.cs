@@ -92,18 +92,21 @@ namespace Velvetro.Mercury.Documents
         }
 
         /// <summary>
-        /// Picks the source for the running counts. The four supported types all share
-        /// documentRepository, and any other type throws NotImplementedException as soon as a count
-        /// option is evaluated.
+        /// Picks the source for the running counts. The document types that the Atlas seeder numbers
+        /// with a count all share documentRepository, and any other type throws
+        /// NotImplementedException as soon as a count option is evaluated.
         /// </summary>
         private ICountableDocument GetCountableDocument(PredefinedDocumentType documentType)
         {
             switch (documentType)
             {
-                case PredefinedDocumentType.SupplierOrder:
-                case PredefinedDocumentType.SupplierDelivery:
-                case PredefinedDocumentType.CustomerProposal:
-                case PredefinedDocumentType.CustomerOrder:
+                case PredefinedDocumentType.SERVICE_CUSTOMER_INVOICE:
+                case PredefinedDocumentType.WHOLESALE_PURCHASE_INVOICE:
+                case PredefinedDocumentType.WHOLESALE_PURCHASE_INVOICE_RETURN:
+                case PredefinedDocumentType.RETAIL_PURCHASE_INVOICE:
+                case PredefinedDocumentType.RETAIL_SALES_INVOICE:
+                case PredefinedDocumentType.RETAIL_PURCHASE_INVOICE_RETURN:
+                case PredefinedDocumentType.SALARIES:
                     return this.documentRepository;
                 default:
                     throw new NotImplementedException("Document type not supported, yet! " + documentType);
@@ -142,17 +145,17 @@ namespace Velvetro.Mercury.Documents
                 var option= (PredefinedDocumentNumberingOption)long.Parse(match.Value);
                 switch (option)
                 {
-                    case PredefinedDocumentNumberingOption.FixedAcronym:
+                    case PredefinedDocumentNumberingOption.DOC_TYPE_ACC:
                         // Only the parenthesised form "(n)" is replaced, so the surrounding
                         // literal text of the schema stays as written.
                         parsedSchema = parsedSchema.Replace($"({match.Value})", documentType.Acronym);
                         break;
-                    case PredefinedDocumentNumberingOption.FixedCode:
+                    case PredefinedDocumentNumberingOption.DOC_TYPE_CODE:
                         // Pads the code to at least two digits, for example code 7 gives "07" and
                         // 123 stays "123".
                         parsedSchema = parsedSchema.Replace($"({match.Value})", documentType.Code.ToString("00"));
                         break;
-                    case PredefinedDocumentNumberingOption.DocumentNationalIdentifier:
+                    case PredefinedDocumentNumberingOption.REL_DOC_TYPE_ACC:
                         // Both related-document options need documentId and load that document,
                         // then its type, failing on any missing link.
                         if (!documentId.HasValue)
@@ -176,7 +179,7 @@ namespace Velvetro.Mercury.Documents
 
                         parsedSchema = parsedSchema.Replace($"({match.Value})", documentTypeToEvaluate.Acronym);
                         break;
-                    case PredefinedDocumentNumberingOption.DocumentCode:
+                    case PredefinedDocumentNumberingOption.REL_DOC_TYPE_CODE:
                         if (!documentId.HasValue)
                         {
                             throw new InvalidOperationException($"No related document found for id: {documentId}, tid:{tenantId}");
@@ -191,11 +194,11 @@ namespace Velvetro.Mercury.Documents
                         {
                             throw new InvalidOperationException($"No document type found for type:{anotherDocument.DocumentTypeId}");
                         }
-                        // Same two-digit padding as FixedCode, applied to the related document's
+                        // Same two-digit padding as DOC_TYPE_CODE, applied to the related document's
                         // type code.
                         parsedSchema = parsedSchema.Replace($"({match.Value})", anotherDocumentType.Code.ToString("00"));
                         break;
-                    case PredefinedDocumentNumberingOption.PartnerCode:
+                    case PredefinedDocumentNumberingOption.PAR_CODE:
                         if (!partnerId.HasValue)
                         {
                             throw new ArgumentException("partnerId is needed but not provided");
@@ -203,7 +206,7 @@ namespace Velvetro.Mercury.Documents
                         var partnerA= await GetPartnerAsync(partnerId.Value, tenantId, cancellationToken);
                         parsedSchema = parsedSchema.Replace($"({match.Value})", partnerA.Code);
                         break;
-                    case PredefinedDocumentNumberingOption.PartnerNationalIdentifier:
+                    case PredefinedDocumentNumberingOption.PAR_CMP_ID:
                         if (!partnerId.HasValue)
                         {
                             throw new ArgumentException("PartnerId is needed but not provided");
@@ -232,7 +235,7 @@ namespace Velvetro.Mercury.Documents
                             parsedSchema = parsedSchema.Replace($"({match.Value})", person.IdentificationNumber);
                         }                        
                         break;
-                    case PredefinedDocumentNumberingOption.PartnerTaxIdentificationNumber:
+                    case PredefinedDocumentNumberingOption.PAR_TAX_ID:
                         if (!partnerId.HasValue)
                         {
                             throw new ArgumentException("partnerId is needed but not provided");
@@ -260,7 +263,7 @@ namespace Velvetro.Mercury.Documents
                             parsedSchema = parsedSchema.Replace($"({match.Value})", person.IdentificationNumber);
                         }
                         break;
-                    case PredefinedDocumentNumberingOption.BusinessUnitAcronym:
+                    case PredefinedDocumentNumberingOption.UNIT_TYPE_ACC:
                         if(!businessUnitId.HasValue)
                         {
                             throw new ArgumentException("businessUnitId is needed but not provided");
@@ -270,19 +273,19 @@ namespace Velvetro.Mercury.Documents
                         // data stored on the unit itself.
                         switch(businessUnit.TypeId)
                         {
-                            case PredefinedBusinessUnitType.WholeSale:
+                            case PredefinedBusinessUnitType.WHOLESALE:
                                 parsedSchema = parsedSchema.Replace($"({match.Value})", Resources.BusinessUnit_Acronym_Wholesale);
                                 break;
-                            case PredefinedBusinessUnitType.Retail:
+                            case PredefinedBusinessUnitType.RETAIL:
                                 parsedSchema = parsedSchema.Replace($"({match.Value})", Resources.BusinessUnit_Acronym_Retail);
                                 break;
-                            case PredefinedBusinessUnitType.Services:
+                            case PredefinedBusinessUnitType.SERVICES:
                                 parsedSchema = parsedSchema.Replace($"({match.Value})", Resources.BusinessUnit_Acronym_Services);
                                 break;
-                            case PredefinedBusinessUnitType.Warehouse:
+                            case PredefinedBusinessUnitType.WAREHOUSE:
                                 parsedSchema = parsedSchema.Replace($"({match.Value})", Resources.BusinessUnit_Acronym_Warehouse);
                                 break;
-                            case PredefinedBusinessUnitType.NonApplicable:
+                            case PredefinedBusinessUnitType.OTHER:
                                 parsedSchema = parsedSchema.Replace($"({match.Value})", Resources.BusinessUnit_Acronym_Other);
                                 break;
                             // Any business unit type without a mapped acronym stops numbering
@@ -291,7 +294,7 @@ namespace Velvetro.Mercury.Documents
                                 throw new InvalidOperationException($"Unsupported business unit type:{businessUnit.TypeId}");
                         }
                         break;
-                    case PredefinedDocumentNumberingOption.BusinessUnitCode:
+                    case PredefinedDocumentNumberingOption.UNIT_TYPE_CODE:
                         if (!businessUnitId.HasValue)
                         {
                             throw new ArgumentException("businessUnitId is needed but not provided");
@@ -299,62 +302,61 @@ namespace Velvetro.Mercury.Documents
                         var businessUnitA = await this.GetBusinessUnitAsync(businessUnitId.Value, tenantId, cancellationToken);
                         parsedSchema = parsedSchema.Replace($"({match.Value})", businessUnitA.Code);
                         break;
-                    case PredefinedDocumentNumberingOption.YearlyCount_YYYY:
+                    case PredefinedDocumentNumberingOption.DATE_YEAR_4:
                         // Writes the full year of the given date, for example 2024.
                         parsedSchema = parsedSchema.Replace($"({match.Value})", date.Year.ToString());
                         break;
-                    case PredefinedDocumentNumberingOption.YearlyCount_YY:
+                    case PredefinedDocumentNumberingOption.DATE_YEAR_2:
                         var year = date.Year.ToString();
                         // Drops the first two characters of the year, so 2024 gives "24".
                         parsedSchema = parsedSchema.Replace($"({match.Value})", year.Substring(2, year.Length - 2));
                         break;
-                    case PredefinedDocumentNumberingOption.MonthlyCount_MM:                        
+                    case PredefinedDocumentNumberingOption.DATE_MONTH_2:                        
                         // Month and day below 10 are zero-padded, so March gives "03" and the 5th
                         // gives "05".
                         parsedSchema = parsedSchema.Replace($"({match.Value})", date.Month.ToString("00"));
                         break;
-                    case PredefinedDocumentNumberingOption.DailyCount_DD:                        
+                    case PredefinedDocumentNumberingOption.DATE_DAY_2:                        
                         parsedSchema = parsedSchema.Replace($"({match.Value})", date.Day.ToString("00"));
                         break;
-                    case PredefinedDocumentNumberingOption.AcronymCount:
+                    case PredefinedDocumentNumberingOption.COUNT_BUSINESS_UNIT:
                         // Counts with the tenant and business unit only, leaving the type argument
                         // null. The next number is the existing count plus one, so 41 documents
                         // give "42". A null businessUnitId is passed through as null.
                         var count = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, null, null, businessUnitId, null, null, cancellationToken);
                         parsedSchema = parsedSchema.Replace($"({match.Value})", (count + 1).ToString());
                         break;
-                    case PredefinedDocumentNumberingOption.TypeCount:
+                    case PredefinedDocumentNumberingOption.COUNT_DOC_TYPE:
                         // Counts with the tenant and document type only, so the sequence runs
                         // across all business units.
                         var anotherCount = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, null, null, null, cancellationToken);
                         parsedSchema = parsedSchema.Replace($"({match.Value})", (anotherCount + 1).ToString());
                         break;
-                    case PredefinedDocumentNumberingOption.TypeAndBusinessUnitCount:
+                    case PredefinedDocumentNumberingOption.COUNT_DOC_TYPE_OBJ:
                         // Narrows the count to the type and business unit together, so each unit
                         // keeps its own sequence.
                         var anotherDeepCount = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, null, null, cancellationToken);
                         parsedSchema = parsedSchema.Replace($"({match.Value})", (anotherDeepCount + 1).ToString());
                         break;
-                    case PredefinedDocumentNumberingOption.DailyTypeAndBusinessUnitCount:
+                    case PredefinedDocumentNumberingOption.COUNT_DOC_TYPE_OBJ_DATE:
                         // Adds the given date to the type and business unit filters. How the date
                         // narrows the count is left to CountAsync.
                         var anotherDeeperCount = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, date, null, cancellationToken);
                         parsedSchema = parsedSchema.Replace($"({match.Value})", (anotherDeeperCount + 1).ToString());
                         break;
-                    case PredefinedDocumentNumberingOption.BusinessUnitYearlyCount:
-                        // Passes exactly the same arguments as DailyTypeAndBusinessUnitCount, so
-                        // both options produce the same number for the same call.
-                        var count1 = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, date, null, cancellationToken);
+                    case PredefinedDocumentNumberingOption.COUNT_DOC_TYPE_OBJ_MONTH:
+                        // Counts the type and business unit within the month of the given date.
+                        var count1 = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, date, true, cancellationToken);
                         parsedSchema = parsedSchema.Replace($"({match.Value})", (count1 + 1).ToString());
                         break;
-                    case PredefinedDocumentNumberingOption.TypeAndPartnerCount:
+                    case PredefinedDocumentNumberingOption.COUNT_PARTNER:
                         // Counts by tenant and partner, with the type argument null. A null
                         // partnerId is passed through as null rather than rejected.
                         var count2 = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, null, partnerId, null, null, null, cancellationToken);
                         parsedSchema = parsedSchema.Replace($"({match.Value})", (count2 + 1).ToString());
                         break;
-                    case PredefinedDocumentNumberingOption.TypeAndBusinessUnitYearly:
-                        // Passes exactly the same arguments as TypeAndBusinessUnitCount, so both
+                    case PredefinedDocumentNumberingOption.COUNT_DOC_TYPE_OBJ_YEAR:
+                        // Passes exactly the same arguments as COUNT_DOC_TYPE_OBJ, so both
                         // options yield the same value.
                         var count3 = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, null, null, cancellationToken);
                         parsedSchema = parsedSchema.Replace($"({match.Value})", (count3 + 1).ToString());

@@ -53,7 +53,7 @@ namespace Velvetro.Mercury.Documents
                 .Include(p => p.Items)
                 .Where(p => p.PartitionKey == tenantId && p.DocumentTypeId == type && p.Status == status)
                 .OrderByDescending(p => p.Id)
-                .LastOrDefaultAsync(cancellationToken);
+                .FirstOrDefaultAsync(cancellationToken);
         }
 
         public async Task<IList<Document>> GetDailyJournalsAsync(int days, PredefinedDocumentType type, Guid tenantId, CancellationToken cancellationToken)

@@ -8,6 +8,7 @@ using Velvetro.Atlas.DbContexts;
 using Velvetro.Framework;
 using Velvetro.Framework.Domain;
 using Velvetro.Framework.Enums;
+using Velvetro.Framework.Exceptions;
 using System;
 
 namespace Velvetro.Atlas.Companies;

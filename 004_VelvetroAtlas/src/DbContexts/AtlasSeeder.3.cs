@@ -38,7 +38,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "134",
-                Schema = PredefinedGeneralLedgerAccountSchema.GoodsSalesRetailMixed,
+                Schema = PredefinedGeneralLedgerAccountSchema.PRODUCTS_RETAIL_1340,
                 Name = "Roba u prometu na malo",
                 HasObjectDimension = true,
                 HasPartnerDimension = false,
@@ -48,7 +48,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "1349",
-                Schema = PredefinedGeneralLedgerAccountSchema.GoodsSalesDiffRetailMixed,
+                Schema = PredefinedGeneralLedgerAccountSchema.PRODUCTS_RETAIL_PROFIT_1349,
                 Name = "Razlika u ceni robe u prometu na malo",
                 HasObjectDimension = true,
                 HasPartnerDimension = false,
@@ -60,7 +60,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "1344",
-                Schema = PredefinedGeneralLedgerAccountSchema.GoodsSalesDiffRetailByTaxGroup,
+                Schema = PredefinedGeneralLedgerAccountSchema.PRODUCTS_RETAIL_TAX_1344,
                 Name = "Razlika u ceni robe u prometu na malo",
                 HasObjectDimension = true,
                 HasPartnerDimension = false,
@@ -72,7 +72,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "270",
-                Schema = PredefinedGeneralLedgerAccountSchema.VatInGeneralRate,
+                Schema = PredefinedGeneralLedgerAccountSchema.VAT_INPUT_TAX_20_270,
                 Name = "Porez na dodatu vrednost u primljenim fakturama po opštoj stopi (osim plaćenih avansa)",
                 HasObjectDimension = false,
                 HasPartnerDimension = false,
@@ -82,7 +82,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "271",
-                Schema = PredefinedGeneralLedgerAccountSchema.VatInSpecialRate,
+                Schema = PredefinedGeneralLedgerAccountSchema.VAT_INPUT_TAX_10_271,
                 Name = "Porez na dodatu vrednost u primljenim fakturama po posebnoj stopi (osim plaćenih avansa)",
                 HasObjectDimension = false,
                 HasPartnerDimension = false,
@@ -94,7 +94,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "470",
-                Schema = PredefinedGeneralLedgerAccountSchema.VatOutGeneralRate,
+                Schema = PredefinedGeneralLedgerAccountSchema.VAT_OUTPUT_TAX_20_470,
                 Name = "Obaveze za porez na dodatu vrednost po izdatim fakturama po opštoj stopi (osim primljenih avansa)",
                 HasObjectDimension = true,
                 HasPartnerDimension = false,
@@ -104,7 +104,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "471",
-                Schema = PredefinedGeneralLedgerAccountSchema.VatOutSpecialRate,
+                Schema = PredefinedGeneralLedgerAccountSchema.VAT_OUTPUT_TAX_10_471,
                 Name = "Obaveze za porez na dodatu vrednost po izdatim fakturama po posebnoj stopi (osim primljenih avansa)",
                 HasObjectDimension = true,
                 HasPartnerDimension = false,
@@ -114,7 +114,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "4350",
-                Schema = PredefinedGeneralLedgerAccountSchema.EligibleSuppliersInTheCountry,
+                Schema = PredefinedGeneralLedgerAccountSchema.VENDORS_4350,
                 Name = "Dobavljači u zemlji",
                 HasObjectDimension = false,
                 HasPartnerDimension = false,
@@ -124,7 +124,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "2040",
-                Schema = PredefinedGeneralLedgerAccountSchema.EligibleCustomersInTheCountry,
+                Schema = PredefinedGeneralLedgerAccountSchema.BYERS_2040,
                 Name = "Kupci u zemlji",
                 HasObjectDimension = false,
                 HasPartnerDimension = false,
@@ -134,7 +134,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "2430",
-                Schema = PredefinedGeneralLedgerAccountSchema.Bld,
+                Schema = PredefinedGeneralLedgerAccountSchema.INCOME_CASH_2430,
                 Name = "Blagajna",
                 HasObjectDimension = false,
                 HasPartnerDimension = false,
@@ -144,7 +144,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "5010",
-                Schema = PredefinedGeneralLedgerAccountSchema.CostOfGoodsSold,
+                Schema = PredefinedGeneralLedgerAccountSchema.PRODUCTS_COST_VALUE_5010,
                 Name = "Nabavna vrednost prodate robe",
                 HasObjectDimension = false,
                 HasPartnerDimension = false,
@@ -154,7 +154,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "6040",
-                Schema = PredefinedGeneralLedgerAccountSchema.RevenueFromTheSaleOfGoodsInTheDomesticMarket,
+                Schema = PredefinedGeneralLedgerAccountSchema.PRODUCTS_SALES_VALUE_6040,
                 Name = "Prihodi od prodaje robe na domaćem tržištu",
                 HasObjectDimension = false,
                 HasPartnerDimension = false,
@@ -167,7 +167,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "132",
-                Schema = PredefinedGeneralLedgerAccountSchema.GoodsSalesRetailRtd,
+                Schema = PredefinedGeneralLedgerAccountSchema.PRODUCTS_WHOLESALE_1320,
                 Name = "Roba u prometu na veliko",
                 HasObjectDimension = true,
                 HasPartnerDimension = false,
@@ -177,7 +177,7 @@ public partial class AtlasSeeder : IDbContextSeeder
             await schemas.AddAsync(new GeneralLedgerAccountSchema
             {
                 Code = "6140",
-                Schema = PredefinedGeneralLedgerAccountSchema.RevenueFromSalesOfProductsAndServicesInTheDomesticMarket,
+                Schema = PredefinedGeneralLedgerAccountSchema.VAT_SERVICES_TAX_614,
                 Name = "Prihodi od prodaje proizvoda i usluga na domaćem tržištu",
                 HasObjectDimension = false,
                 HasPartnerDimension = false,
@@ -207,7 +207,7 @@ public partial class AtlasSeeder : IDbContextSeeder
         // leave only some units staged in the tracker.
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.PcsPieces,
+            Code = PredefinedMeasurementUnit.H87,
             Symbol = null,
             NameEng = "pc",
             NameSrbLtn = "kom",
@@ -217,7 +217,7 @@ public partial class AtlasSeeder : IDbContextSeeder
 
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.Kilogram,
+            Code = PredefinedMeasurementUnit.KGM,
             Symbol = null,
             NameEng = "kg",
             NameSrbLtn = "kg",
@@ -227,7 +227,7 @@ public partial class AtlasSeeder : IDbContextSeeder
 
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.Kilometer,
+            Code = PredefinedMeasurementUnit.KMT,
             Symbol = null,
             NameEng = "km",
             NameSrbLtn = "km",
@@ -237,7 +237,7 @@ public partial class AtlasSeeder : IDbContextSeeder
 
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.Gram,
+            Code = PredefinedMeasurementUnit.GRM,
             Symbol = null,
             NameEng = "g",
             NameSrbLtn = "g",
@@ -247,7 +247,7 @@ public partial class AtlasSeeder : IDbContextSeeder
 
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.Meter,
+            Code = PredefinedMeasurementUnit.MTR,
             Symbol = null,
             NameEng = "m",
             NameSrbLtn = "m",
@@ -257,7 +257,7 @@ public partial class AtlasSeeder : IDbContextSeeder
 
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.Liter,
+            Code = PredefinedMeasurementUnit.LTR,
             Symbol = null,
             NameEng = "l",
             NameSrbLtn = "l",
@@ -267,7 +267,7 @@ public partial class AtlasSeeder : IDbContextSeeder
 
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.Ton,
+            Code = PredefinedMeasurementUnit.TNE,
             Symbol = null,
             NameEng = "t",
             NameSrbLtn = "t",
@@ -279,7 +279,7 @@ public partial class AtlasSeeder : IDbContextSeeder
         // rather than as a superscript.
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.SquareMeters,
+            Code = PredefinedMeasurementUnit.MTK,
             Symbol = null,
             NameEng = "m2",
             NameSrbLtn = "m2",
@@ -289,7 +289,7 @@ public partial class AtlasSeeder : IDbContextSeeder
 
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.CubicMeters,
+            Code = PredefinedMeasurementUnit.MTQ,
             Symbol = null,
             NameEng = "m3",
             NameSrbLtn = "m3",
@@ -299,7 +299,7 @@ public partial class AtlasSeeder : IDbContextSeeder
 
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.Minute,
+            Code = PredefinedMeasurementUnit.MIN,
             Symbol = null,
             NameEng = "min",
             NameSrbLtn = "min",
@@ -311,7 +311,7 @@ public partial class AtlasSeeder : IDbContextSeeder
         // one of them sets IsOnShortList like the rest.
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.Hour,
+            Code = PredefinedMeasurementUnit.HUR,
             Symbol = null,
             NameEng = "h",
             NameSrbLtn = "h",
@@ -321,7 +321,7 @@ public partial class AtlasSeeder : IDbContextSeeder
 
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.Day,
+            Code = PredefinedMeasurementUnit.DAY,
             Symbol = null,
             NameEng = "d",
             NameSrbLtn = "d",
@@ -333,7 +333,7 @@ public partial class AtlasSeeder : IDbContextSeeder
         // only by case, so a case-insensitive lookup by name would match both.
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.Month,
+            Code = PredefinedMeasurementUnit.MON,
             Symbol = null,
             NameEng = "M",
             NameSrbLtn = "M",
@@ -345,7 +345,7 @@ public partial class AtlasSeeder : IDbContextSeeder
         // just as for pieces they are pc and kom.
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.Year,
+            Code = PredefinedMeasurementUnit.ANN,
             Symbol = null,
             NameEng = "y",
             NameSrbLtn = "god",
@@ -357,7 +357,7 @@ public partial class AtlasSeeder : IDbContextSeeder
         // NameSrbCyr.
         await units.AddAsync(new MeasurementUnit
         {
-            Code = PredefinedMeasurementUnit.KWh,
+            Code = PredefinedMeasurementUnit.KWH,
             Symbol = null,
             NameEng = "kWh",
             NameSrbLtn = "kWh",

@@ -1,6 +1,7 @@
 using Microsoft.EntityFrameworkCore;
 using Velvetro.Atlas.Companies;
 using Velvetro.Atlas.Documents;
+using Velvetro.Atlas.Enums;
 using Velvetro.Framework;
 using Velvetro.Framework.Data;
 using Velvetro.Framework.Enums;
@@ -28,7 +29,7 @@ public partial class AtlasSeeder : IDbContextSeeder
         catch (Exception ex)
         {
             exceptionHandlingService.HandleException(ex);
-            if (ApplicationContext.Environment == PredefinedEnvironment.Dev) throw;
+            if (ApplicationContext.Environment == PredefinedEnvironment.DEVELOPMENT) throw;
         }
 
         await this.SeedCompaniesAsync(cancellationToken);
@@ -70,14 +71,14 @@ public partial class AtlasSeeder : IDbContextSeeder
                     {
                         IsDomesticAccount = true,
                         Number = "160-6000000944317-80",
-                        Status = Atlas.Enums.PredefinedBankAccountStatus.Active,
+                        Status = Atlas.Enums.PredefinedBankAccountStatus.ACTIVE,
                     }
                 },
-                Status = Atlas.Companies.PredefinedCompanyStatus.Active,
+                Status = Atlas.Companies.PredefinedCompanyStatus.ACTIVE,
                 LongName = "Demo preduzeće za testiranje",
                 NationalIdentifier = "20999999",
                 TaxIdentifier = "101111111",
-                Type = Framework.Enums.PredefinedCompanyType.JTL_PRESENTATION,
+                Type = Framework.Enums.PredefinedCompanyType.LLC_1,
             };
 
             await atlasDbContext.AddAsync(demoCompany, cancellationToken);
@@ -111,14 +112,14 @@ public partial class AtlasSeeder : IDbContextSeeder
                     {
                         IsDomesticAccount = true,
                         Number = "160-6000000944317-80",
-                        Status = Atlas.Enums.PredefinedBankAccountStatus.Active,
+                        Status = Atlas.Enums.PredefinedBankAccountStatus.ACTIVE,
                     }
                 },
-                Status = Atlas.Companies.PredefinedCompanyStatus.Active,
+                Status = Atlas.Companies.PredefinedCompanyStatus.ACTIVE,
                 LongName = "VELVETRO DOO ZA RAČUNARSKO PROGRAMIRANJE SVILAJNAC",
                 NationalIdentifier = "20949490",
                 TaxIdentifier = "108191192",
-                Type = Framework.Enums.PredefinedCompanyType.JTL_PRESENTATION,
+                Type = Framework.Enums.PredefinedCompanyType.LLC_1,
             };
 
             await atlasDbContext.AddAsync(alkCompany, cancellationToken);
@@ -131,66 +132,66 @@ public partial class AtlasSeeder : IDbContextSeeder
 
         await atlasDbContext.DocumentTypes.AddAsync(new DocumentType
         {
-            TypeId = PredefinedDocumentType.INVOICE,
+            TypeId = PredefinedDocumentType.SALARIES,
             Code = 1,
             Acronym = "PLATA",
-            Schema = $"({(decimal)PredefinedAccountGroup._1})-({(decimal)PredefinedAccountGroup._30})-({(decimal)PredefinedAccountGroup._32})-({(decimal)PredefinedAccountGroup._44})",
+            Schema = $"({(decimal)PredefinedDocumentNumberingOption.DOC_TYPE_ACC})-({(decimal)PredefinedDocumentNumberingOption.DATE_YEAR_4})-({(decimal)PredefinedDocumentNumberingOption.DATE_MONTH_2})-({(decimal)PredefinedDocumentNumberingOption.COUNT_DOC_TYPE_OBJ_MONTH})",
         }, cancellationToken);
 
         await atlasDbContext.DocumentTypes.AddAsync(new DocumentType
         {
-            TypeId = PredefinedDocumentType.CUSTOMER_INVOICE,
+            TypeId = PredefinedDocumentType.SERVICE_CUSTOMER_INVOICE,
             Code = 8,
             Acronym = "UFAK",
-            Schema = $"({(decimal)PredefinedAccountGroup._1})-({(decimal)PredefinedAccountGroup._40})",
+            Schema = $"({(decimal)PredefinedDocumentNumberingOption.DOC_TYPE_ACC})-({(decimal)PredefinedDocumentNumberingOption.COUNT_DOC_TYPE})",
         }, cancellationToken);
 
         await atlasDbContext.DocumentTypes.AddAsync(new DocumentType
         {
-            TypeId = PredefinedDocumentType.CUSTOMER_CREDIT_NOTE,
+            TypeId = PredefinedDocumentType.WHOLESALE_PURCHASE_INVOICE,
             Code = 11,
             Acronym = "VKAL",
-            Schema = $"({(decimal)PredefinedAccountGroup._1})-({(decimal)PredefinedAccountGroup._40})",
+            Schema = $"({(decimal)PredefinedDocumentNumberingOption.DOC_TYPE_ACC})-({(decimal)PredefinedDocumentNumberingOption.COUNT_DOC_TYPE})",
         }, cancellationToken);
 
         await atlasDbContext.DocumentTypes.AddAsync(new DocumentType
         {
-            TypeId = PredefinedDocumentType.PRE_INVOICE_SERVICES_INCOME,
+            TypeId = PredefinedDocumentType.WHOLESALE_PURCHASE_INVOICE_RETURN,
             Code = 18,
             Acronym = "VPOVD",
-            Schema = $"({(decimal)PredefinedAccountGroup._1})-({(decimal)PredefinedAccountGroup._40})",
+            Schema = $"({(decimal)PredefinedDocumentNumberingOption.DOC_TYPE_ACC})-({(decimal)PredefinedDocumentNumberingOption.COUNT_DOC_TYPE})",
         }, cancellationToken);
 
         await atlasDbContext.DocumentTypes.AddAsync(new DocumentType
         {
-            TypeId = PredefinedDocumentType.SUPPLIER_CREDIT_NOTE,
+            TypeId = PredefinedDocumentType.RETAIL_PURCHASE_INVOICE,
             Code = 31,
             Acronym = "MKAL",
-            Schema = $"({(decimal)PredefinedAccountGroup._1})-({(decimal)PredefinedAccountGroup._40})",
+            Schema = $"({(decimal)PredefinedDocumentNumberingOption.DOC_TYPE_ACC})-({(decimal)PredefinedDocumentNumberingOption.COUNT_DOC_TYPE})",
         }, cancellationToken);
 
         await atlasDbContext.DocumentTypes.AddAsync(new DocumentType
         {
-            TypeId = PredefinedDocumentType.SUPPLIER_INVOICE,
+            TypeId = PredefinedDocumentType.RETAIL_SALES_INVOICE,
             Code = 33,
             Acronym = "MFAK",
-            Schema = $"({(decimal)PredefinedAccountGroup._1})-({(decimal)PredefinedAccountGroup._40})",
+            Schema = $"({(decimal)PredefinedDocumentNumberingOption.DOC_TYPE_ACC})-({(decimal)PredefinedDocumentNumberingOption.COUNT_DOC_TYPE})",
         }, cancellationToken);
 
         await atlasDbContext.DocumentTypes.AddAsync(new DocumentType
         {
-            TypeId = PredefinedDocumentType.PRE_INVOICE_SERVICES_COST,
+            TypeId = PredefinedDocumentType.RETAIL_PURCHASE_INVOICE_RETURN,
             Code = 38,
             Acronym = "MPOVD",
-            Schema = $"({(decimal)PredefinedAccountGroup._1})-({(decimal)PredefinedAccountGroup._40})",
+            Schema = $"({(decimal)PredefinedDocumentNumberingOption.DOC_TYPE_ACC})-({(decimal)PredefinedDocumentNumberingOption.COUNT_DOC_TYPE})",
         }, cancellationToken);
 
         await atlasDbContext.DocumentTypes.AddAsync(new DocumentType
         {
-            TypeId = PredefinedDocumentType.ORDER,
+            TypeId = PredefinedDocumentType.GENERAL_LEDGER_ENTRY,
             Code = 20,
             Acronym = "NALG",
-            Schema = $"({(decimal)PredefinedAccountGroup._2})({(decimal)PredefinedAccountGroup._4})({(decimal)PredefinedAccountGroup._33})({(decimal)PredefinedAccountGroup._32})",
+            Schema = $"({(decimal)PredefinedDocumentNumberingOption.DOC_TYPE_CODE})({(decimal)PredefinedDocumentNumberingOption.UNIT_TYPE_CODE})({(decimal)PredefinedDocumentNumberingOption.DATE_DAY_2})({(decimal)PredefinedDocumentNumberingOption.DATE_MONTH_2})",
         }, cancellationToken);
     }
 }

@@ -12,6 +12,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 
 using Newtonsoft.Json;
 using Velvetro.Framework.Validation;
+using Velvetro.Framework.Exceptions;
 using Velvetro.Framework.Domain.Partitions;
 
 namespace Velvetro.Mercury.Accounting

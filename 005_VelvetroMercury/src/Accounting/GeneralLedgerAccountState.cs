@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
 using Newtonsoft.Json;
-using Velvetro.Atlas.Domain.Enums;
+using Velvetro.Atlas.Enums;
 using Velvetro.Framework.Domain.Partitions;
 
 namespace Velvetro.Mercury.Accounting

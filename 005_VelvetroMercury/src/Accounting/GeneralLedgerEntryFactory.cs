@@ -67,13 +67,13 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
 
         switch (document.DocumentTypeId)
         {
-            case PredefinedDocumentType.InvoiceFromVendor:
+            case PredefinedDocumentType.RETAIL_PURCHASE_INVOICE:
                 return await ProcessVendorInvoiceRetailAsync(document, cancellationToken);
 
-            case PredefinedDocumentType.InvoiceWholesaleCustomer:
+            case PredefinedDocumentType.WHOLESALE_SALES_INVOICE:
                 return await ProcessWholesaleSalesInvoiceAsync(document, cancellationToken);
 
-            case PredefinedDocumentType.InvoiceCustomer:
+            case PredefinedDocumentType.SERVICE_CUSTOMER_INVOICE:
                 return await ProcessServiceCustomerInvoiceAsync(document, cancellationToken);
 
             default:
@@ -112,31 +112,31 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         // The entry number comes from the numbering service for the GeneralLedgerEntry type,
         // scoped by date, unit, partner and source document. A null, empty or whitespace result
         // aborts before any account is resolved.
-        var generalLedgerEntryNumber = await documentNumberingService.GetNumberAsync(document.PartitionKey, PredefinedDocumentType.GeneralLedgerEntry, document.DateIssued, document.BusinessUnitId, document.PartnerId,
+        var generalLedgerEntryNumber = await documentNumberingService.GetNumberAsync(document.PartitionKey, PredefinedDocumentType.GENERAL_LEDGER_ENTRY, document.DateIssued, document.BusinessUnitId, document.PartnerId,
             document.Id, cancellationToken);
         if (string.IsNullOrWhiteSpace(generalLedgerEntryNumber))
         {
             throw new InvalidOperationException("Missing genera ledger entry document numbering for id:" + document.Id);
         }
 
-        // The entry links back to the source document by DocumentId and is created with Published
+        // The entry links back to the source document by DocumentId and is created with APPROVED
         // status.
         var entry = new GeneralLedgerEntry
         {
             BusinessUnitId = document.BusinessUnitId,
             DocumentId = document.Id,
-            DocumentType = PredefinedDocumentType.InvoiceCustomer,
+            DocumentType = PredefinedDocumentType.SERVICE_CUSTOMER_INVOICE,
             Number = generalLedgerEntryNumber,
             Note = "Automatski generisan nalog",
             PartitionKey = document.PartitionKey,
             PartnerId = document.PartnerId,
-            Status = PredefinedDocumentStatus.Published,
+            Status = PredefinedDocumentStatus.APPROVED,
             Tags = ""
         };
 
         // Null is passed as the tax, so this call throws if the AccountsReceivable schema has the
         // tax-group dimension. The same holds for every call in this file that passes null.
-        var generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.AccountsReceivable, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
+        var generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.BYERS_2040, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
         entry.Transactions.Add(new GeneralLedgerTransaction
         {
             PartitionKey = document.PartitionKey,
@@ -148,7 +148,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         });
 
         // Credits the net amount. With the example above this is 240 − 40 = 200.
-        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.MaterialCostAndEnergy, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
+        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.VAT_SERVICES_TAX_614, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
         entry.Transactions.Add(new GeneralLedgerTransaction
         {
             PartitionKey = document.PartitionKey,
@@ -160,7 +160,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         });
 
         // All tax goes to the general-rate VAT account, whatever rate each item actually carries.
-        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.VatLiabilitiesGeneralRate, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
+        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.VAT_OUTPUT_TAX_20_470, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
         entry.Transactions.Add(new GeneralLedgerTransaction
         {
             PartitionKey = document.PartitionKey,
@@ -253,7 +253,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
             throw new InvalidOperationException("Missing partner of document with id:" + document.Id);
         }
 
-        var generalLedgerEntryNumber = await documentNumberingService.GetNumberAsync(document.PartitionKey, PredefinedDocumentType.GeneralLedgerEntry, document.DateIssued, document.BusinessUnitId, document.PartnerId,
+        var generalLedgerEntryNumber = await documentNumberingService.GetNumberAsync(document.PartitionKey, PredefinedDocumentType.GENERAL_LEDGER_ENTRY, document.DateIssued, document.BusinessUnitId, document.PartnerId,
             document.Id, cancellationToken);
         if (string.IsNullOrWhiteSpace(generalLedgerEntryNumber))
         {
@@ -264,17 +264,17 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         {
             BusinessUnitId = document.BusinessUnitId,
             DocumentId = document.Id,
-            DocumentType = PredefinedDocumentType.InvoiceFromVendor,
+            DocumentType = PredefinedDocumentType.RETAIL_PURCHASE_INVOICE,
             Number = generalLedgerEntryNumber,
             Note = "Automatski generisan nalog",
             PartitionKey = document.PartitionKey,
             PartnerId = document.PartnerId,
-            Status = PredefinedDocumentStatus.Published,
+            Status = PredefinedDocumentStatus.APPROVED,
             Tags = ""
         };
 
         // Goods is debited with the sale value, not the purchase value.
-        var generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.Goods, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
+        var generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.PRODUCTS_RETAIL_1340, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
         entry.Transactions.Add(new GeneralLedgerTransaction
         {
             PartitionKey = document.PartitionKey,
@@ -290,7 +290,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         // nets to zero.
         if (totalTaxesGeneralVat > 0.0m)
         {
-            generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.VatPayableGeneralRate, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_20_Ђ, cancellationToken);
+            generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.VAT_INPUT_TAX_20_270, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_20_Ђ, cancellationToken);
             entry.Transactions.Add(new GeneralLedgerTransaction
             {
                 PartitionKey = document.PartitionKey,
@@ -303,7 +303,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
 
             // The tax is passed so that, when the schema has the tax-group dimension, the account
             // code ends in "2".
-            generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.ProfitCalculationItemGroup, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_20_Ђ, cancellationToken);
+            generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.PRODUCTS_RETAIL_TAX_1344, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_20_Ђ, cancellationToken);
             entry.Transactions.Add(new GeneralLedgerTransaction
             {
                 PartitionKey = document.PartitionKey,
@@ -317,7 +317,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
 
         if (totalTaxesReducedVat > 0.0m)
         {
-            generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.VatPayableReducedRate, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_10_Е, cancellationToken);
+            generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.VAT_INPUT_TAX_10_271, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_10_Е, cancellationToken);
             entry.Transactions.Add(new GeneralLedgerTransaction
             {
                 PartitionKey = document.PartitionKey,
@@ -330,7 +330,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
 
             // Same schema as the general-rate pair, but the reduced tax makes the code end in "1"
             // when the tax-group dimension is set, so the two rates post to different accounts.
-            generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.ProfitCalculationItemGroup, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_10_Е, cancellationToken);
+            generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.PRODUCTS_RETAIL_TAX_1344, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_10_Е, cancellationToken);
             entry.Transactions.Add(new GeneralLedgerTransaction
             {
                 PartitionKey = document.PartitionKey,
@@ -343,7 +343,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         }
 
         // Credits the purchase value, which is net of discount.
-        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.CostOfGoodsSold, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
+        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.PRODUCTS_COST_VALUE_5010, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
         entry.Transactions.Add(new GeneralLedgerTransaction
         {
             PartitionKey = document.PartitionKey,
@@ -358,7 +358,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         // tax argument only decides their account suffix. Debits total the sale value plus taxes,
         // and credits total the taxes plus purchase plus both profits. So the entry balances only
         // when the sale value equals the purchase value plus the collected profits.
-        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.OtherIncome, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_20_Ђ, cancellationToken);
+        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.PRODUCTS_RETAIL_PROFIT_1349, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_20_Ђ, cancellationToken);
         entry.Transactions.Add(new GeneralLedgerTransaction
         {
             PartitionKey = document.PartitionKey,
@@ -369,7 +369,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
             PartnerId = document.PartnerId
         });
 
-        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.OtherIncome, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_10_Е, cancellationToken);
+        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.PRODUCTS_RETAIL_PROFIT_1349, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_10_Е, cancellationToken);
         entry.Transactions.Add(new GeneralLedgerTransaction
         {
             PartitionKey = document.PartitionKey,
@@ -453,7 +453,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
             throw new NeverShouldHappenException("Missing partner of document with id:" + document.Id);
         }
 
-        var generalLedgerEntryNumber = await documentNumberingService.GetNumberAsync(document.PartitionKey, PredefinedDocumentType.GeneralLedgerEntry, document.DateIssued, document.BusinessUnitId, document.PartnerId,
+        var generalLedgerEntryNumber = await documentNumberingService.GetNumberAsync(document.PartitionKey, PredefinedDocumentType.GENERAL_LEDGER_ENTRY, document.DateIssued, document.BusinessUnitId, document.PartnerId,
             document.Id, cancellationToken);
         // A blank entry number aborts with InvalidOperationException, as in the other builders.
         if (String.IsNullOrWhiteSpace(generalLedgerEntryNumber))
@@ -461,18 +461,16 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
             throw new InvalidOperationException("Missing genera ledger entry document numbering for id:" + document.Id);
         }
 
-        // The entry's DocumentType is set to InvoiceWholesale, while the dispatch in
-        // CreateDocumentEntryAsync matches InvoiceWholesaleCustomer.
         var entry = new GeneralLedgerEntry
         {
             BusinessUnitId = document.BusinessUnitId,
             DocumentId = document.Id,
-            DocumentType = PredefinedDocumentType.InvoiceWholesale,
+            DocumentType = PredefinedDocumentType.WHOLESALE_SALES_INVOICE,
             Number = generalLedgerEntryNumber,
             Note = "Automatski generisan nalog",
             PartitionKey = document.PartitionKey,
             PartnerId = document.PartnerId,
-            Status = PredefinedDocumentStatus.Published,
+            Status = PredefinedDocumentStatus.APPROVED,
             Tags = ""
         };
 
@@ -481,7 +479,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         var schemas = await schemaRepository.GetAllAsync(document.PartitionKey, cancellationToken);
 
         // 1 - Transaction (sale) '6000-{OJ}-{VK}' debit 'BV' credit '0.0'
-        var generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.InventoryOrResale, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
+        var generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.PRODUCTS_COST_VALUE_5010, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
         // Debits the cost value; the next line credits the same amount, so this pair always
         // balances on its own.
         entry.Transactions.Add(new GeneralLedgerTransaction
@@ -495,7 +493,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         });
 
         // 2 - Transaction '1000-{OJ}-{VK}' debit '0.0' credit 'BV' (methods 'Select recepts and documents' and 'Select invoice products')
-        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.GoodsInWarehouse, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
+        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.PRODUCTS_WHOLESALE_1320, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
         // Credits the warehouse goods account with the cost value, 80 in the example.
         entry.Transactions.Add(new GeneralLedgerTransaction
         {
@@ -508,7 +506,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         });
 
         // 3 - Transaction '1200-{OJ}-{VK}' debit 'TA' credit '0.0' (methods 'Select recepts and documents' and 'Select invoice products')
-        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.AccountsReceivable, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
+        generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.BYERS_2040, document.PartitionKey, businessUnit.Code, partner.Code, null, cancellationToken);
         // Debits the receivable with the gross sale value, 216 in the example.
         entry.Transactions.Add(new GeneralLedgerTransaction
         {
@@ -521,7 +519,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         });
 
         // 4 - Transaction '6040-{OJ}' debit '0.0' credit 'TA - NetoZapadKupca - 20% - 10%' (methods 'Select recepts and documents' and 'Select invoice products')
-        var schema6040 = schemas.Single(p => p.Schema == PredefinedGeneralLedgerAccountSchema.OrdinaryIncomeFromProductsGoodsAndServices);
+        var schema6040 = schemas.Single(p => p.Schema == PredefinedGeneralLedgerAccountSchema.PRODUCTS_SALES_VALUE_6040);
 
         var accountNumber6040 = schema6040.Code;
         // Only the object dimension is applied to this code. Any partner or tax-group flags on the
@@ -564,7 +562,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         // 4/a - Transaction '4700-{OJ}-{PDV_0}' debit '0.0' credit 'TA - NetoZapadKupca - 20%' (methods 'Select recepts and documents' and 'Select invoice products') !!
         if (totalTaxesGeneralVat > 0.0m)
         {
-            generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.VatLiabilitiesGeneralRate, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_20_Ђ, cancellationToken);
+            generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.VAT_OUTPUT_TAX_20_470, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_20_Ђ, cancellationToken);
             entry.Transactions.Add(new GeneralLedgerTransaction
             {
                 PartitionKey = document.PartitionKey,
@@ -581,7 +579,7 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
         {
             // The reduced tax makes the code end in "1" when the schema has the tax-group
             // dimension.
-            generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.VatLiabilitiesReducedRate, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_10_Е, cancellationToken);
+            generalLedgerAccount = await GetGeneralLedgerAccountAsync(PredefinedGeneralLedgerAccountSchema.VAT_OUTPUT_TAX_10_471, document.PartitionKey, businessUnit.Code, partner.Code, PredefinedProductTax.VAT_10_Е, cancellationToken);
             entry.Transactions.Add(new GeneralLedgerTransaction
             {
                 PartitionKey = document.PartitionKey,

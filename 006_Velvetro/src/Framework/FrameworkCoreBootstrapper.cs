@@ -25,6 +25,9 @@ namespace Velvetro.Framework
 
         public override void RegisterMappings()
         {
+            // The logging services are what the framework's services take their loggers from.
+            Services.AddLogging();
+
             Services.AddSingleton<IHashingService, HashingService>();
             Services.AddSingleton<ISymmetricEncryptor, SymmetricEncryptor>();
             Services.AddSingleton<IAsymmetricDecryptionService, AsymmetricDecryptionService>();

@@ -72,8 +72,6 @@ public class EsirDbContext : DbContext
         #region InvoiceItem
 
         var invoiceItemBuilder = modelBuilder.Entity<InvoiceItem>();
-        // Labels is excluded from the model, so it is never saved or restored on load.
-        invoiceItemBuilder.Ignore(p => p.Labels);
         invoiceItemBuilder.Property(p => p.PercentageDiscount).HasColumnType("decimal(18, 4)");
         invoiceItemBuilder.Property(p => p.TotalAmount).HasColumnType("decimal(18, 4)");
         invoiceItemBuilder.Property(p => p.UnitDiscount).HasColumnType("decimal(18, 4)");

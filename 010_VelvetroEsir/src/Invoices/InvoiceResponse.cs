@@ -13,7 +13,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
 
 using Velvetro.Framework.Domain.Partitions;
-using Velvetro.Framework.Tools;
 using Velvetro.Framework.Validation;
 
 namespace Velvetro.Esir.Invoices;

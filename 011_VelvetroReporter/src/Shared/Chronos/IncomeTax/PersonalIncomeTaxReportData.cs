@@ -12,7 +12,7 @@ using System.Data;
 using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using Edata = Velvetro.Framework.Extensions.DateExtensions;
+using Edata = Velvetro.DateExtensions;
 
 
 namespace Velvetro.Reporter.Shared.Chronos.IncomeTax

@@ -16,7 +16,7 @@ namespace Velvetro.Reporter.Shared.Chronos.IncomeTax
         [IsPositive]
         public decimal Amount { get; set; }
 
-        [IsValidBankAccount(ignoreEmpty: false)]
+        [IsValidBankAccount(nullable: false)]
         public string Account { get; set; }
 
         public string VariableSymbol { get; set; }

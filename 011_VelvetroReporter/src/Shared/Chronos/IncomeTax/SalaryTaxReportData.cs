@@ -14,8 +14,8 @@ using System.Collections.Generic;
 
 using Velvetro.Framework.Extensions;
 
-using DateExtensions = Velvetro.Framework.Extensions.DateExtensions;
-using LinqExtensions = Velvetro.Framework.Extensions.LinqExtensions;
+using DateExtensions = Velvetro.DateExtensions;
+using LinqExtensions = Velvetro.CollectionExtensions;
 using System.ComponentModel.DataAnnotations;
 
 

@@ -32,7 +32,7 @@ namespace Velvetro.Reporter.Shared.Chronos.Nz1
             DataSet result = new DataSet();
 
             DataTable salaryTable = new DataTable("Salary");
-            salaryTable.Columns.Add("SalaryId", typeof(long));
+            salaryTable.Columns.Add("SalaryId", typeof(Guid));
             salaryTable.Columns.Add("PaymentDate", typeof(DateTime));
             salaryTable.Columns.Add("Month", typeof(string));
             salaryTable.Columns.Add("Year", typeof(int));

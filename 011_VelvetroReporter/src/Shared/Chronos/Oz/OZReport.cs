@@ -202,9 +202,8 @@ namespace Velvetro.Reporter.Shared.Chronos.Oz
         /// </summary>
         private static void InitSalaryTable(DataTable salaryTable)
         {
-            // Typed long, so DocumentId must convert to long when the row is added;
-            // Employee.SalaryId uses the same type so the relation can be formed.
-            salaryTable.Columns.Add("SalaryId", typeof(long));
+            // Holds DocumentId; Employee.SalaryId uses the same type so the relation can be formed.
+            salaryTable.Columns.Add("SalaryId", typeof(Guid));
             salaryTable.Columns.Add("Month", typeof(string));
             salaryTable.Columns.Add("Year", typeof(int));
             salaryTable.Columns.Add("TaxAuthorityCity", typeof(string));
@@ -227,7 +226,7 @@ namespace Velvetro.Reporter.Shared.Chronos.Oz
         /// </summary>
         private static void InitEmployeeTable(DataTable employeeTable)
         {
-            employeeTable.Columns.Add("SalaryId", typeof(long));
+            employeeTable.Columns.Add("SalaryId", typeof(Guid));
             // A Guid, filled from IncomerId and used as the parent key for Credit rows.
             employeeTable.Columns.Add("EmployeeId", typeof(Guid));
             employeeTable.Columns.Add("FullName", typeof(string));

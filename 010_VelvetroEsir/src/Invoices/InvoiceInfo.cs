@@ -1,0 +1,20 @@
+/*
+ * An invoice together with its lines, as it is sent to the fiscal processor and to the cloud.
+ * Create copies the invoice (its Id and partition included) and takes the given items as they are.
+ */
+using System.Collections.ObjectModel;
+
+namespace Velvetro.Esir.Invoices;
+
+public class InvoiceInfo : Invoice
+{
+    private ObservableCollection<InvoiceItem> items = new ObservableCollection<InvoiceItem>();
+    public ObservableCollection<InvoiceItem> Items { get => items; set => SetProperty(ref items, value); }
+
+    public static InvoiceInfo Create(Invoice invoice, IEnumerable<InvoiceItem> items)
+    {
+        var result = (InvoiceInfo)invoice.CopyTo(new InvoiceInfo());
+        result.Items = new ObservableCollection<InvoiceItem>(items);
+        return result;
+    }
+}
