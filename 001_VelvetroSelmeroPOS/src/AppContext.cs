@@ -28,6 +28,7 @@ using System.Collections.ObjectModel;
 using System.Net.NetworkInformation;
 using Velvetro.Esir.Enums;
 using Sentry;
+using PredefinedCategoryType = Velvetro.Esir.PredefinedCategoryType;
 
 namespace Velvetro.Selmero.POS;
 
@@ -157,14 +158,14 @@ public class AppContext : INotifyPropertyChanged, IDisposable
                         {
                             string descr = string.Format(localizationService.GetLocalizedText("SUBSCRIPTION_DEAD_LICENSE_MESSAGE"), License.ExpiresAt);
                             notificationService.NotifyAsync(localizationService.GetLocalizedText("SUBSCRIPTION_EXPIRED_LICENSE_TITLE"), descr,
-                                                            PredefinedNotificationType.ERROR, null, itemType: null, expirationTime: TimeSpan.MaxValue);
+                                                            PredefinedNotificationType.ERROR, null, onClose: null, expiration: TimeSpan.MaxValue);
                         }
 
                         if (License.IsExpired())
                         {
                             string descr = string.Format(localizationService.GetLocalizedText("SUBSCRIPTION_EXPIRED_LICENSE_MESSAGE"), License.ExpiresAt);
                             notificationService.NotifyAsync(localizationService.GetLocalizedText("SUBSCRIPTION_EXPIRED_LICENSE_TITLE"), descr,
-                                                            PredefinedNotificationType.WARNING, null, itemType: null, expirationTime: TimeSpan.MaxValue);
+                                                            PredefinedNotificationType.WARNING, null, onClose: null, expiration: TimeSpan.MaxValue);
                         }
 
                         // Licence context is recorded for any non-null licence, including one that
@@ -250,10 +251,10 @@ public class AppContext : INotifyPropertyChanged, IDisposable
                 case nameof(SelectedCashier):
                     // Clearing the cashier, as SignOut does, sets the Sentry user to null.
                     // Otherwise the user gets the cashier's id, name, email and role.
-                    User? sentryUser = null;
+                    SentryUser? sentryUser = null;
                     if (SelectedCashier != null)
                     {
-                        sentryUser = new User
+                        sentryUser = new SentryUser
                         {
                             Id       = SelectedCashier.Id.ToString(),
                             Username = SelectedCashier.Name,
@@ -888,7 +889,7 @@ public class AppContext : INotifyPropertyChanged, IDisposable
     /// <summary>
     /// Flattens categories and rates: a category with two rates yields two Tax entries that share
     /// its Name, OrderId and category type. Category type strings that are not recognised map to
-    /// Invalid. Replacing the whole collection at the end raises Taxes once, and a null config
+    /// UNDEFINED. Replacing the whole collection at the end raises Taxes once, and a null config
     /// leaves it empty.
     /// </summary>
     private void InitializeTaxes()
@@ -901,10 +902,10 @@ public class AppContext : INotifyPropertyChanged, IDisposable
             {
                 var categoryType = t.CategoryType switch
                 {
-                    "TaxOnNet"           => PredefinedCategoryType.TaxOnNet,
-                    "AmountPerQuantity"  => PredefinedCategoryType.AmountPerQuantity,
-                    "TaxOnTotal"         => PredefinedCategoryType.TaxOnTotal,
-                    _                    => PredefinedCategoryType.Invalid
+                    "TaxOnNet"           => PredefinedCategoryType.TAX_ON_NET,
+                    "AmountPerQuantity"  => PredefinedCategoryType.AMOUNT_PER_QUANTITY,
+                    "TaxOnTotal"         => PredefinedCategoryType.TAX_ON_TOTAL,
+                    _                    => PredefinedCategoryType.UNDEFINED
                 };
 
                 foreach (var rate in t.TaxRates)

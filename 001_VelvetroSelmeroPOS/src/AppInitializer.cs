@@ -1,7 +1,7 @@
 /*
  * Starts the application and reacts to shared state changes afterwards. The constructor takes the
  * global AppContext and subscribes to its PropertyChanged. When local data is flagged as not
- * synced, the data is reloaded. When connectivity changes while the API is connected, a QUOTE sync
+ * synced, the data is reloaded. When connectivity changes while the API is connected, an AD_HOC sync
  * runs. InitAsync runs startup in a fixed order: it starts the network watcher, seeds three local
  * databases, starts the events subscriber and loads data. It then checks for updates and pings the
  * fiscal processor. InitDataAsync is the shared reload step used both at startup and by the
@@ -85,17 +85,17 @@ namespace Velvetro.Selmero.POS
                                 if (appContext.ApiStatus.State == PredefinedConnectionState.CONNECTED_OK)
                                 {
                                     logger.LogDebug($"{DateTime.UtcNow} [AppInitializer][InitAsync] -> (appContext.PropertyChanged) :: {ea.PropertyName}", new EventId(9999, nameof(AppInitializer)));
-                                    await syncService.SyncAsync(appContext, PredefinedSyncType.QUOTE);
+                                    await syncService.SyncAsync(appContext, PredefinedSyncType.AD_HOC);
                                 }
                                 break;
 
-                            // Runs the same QUOTE sync as the InternetOnline case, so a change to
+                            // Runs the same AD_HOC sync as the InternetOnline case, so a change to
                             // either property can start one.
                             case nameof(AppContext.ApiStatus):
                                 if (appContext.ApiStatus.State == PredefinedConnectionState.CONNECTED_OK)
                                 {
                                     logger.LogDebug($"{DateTime.UtcNow} [AppInitializer][InitAsync] -> (appContext.PropertyChanged) :: {ea.PropertyName}", new EventId(9999, nameof(AppInitializer)));
-                                    await syncService.SyncAsync(appContext, PredefinedSyncType.QUOTE);
+                                    await syncService.SyncAsync(appContext, PredefinedSyncType.AD_HOC);
                                 }
                                 break;
                         }
@@ -149,8 +149,8 @@ namespace Velvetro.Selmero.POS
             // value it already had.
             if (appContext.TenantId != null)
             {
-                await apiTokenService.InitAsync((int)appContext.TenantId, appContext.CancellationToken);
-                appContext.License = await licensingService.GetSubscriptionTicketAsync((int)appContext.TenantId, appContext.CancellationToken);
+                await apiTokenService.InitAsync(appContext.TenantId.Value, appContext.CancellationToken);
+                appContext.License = await licensingService.GetSubscriptionTicketAsync(appContext.TenantId.Value, appContext.CancellationToken);
             }
 
             // Not awaited, so InitDataAsync completes once the health check has been started, not

@@ -123,7 +123,7 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
     /// <param name="tenantId">Tenant id.</param>
     /// <param name="cancellationToken">Can be used to cancel the query.</param>
     public async Task<IList<Invoice>> GetAllByPfrNumberAsync(string referenceNumber, Guid tenantId, CancellationToken cancellationToken) => await Data
-        .Where(p => p.PartitionKey == tenantId && (p.PfrNumber == referenceNumber))
+        .Where(p => p.PartitionKey == tenantId && (p.PfrNumber == referenceNumber || p.ReferentDocumentNumber == referenceNumber))
         .ToListAsync(cancellationToken);
 
     /// <summary>

@@ -1,6 +1,6 @@
 /*
- * Declares one lookup that returns a named file from an archive item as base64 text, so callers
- * must decode it before using the bytes.
+ * Declares one lookup that downloads a named file of an archive item and returns the path of the
+ * local copy.
  */
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,10 +10,10 @@ namespace Velvetro.Selmero.POS.Data;
 public interface IArchiveDataService
 {
     /// <summary>
-    /// Gets file's content by archiver item identifier and file name as base64 string
+    /// Downloads a file by archive item identifier and file name
     /// </summary>
     /// <param name="archiveItemId">eSir archive item identifier</param>
     /// <param name="name">File name</param>
-    /// <returns>Base64 string</returns>
+    /// <returns>Path of the downloaded local file</returns>
     Task<string> GetFileAsync(System.Guid archiveItemId, string name, CancellationToken cancellationToken);
 }

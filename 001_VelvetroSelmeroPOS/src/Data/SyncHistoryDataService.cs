@@ -1,5 +1,5 @@
 /*
- * Reads and records sync history over HTTP, using the named Selmero client from the injected
+ * Reads and records sync history over HTTP, using the named GENERAL client from the injected
  * factory. Each call creates its own client, sends the request and reads the body as text. It
  * throws on a non-success status; otherwise it deserializes the body with Newtonsoft.Json. A body
  * that deserializes to null raises NeverShouldHappenException, which carries the raw text.
@@ -23,7 +23,7 @@ public class SyncHistoryDataService : ISyncHistoryDataService
                                                       Guid tenantId,
                                                       CancellationToken cancellationToken)
     {
-        using var httpClient = httpClientFactory.CreateClient(PredefinedHttpClientConfig.Selmero.ToString());
+        using var httpClient = httpClientFactory.CreateClient(PredefinedHttpClientConfig.GENERAL.ToString());
 
         // Only the business unit id is sent, as a query parameter.
         var response = await httpClient
@@ -43,7 +43,7 @@ public class SyncHistoryDataService : ISyncHistoryDataService
 
     async public Task<SyncHistory> AddAsync(SyncHistory syncHistory, CancellationToken cancellationToken)
     {
-        using var httpClient = httpClientFactory.CreateClient(PredefinedHttpClientConfig.Selmero.ToString());
+        using var httpClient = httpClientFactory.CreateClient(PredefinedHttpClientConfig.GENERAL.ToString());
         // System.Net.Http.Json writes the request body, and the server's reply body becomes the
         // returned record.
         var response = await httpClient.PostAsJsonAsync("/v1/esir/syncHistory", syncHistory,

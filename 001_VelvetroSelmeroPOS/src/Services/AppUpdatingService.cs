@@ -22,14 +22,14 @@ namespace Velvetro.Selmero.POS.Services
 
         public async Task GetNewVersionAsync(CancellationToken cancellationToken)
         {
-            if (ApplicationContext.Environment == Framework.Enums.PredefinedEnvironment.Dev)
+            if (ApplicationContext.Environment == Framework.Enums.PredefinedEnvironment.DEVELOPMENT)
                 return;
 
             var installerFolder = Path.Combine(Directory.GetCurrentDirectory(), "installer");
             if (!Directory.Exists(installerFolder))
                 Directory.CreateDirectory(installerFolder);
 
-            var client = clientFactory.CreateClient(Framework.Enums.PredefinedHttpClientConfig.EsirClient.ToString());
+            var client = clientFactory.CreateClient(EsirClientConstants.ESIR_ENDPOINT_KEY);
 
             //get the version first
             var url = EsirClientConstants.ESIR_VERSION_PATH;

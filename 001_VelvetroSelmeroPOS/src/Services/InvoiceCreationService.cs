@@ -117,7 +117,7 @@ internal class InvoiceCreationService : IInvoiceCreationService
             CashierId = appContext.SelectedCashier.Id,
             DateCreated = DateTime.UtcNow,
             DateLastUpdated = DateTime.UtcNow,
-            EsirInvoiceType = PredefinedEsirInvoiceType.SALES,
+            EsirInvoiceType = PredefinedEsirInvoiceType.NORMAL,
             TransactionType = PredefinedTransactionType.SALE,
             PartitionKey = appContext.TenantId.Value,
             Tags = KeyGenerator.GetUniqueKey(6, false).ToLowerInvariant()
@@ -227,7 +227,7 @@ internal class InvoiceCreationService : IInvoiceCreationService
 
         // This branch needs LpfrConfig, ignores refundType and keeps the source BuyerId, unlike
         // the switch further down.
-        if (invoice.EsirInvoiceType == PredefinedEsirInvoiceType.ADVANCE_PAYMENT)
+        if (invoice.EsirInvoiceType == PredefinedEsirInvoiceType.ADVANCE)
         {
             if (appContext.LpfrConfig == null)
             {
@@ -366,8 +366,8 @@ internal class InvoiceCreationService : IInvoiceCreationService
 
         // Each nonzero amount adds one line with quantity 1 and with unit price and total equal to
         // that amount. The order is vat-excluded, no-tax, low, then regular. Example: NoVat 0,
-        // ZeroVat 0, Reduced 100, Regular 500 gives two lines: 100 as ReducedRate with the low-tax
-        // label, then 500 as Value with the regular label. The test is != 0, so negative amounts
+        // ZeroVat 0, Reduced 100, Regular 500 gives two lines: 100 as REDUCED with the low-tax
+        // label, then 500 as REGULAR with the regular label. The test is != 0, so negative amounts
         // also produce lines.
         if (invoice.AdvancePaymentInfo.NoVatAmount != 0)
         {
@@ -384,7 +384,7 @@ internal class InvoiceCreationService : IInvoiceCreationService
                 },
                 Name = "13:Аванс",
                 TotalAmount = invoice.AdvancePaymentInfo.NoVatAmount,
-                TaxType = PredefinedTaxType.VatExcluded
+                TaxType = PredefinedTaxType.NO_VAT
             });
         }
 
@@ -404,7 +404,7 @@ internal class InvoiceCreationService : IInvoiceCreationService
                 },
                 Name = "12:Аванс",
                 TotalAmount = invoice.AdvancePaymentInfo.ZeroVatAmount,
-                TaxType = PredefinedTaxType.NontaxableSales
+                TaxType = PredefinedTaxType.ZERO
             });
         }
 
@@ -423,7 +423,7 @@ internal class InvoiceCreationService : IInvoiceCreationService
                 },
                 Name = "11:Аванс",
                 TotalAmount = invoice.AdvancePaymentInfo.ReducedVatAmount,
-                TaxType = PredefinedTaxType.ReducedRate
+                TaxType = PredefinedTaxType.REDUCED
             });
         }
 
@@ -442,7 +442,7 @@ internal class InvoiceCreationService : IInvoiceCreationService
                 },
                 Name = "10:Аванс",
                 TotalAmount = invoice.AdvancePaymentInfo.RegularVatAmount,
-                TaxType = PredefinedTaxType.Value
+                TaxType = PredefinedTaxType.REGULAR
             });
         }
 
@@ -482,7 +482,7 @@ internal class InvoiceCreationService : IInvoiceCreationService
 
         // Every product added to an advance-payment sale refreshes DateAndTimeOfIssue to the
         // current UTC time and saves the header again.
-        if (invoice.EsirInvoiceType == PredefinedEsirInvoiceType.ADVANCE_PAYMENT && invoice.TransactionType == PredefinedTransactionType.SALE)
+        if (invoice.EsirInvoiceType == PredefinedEsirInvoiceType.ADVANCE && invoice.TransactionType == PredefinedTransactionType.SALE)
         {
             invoice.DateAndTimeOfIssue = DateTime.UtcNow;
             await esirInvoiceRepository.AddOrUpdateAsync(invoice, appContext.CancellationToken);
@@ -512,28 +512,28 @@ internal class InvoiceCreationService : IInvoiceCreationService
                 label = product.TaxId.GetLabel();
             }
 
-            // Any positive percentage gives Value. At zero or below, VAT companies get
-            // NontaxableSales and other tenants get VatExcluded. Example: 20 gives Value; 0 for a
-            // non-VAT tenant gives VatExcluded.
+            // Any positive percentage gives REGULAR. At zero or below, VAT companies get
+            // ZERO and other tenants get NO_VAT. Example: 20 gives REGULAR; 0 for a
+            // non-VAT tenant gives NO_VAT.
             decimal taxPercentage = product.TaxId.GetPercentage();
             PredefinedTaxType taxType;
             if (taxPercentage > 10)
             {
-                taxType = PredefinedTaxType.Value;
+                taxType = PredefinedTaxType.REGULAR;
             }
             else if (taxPercentage > 0)
             {
-                taxType = PredefinedTaxType.Value;
+                taxType = PredefinedTaxType.REGULAR;
             }
             else
             {
                 if (appContext.IsVatCompany)
                 {
-                    taxType = PredefinedTaxType.NontaxableSales;
+                    taxType = PredefinedTaxType.ZERO;
                 }
                 else
                 {
-                    taxType = PredefinedTaxType.VatExcluded;
+                    taxType = PredefinedTaxType.NO_VAT;
                 }
             }
 

@@ -1,6 +1,5 @@
 using System.Text;
 using ClosedXML.Excel;
-using Velvetro.Framework.Toolkit;
 using Velvetro.Mercury.Enums;
 using Velvetro.Selmero.POS.Enums;
 
@@ -82,7 +81,7 @@ public class ProductExportingService : IProductExportingService
             builder.Append($"\"{code}\",");
             builder.Append($"\"{barcode}\",");
             builder.Append($"\"{product.MeasurementUnitId.ToString()}\"");
-            builder.AppendLine();
+            builder.Append("\r\n");
         }
 
         await File.WriteAllTextAsync(filePath, builder.ToString(), appContext.CancellationToken);

@@ -1,5 +1,4 @@
 using Velvetro.Framework.Domain;
-using Velvetro.Framework.Toolkit;
 using Velvetro.Mercury.Products;
 
 namespace Velvetro.Selmero.POS.Services;

@@ -228,41 +228,47 @@ public class ProductImportingService : IProductImportingService
    }
 
    /// <summary>
-   /// Lowercases the text and maps known spellings, and blank or unknown text falls back to KOM.
-   /// For example, 'LIT' gives LIT and 'pcs' gives KOM.
+   /// Lowercases the text and maps known spellings, and blank or unknown text falls back to H87.
+   /// For example, 'LIT' gives LTR and 'pcs' gives H87.
    /// </summary>
    private PredefinedMeasurementUnit GetMeasurementUnit( string measurementUnit )
    {
-      var unit = PredefinedMeasurementUnit.KOM;
+      var unit = PredefinedMeasurementUnit.H87;
       if ( string.IsNullOrWhiteSpace( measurementUnit ) )
          return unit;
 
       switch ( measurementUnit.ToLower() )
       {
          case "kom":
-            unit = PredefinedMeasurementUnit.KOM;
+         case "h87":
+            unit = PredefinedMeasurementUnit.H87;
             break;
 
          case "kg":
-            unit = PredefinedMeasurementUnit.KG;
+         case "kgm":
+            unit = PredefinedMeasurementUnit.KGM;
             break;
 
          case "l":
          case "lit":
-            unit = PredefinedMeasurementUnit.LIT;
+         case "ltr":
+            unit = PredefinedMeasurementUnit.LTR;
             break;
 
          case "m":
          case "met":
-            unit = PredefinedMeasurementUnit.MET;
+         case "mtr":
+            unit = PredefinedMeasurementUnit.MTR;
             break;
 
          case "m2":
-            unit = PredefinedMeasurementUnit.M2;
+         case "mtk":
+            unit = PredefinedMeasurementUnit.MTK;
             break;
 
          case "m3":
-            unit = PredefinedMeasurementUnit.M3;
+         case "mtq":
+            unit = PredefinedMeasurementUnit.MTQ;
             break;
       }
 

@@ -52,8 +52,8 @@ public class QuoteFinishingService : IQuoteFinishingService
       if ( pfrHost == null )
          throw new InvalidOperationException( "No lpfr host in ctx" );
 
-      // Only Promo invoices are accepted, and any other type throws before the invoice is changed.
-      if ( invoice.EsirInvoiceType != PredefinedEsirInvoiceType.Promo )
+      // Only PROFORMA invoices are accepted, and any other type throws before the invoice is changed.
+      if ( invoice.EsirInvoiceType != PredefinedEsirInvoiceType.PROFORMA )
          throw new NeverShouldHappenException( $"Invalid invoice type:{invoice.EsirInvoiceType} of invoice id:{invoice.Id}" );
 
       // The zero cash payment must be on the invoice before InvoiceInfo.Create builds the request
@@ -62,7 +62,7 @@ public class QuoteFinishingService : IQuoteFinishingService
          new InvoicePayment
          {
             Amount = decimal.Zero,
-            PaymentType = PredefinedEsirPaymentType.Cash
+            PaymentType = PredefinedEsirPaymentType.CASH
          } );
 
       var quote = InvoiceInfo.Create( invoice, items );

@@ -35,13 +35,13 @@ public class SettingsService : ISettingsService
    {
       var settings = await esirDbContext.Settings.SingleOrDefaultAsync( p => p.PartitionKey == tenantId, cancellationToken );
       bool newSettings = settings == null;
-      // A new row gets the given business unit and the Dark theme. An existing row keeps its
+      // A new row gets the given business unit and the DARK theme. An existing row keeps its
       // business unit and theme, and only its key and secret change.
       settings ??= new Settings
       {
          PartitionKey = tenantId,
          BusinessUnitId = businessUnitId,
-         Theme = PredefinedTheme.Dark
+         Theme = PredefinedTheme.DARK
       };
 
       settings.ApiKey = apiKey;

@@ -12,14 +12,14 @@ namespace Velvetro
     {
         public static PredefinedLocale ToLocale(this CultureInfo cultureInfo)
         {
-            // Matching is by lowercased name prefix, so "en-GB" also maps to ENGLISH_USA and then
+            // Matching is by lowercased name prefix, so "en-GB" also maps to ENGLISH and then
             // back to "en-us". The round trip therefore does not always return the original
             // culture.
             if (cultureInfo.Name.ToLowerInvariant().StartsWith("en"))
-                return PredefinedLocale.ENGLISH_USA;
+                return PredefinedLocale.ENGLISH;
 
             if (cultureInfo.Name.ToLowerInvariant().StartsWith("sr-cyrl"))
-                return PredefinedLocale.SERBIAN_CYRILIC;
+                return PredefinedLocale.SERBIAN_CYRILLIC;
 
             return PredefinedLocale.SERBIAN_LATIN;
         }
@@ -28,9 +28,9 @@ namespace Velvetro
         {
             switch (locale)
             {
-                case PredefinedLocale.ENGLISH_USA:
+                case PredefinedLocale.ENGLISH:
                     return new CultureInfo("en-us");
-                case PredefinedLocale.SERBIAN_CYRILIC:
+                case PredefinedLocale.SERBIAN_CYRILLIC:
                     return new CultureInfo("sr-Cyrl-RS");
                 case PredefinedLocale.SERBIAN_LATIN:
                 // Unknown enum values share the Serbian Latin branch instead of throwing.

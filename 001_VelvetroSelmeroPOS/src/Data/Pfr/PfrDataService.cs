@@ -14,9 +14,7 @@ using Velvetro.Framework.Enums;
 using Velvetro.Mercury.Products;
 using Velvetro.Selmero.POS.Enums;
 using Velvetro.Selmero.POS.Exceptions;
-using Velvetro.Selmero.POS.Messaging.DTOs;
 using Velvetro.Selmero.POS.Services;
-using Velvetro.Selmero.POS.Telemetry;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -26,12 +24,9 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using Telemetry.Framework.Events.Base;
 using System.Runtime.InteropServices;
-using Velvetro.Framework.Core;
 using Velvetro.Framework.Logging;
 using Velvetro.Framework.Telemetry;
-using Velvetro.Framework.Utils;
 using Velvetro.Framework.Domain.Partitions;
 using Velvetro.Framework.Validation;
 using Velvetro.Esir;
@@ -328,17 +323,18 @@ public class PfrDataService : IPfrDataService
                 throw new NeverShouldHappenException();
             }
 
-            // SERVICE gets a fixed N/A and every other listed unit gets a localized label; a unit
-            // not listed throws ArgumentOutOfRangeException and aborts the whole invoice.
+            // The service unit E48 gets a fixed N/A and every other listed unit gets a localized
+            // label; a unit not listed throws ArgumentOutOfRangeException and aborts the whole
+            // invoice.
             var unit = product.MeasurementUnitId switch
             {
-                PredefinedMeasurementUnit.PIECE => localizationService.GetLocalizedText("UNIT_PIECE"),
-                PredefinedMeasurementUnit.KG    => localizationService.GetLocalizedText("UNIT_KG"),
-                PredefinedMeasurementUnit.LITER => localizationService.GetLocalizedText("UNIT_LITER"),
-                PredefinedMeasurementUnit.METER => localizationService.GetLocalizedText("UNIT_METER"),
-                PredefinedMeasurementUnit.M2    => localizationService.GetLocalizedText("UNIT_M2"),
-                PredefinedMeasurementUnit.M3    => localizationService.GetLocalizedText("UNIT_M3"),
-                PredefinedMeasurementUnit.SERVICE    => "N/A",
+                PredefinedMeasurementUnit.H87   => localizationService.GetLocalizedText("UNIT_PIECE"),
+                PredefinedMeasurementUnit.KGM   => localizationService.GetLocalizedText("UNIT_KG"),
+                PredefinedMeasurementUnit.LTR   => localizationService.GetLocalizedText("UNIT_LITER"),
+                PredefinedMeasurementUnit.MTR   => localizationService.GetLocalizedText("UNIT_METER"),
+                PredefinedMeasurementUnit.MTK   => localizationService.GetLocalizedText("UNIT_M2"),
+                PredefinedMeasurementUnit.MTQ   => localizationService.GetLocalizedText("UNIT_M3"),
+                PredefinedMeasurementUnit.E48   => "N/A",
                 _                               => throw new ArgumentOutOfRangeException()
             };
 

@@ -56,7 +56,7 @@ public class PrintingService : IPrintingService
   private bool isDemoPfr;
   private Settings settings;
   /// <summary>
-  /// Set from settings on each print. Narrow means the X58 paper width, which switches to smaller
+  /// Set from settings on each print. Narrow means the 58 mm paper width, which switches to smaller
   /// fonts, a zero left margin and the scaled QR code.
   /// </summary>
   private bool isNarowPaperPrinter;
@@ -104,7 +104,7 @@ public class PrintingService : IPrintingService
     }
 
     this.isDemoPfr = this.settings.PfrTestMode;
-    this.isNarowPaperPrinter = this.settings.PaperWidth == PredefinedPaperWidth.X58;
+    this.isNarowPaperPrinter = this.settings.PaperWidth == PredefinedPaperWidth.NARROW_58MM;
     PrintDocument pd = new PrintDocument();
     if (!string.IsNullOrWhiteSpace(this.settings.PrinterPOS))
     {
@@ -188,7 +188,7 @@ public class PrintingService : IPrintingService
       throw new NeverShouldHappenException();
     }
 
-    if (string.IsNullOrWhiteSpace(invoice?.InvoiceNumber))
+    if (string.IsNullOrWhiteSpace(invoice?.PfrNumber))
     {
       throw new InvalidOperationException();
     }
@@ -331,7 +331,7 @@ public class PrintingService : IPrintingService
   }
 
   /// <summary>
-  /// Only refunds, meaning a refund invoice type with a REFUND transaction, get the block. It adds
+  /// Only refunds, meaning a NORMAL invoice type with a REFUND transaction, get the block. It adds
   /// two blank entries, the buyer signature line and two more blanks, all inserted at index, so
   /// later lines shift down by five. Other invoices leave the list unchanged and return 0.
   /// </summary>
@@ -342,7 +342,7 @@ public class PrintingService : IPrintingService
       throw new NeverShouldHappenException();
     }
 
-    if (invoice.EsirInvoiceType != PredefinedEsirInvoiceType.RefundInvoice || invoice.TransactionType != PredefinedTransactionType.REFUND)
+    if (invoice.EsirInvoiceType != PredefinedEsirInvoiceType.NORMAL || invoice.TransactionType != PredefinedTransactionType.REFUND)
     {
       return 0;
     }
@@ -457,7 +457,7 @@ public class PrintingService : IPrintingService
       throw new NeverShouldHappenException();
     }
 
-    bool isSalesInvoice = (invoice.EsirInvoiceType == PredefinedEsirInvoiceType.SalesInvoice ||
+    bool isSalesInvoice = (invoice.EsirInvoiceType == PredefinedEsirInvoiceType.NORMAL ||
                           invoice.TransactionType == PredefinedTransactionType.SALE);
     if (!isSalesInvoice)
       return;

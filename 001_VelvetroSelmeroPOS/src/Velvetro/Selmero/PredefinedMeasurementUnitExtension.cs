@@ -13,24 +13,24 @@ namespace Velvetro.Selmero
         {
             switch (unit)
             {
-                case PredefinedMeasurementUnit.PIECE: return "KOM";
-                case PredefinedMeasurementUnit.KG: return "KG";
-                case PredefinedMeasurementUnit.LITER: return "L";
-                case PredefinedMeasurementUnit.METER: return "M";
-                case PredefinedMeasurementUnit.METER_SQUARED: return "M2";
-                case PredefinedMeasurementUnit.METER_CUBED: return "M3";
-                // GRAM through PACKAGE have no fiscal code here. Each throws NotSupportedException
+                case PredefinedMeasurementUnit.H87: return "KOM";
+                case PredefinedMeasurementUnit.KGM: return "KG";
+                case PredefinedMeasurementUnit.LTR: return "L";
+                case PredefinedMeasurementUnit.MTR: return "M";
+                case PredefinedMeasurementUnit.MTK: return "M2";
+                case PredefinedMeasurementUnit.MTQ: return "M3";
+                // The other units have no fiscal code here. Each throws NotSupportedException
                 // naming the unit, so a product in one of these units cannot pass through this
                 // mapping.
-                case PredefinedMeasurementUnit.GRAM: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
-                case PredefinedMeasurementUnit.BAG: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
-                case PredefinedMeasurementUnit.BOX: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
-                case PredefinedMeasurementUnit.HOUR: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
+                case PredefinedMeasurementUnit.GRM: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
+                case PredefinedMeasurementUnit.KMT: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
+                case PredefinedMeasurementUnit.TNE: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
+                case PredefinedMeasurementUnit.HUR: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
                 case PredefinedMeasurementUnit.DAY: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
-                case PredefinedMeasurementUnit.WEEK: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
-                case PredefinedMeasurementUnit.MONTH: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
-                case PredefinedMeasurementUnit.YEAR: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
-                case PredefinedMeasurementUnit.PACKAGE: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
+                case PredefinedMeasurementUnit.MIN: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
+                case PredefinedMeasurementUnit.MON: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
+                case PredefinedMeasurementUnit.ANN: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
+                case PredefinedMeasurementUnit.KWH: throw new NotSupportedException("Unsupported unit:" + unit.ToString());
 
                 // UNDEFINED is reported as InvalidOperationException, separate from the
                 // unsupported units, because it means no unit was set rather than an unmapped one.
