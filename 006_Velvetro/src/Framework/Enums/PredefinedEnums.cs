@@ -329,7 +329,7 @@ public enum PredefinedLocale
 }
 
 /// <summary>
-/// Members are unit codes numbered 1 to 15 in order; the numbers belong to this enum and are not
+/// Members are unit codes numbered 1 to 16 in order; the numbers belong to this enum and are not
 /// part of the codes.
 /// </summary>
 public enum PredefinedMeasurementUnit
@@ -364,7 +364,9 @@ public enum PredefinedMeasurementUnit
 
     ANN = 14,
 
-    KWH = 15
+    KWH = 15,
+
+    E48 = 16
 }
 
 /// <summary>
