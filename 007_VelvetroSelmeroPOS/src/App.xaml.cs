@@ -30,6 +30,7 @@ using Velvetro.Selmero.POS.ViewModels.Products;
 using Velvetro.Selmero.POS.ViewModels.Sales;
 using Velvetro.Selmero.POS.ViewModels.Settings;
 using Sentry.Extensions.Logging;
+using Velvetro.Tx;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Velvetro.Selmero.POS
@@ -81,7 +82,7 @@ namespace Velvetro.Selmero.POS
                         opt.Debug = false;
                         // A rate of 1.0 samples every transaction.
                         opt.TracesSampleRate = 1.0;
-                        // The environment name is lowercased, so LOC is reported as "loc".
+                        // The environment name is lowercased, so DEVELOPMENT is reported as "development".
                         opt.Environment = ApplicationContext.Environment.ToString().ToLowerInvariant();
                         opt.Release = ApplicationContext.GetAppVersion();
                         opt.ServerName = ApplicationContext.MachineName;
@@ -185,6 +186,7 @@ namespace Velvetro.Selmero.POS
             // more than once, resolving a single instance returns the last registration.
             new FrameworkCoreBootstrapper(services, configuration).RegisterMappings();
             new Bootstraper(services, configuration).RegisterMappings();
+            new TxBootstrapper(services, configuration).RegisterMappings();
 
             services.AddTransient<MainWindow>();
             services.AddTransient<MainPageModel>();
@@ -212,6 +214,7 @@ namespace Velvetro.Selmero.POS
             services.AddTransient<PfrInfoViewModel>();
             services.AddTransient<GeneralSettingsViewModel>();
             services.AddTransient<AboutViewModel>();
+            services.AddTransient<ProfileViewModel>();
             services.AddTransient<ProductShortcutViewModel>();
             services.AddTransient<ProductsViewModel>();
             services.AddTransient<PaymentPageModel>();
@@ -276,6 +279,10 @@ namespace Velvetro.Selmero.POS
             });
 
 
+            // The telemetry client that HttpTelemetryServiceProvider posts to when tx-debug is on.
+            services.AddHttpClient(PredefinedHttpClientConfig.TxApi.ToString(), client =>
+                client.BaseAddress = new Uri(configuration.SafeGetValue(FrameworkAppSettingKeys.HOST_TX_CONFIG_KEY)));
+
             services.AddTransient<IPfrHealthService, PfrHealthService>();
 
             return services;
@@ -313,18 +320,18 @@ namespace Velvetro.Selmero.POS
         }
 
         /// <summary>
-        /// The LOC environment gets 5 minutes; every other environment gets 30 seconds.
+        /// The DEVELOPMENT environment gets 5 minutes; every other environment gets 30 seconds.
         /// </summary>
         private static TimeSpan GetQuickTimeout()
         {
-            return ApplicationContext.Environment == PredefinedEnvironment.LOC
+            return ApplicationContext.Environment == PredefinedEnvironment.DEVELOPMENT
                 ? new TimeSpan(0, 5, 0)
                 : new TimeSpan(0, 0, 30);
         }
 
         private static TimeSpan GetDefaultTimeout()
         {
-            return ApplicationContext.Environment == PredefinedEnvironment.LOC
+            return ApplicationContext.Environment == PredefinedEnvironment.DEVELOPMENT
                 ? new TimeSpan(0, 5, 0)
                 : new TimeSpan(0, 0, 30);
         }

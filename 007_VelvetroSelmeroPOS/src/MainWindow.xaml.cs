@@ -13,10 +13,12 @@ using System.Windows.Navigation;
 using MahApps.Metro.Controls;
 using Microsoft.Extensions.Logging;
 using Velvetro.Framework.Enums;
+using Velvetro.Selmero.POS.Enums;
 using Velvetro.Selmero.POS.Exceptions;
 using Velvetro.Selmero.POS.Services;
 using Velvetro.Selmero.POS.ViewModels;
 using Application = System.Windows.Application;
+using NavigationService = Velvetro.Selmero.POS.Services.NavigationService;
 
 namespace Velvetro.Selmero.POS;
 
@@ -112,7 +114,7 @@ public partial class MainWindow : Window
             return;
         }
 
-        navigationService.Navigate(i.Tag);
+        navigationService.Navigate((PredefinedNavigationDestination)i.Tag);
     }
 
     public void SetTheme(ControlzEx.Theming.Theme theme)

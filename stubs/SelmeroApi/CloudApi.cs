@@ -262,7 +262,7 @@ public static class CloudApi
             Id = tenantId,
             ApiKey = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)),
             ApiSecret = Convert.ToHexString(RandomNumberGenerator.GetBytes(32)),
-            Me = new JsonObject { ["tenantId"] = tenantId, ["email"] = (string)registration.Info["email"], ["name"] = name, ["companyId"] = (Guid)registration.Company["id"] }
+            Me = new JsonObject { ["tenantId"] = tenantId, ["firstName"] = (string)registration.Info["firstName"], ["lastName"] = (string)registration.Info["lastName"], ["email"] = (string)registration.Info["email"], ["companyId"] = (Guid)registration.Company["id"] }
         };
         tenant.BusinessUnits.Add(new JsonObject
         {

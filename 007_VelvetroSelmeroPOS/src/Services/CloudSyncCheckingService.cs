@@ -37,7 +37,7 @@ public class CloudSyncCheckingService : BackgroundService
             try
             {
                 await ServicesProvider.GetService<ISyncService>()
-                    .SyncAsync(AppContext.Current, PredefinedSyncType.Cloud);
+                    .SyncAsync(AppContext.Current, PredefinedSyncType.PERIODIC);
             }
             catch (Exception ex)
             {
@@ -45,7 +45,7 @@ public class CloudSyncCheckingService : BackgroundService
 
                 var title = localizationService.GetLocalizedText("SYNC_FAILED_TITLE");
                 var message = localizationService.GetLocalizedText("SYNC_FAILED_MESSAGE");
-                notificationService.NotifyAsync(title, message, PredefinedNotificationType.Error);
+                notificationService.NotifyAsync(title, message, PredefinedNotificationType.ERROR);
             }
         }
     }

@@ -11,6 +11,7 @@ using Microsoft.Win32;
 using Velvetro.Framework.Enums;
 using Velvetro.Framework.Events;
 using Velvetro.Selmero.POS.Data;
+using Velvetro.Selmero.POS.Enums;
 using Velvetro.Selmero.POS.Services;
 using Syncfusion.Windows.PdfViewer;
 using System.IO;
@@ -121,7 +122,7 @@ public class EventsSubscriber : IEventsSubscriber
             
             switch (info.RequestedAction)
             {
-                case PredefinedAction.Print:
+                case PredefinedAction.PRINT:
                     // Printing runs through the WPF dispatcher at background priority, because
                     // PdfDocumentView is a WPF control.
                     await Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, () =>
@@ -131,7 +132,7 @@ public class EventsSubscriber : IEventsSubscriber
                         document.Print(appContext.PrinterA4);
                     });
                     break;
-                case PredefinedAction.Save:
+                case PredefinedAction.DOWNLOAD:
                     // If the user cancels the dialog, the downloaded file stays at filePath.
                     var saveDialog = new Microsoft.Win32.SaveFileDialog();
                     saveDialog.Title = localizationService.GetLocalizedText("REPORT_DOWNLOAD_TITLE");
@@ -144,12 +145,12 @@ public class EventsSubscriber : IEventsSubscriber
                     if (result == true)
                     {
                         // The file is moved rather than copied, replacing any existing file at the
-                        // chosen path, and the resulting notification is clickable.
+                        // chosen path.
                         File.Move(filePath, saveDialog.FileName, true);
                         notificationService.NotifyAsync(
                             localizationService.GetLocalizedText("DOWNLOAD_FILE_TITLE"),
                             string.Format(localizationService.GetLocalizedText("DOWNLOAD_FILE_MESSAGE"), saveDialog.FileName),
-                            enableClick: true);
+                            PredefinedNotificationType.SUCCES);
                     }
 
                     break;

@@ -16,25 +16,25 @@ namespace Velvetro
         {
             switch (theme)
             {
-                case PredefinedTheme.None:
+                case PredefinedTheme.UNDEFINED:
                     break;
-                case PredefinedTheme.Vanilla:
+                case PredefinedTheme.SYSTEM:
                     ThemeManager.Current.ThemeSyncMode = ThemeSyncMode.SyncAll;
                     ThemeManager.Current.SyncTheme();
                     break;
                 // Switching to the opposite base colour first makes the second call always a real
-                // change to the wanted colour, whatever the theme was before; Light below does the
+                // change to the wanted colour, whatever the theme was before; LIGHT below does the
                 // same in reverse.
-                case PredefinedTheme.Dark:
+                case PredefinedTheme.DARK:
                     ThemeManager.Current.ChangeThemeBaseColor(Application.Current, Theme.LightBaseColor);
                     ThemeManager.Current.ChangeThemeBaseColor(Application.Current, Theme.DarkBaseColor);
                     break;
-                case PredefinedTheme.Light:
+                case PredefinedTheme.LIGHT:
                     ThemeManager.Current.ChangeThemeBaseColor(Application.Current, Theme.DarkBaseColor);
                     ThemeManager.Current.ChangeThemeBaseColor(Application.Current, Theme.LightBaseColor);
                     break;
                 default:
-                    // Unknown values throw here, before the app context is touched, while None
+                    // Unknown values throw here, before the app context is touched, while UNDEFINED
                     // still falls through and is recorded.
                     throw new ArgumentOutOfRangeException();
             }

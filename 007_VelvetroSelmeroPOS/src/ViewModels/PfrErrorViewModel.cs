@@ -297,8 +297,8 @@ public class PfrErrorViewModel : BindableObject, IInitializableView
             this.ExpirationDate = this.appContext.License.ExpiresAt;
         }
 
-        this.IsConnecting = this.appContext.LpfrStatus.State == PredefinedConnectionState.InProgress;
-        if (this.appContext.LpfrStatus.State == PredefinedConnectionState.Succeed)
+        this.IsConnecting = this.appContext.LpfrStatus.State == PredefinedConnectionState.CONNECTING;
+        if (this.appContext.LpfrStatus.State == PredefinedConnectionState.CONNECTED_OK)
         {
             // Navigation happens only on the change into Succeed: a second notification with the
             // same state returns here and leaves the user where they are.
@@ -319,7 +319,7 @@ public class PfrErrorViewModel : BindableObject, IInitializableView
             // A connected till with no cashier chosen sends the user to pick one first.
             if (this.appContext.SelectedCashier == null)
             {
-                this.navigationService.Navigate(PredefinedNavigationDestination.Cashiers);
+                this.navigationService.Navigate(PredefinedNavigationDestination.CASHIER_LOGIN);
                 return;
             }
 
@@ -327,7 +327,7 @@ public class PfrErrorViewModel : BindableObject, IInitializableView
             // registered; every other case, such as a store with products, goes to PointOfSale.
             var hasProducts = !this.appContext.HasProductsInCurrentStore() && this.appContext.IsRegistered;
             this.navigationService.Navigate(
-                !hasProducts ? PredefinedNavigationDestination.PointOfSale : PredefinedNavigationDestination.Products);
+                !hasProducts ? PredefinedNavigationDestination.POS : PredefinedNavigationDestination.PRODUCTS);
             return;
         }
 

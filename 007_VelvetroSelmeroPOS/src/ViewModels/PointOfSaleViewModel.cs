@@ -1,6 +1,6 @@
 /*
  * Keeps the sales screen's input enabled only while the till can sell, and switches between the
- * normal and full-screen sales views with F5. Enabled is recomputed from the shared AppContext
+ * sales and payment views with F5. Enabled is recomputed from the shared AppContext
  * whenever the invoice, tenant, LPFR status or first-run flag changes. The key command reads the
  * navigation service's current destination to decide which way to switch.
  */
@@ -39,7 +39,7 @@ public class PointOfSaleViewModel : BindableObject, IInitializableView
 
         var licenseIsDead = this.appContext.License != null && this.appContext.License.IsDead();
         var enabled = !this.appContext.IsFirstRun && !licenseIsDead &&
-                      this.appContext.LpfrStatus.State == PredefinedConnectionState.Succeed;
+                      this.appContext.LpfrStatus.State == PredefinedConnectionState.CONNECTED_OK;
         this.Enabled = enabled;
         this.appContext.PropertyChanged += (_, e) =>
         {
@@ -91,13 +91,13 @@ public class PointOfSaleViewModel : BindableObject, IInitializableView
     /// <summary>
     /// Enabled is true only when it is not the first run, the licence is not dead and the LPFR
     /// connection has succeeded; a missing licence counts as not dead. For example, a null licence,
-    /// IsFirstRun false and state Succeed give true, while state InProgress gives false.
+    /// IsFirstRun false and state CONNECTED_OK give true, while state CONNECTING gives false.
     /// </summary>
     private void InitViewModel()
     {
         var licenseIsDead = this.appContext.License != null && this.appContext.License.IsDead();
         var enabled = !this.appContext.IsFirstRun && !licenseIsDead &&
-                      this.appContext.LpfrStatus.State == PredefinedConnectionState.Succeed;
+                      this.appContext.LpfrStatus.State == PredefinedConnectionState.CONNECTED_OK;
         this.Enabled = enabled;
     }
 
@@ -121,7 +121,7 @@ public class PointOfSaleViewModel : BindableObject, IInitializableView
     }
 
     /// <summary>
-    /// Null keys, and any key pressed while the LPFR state is not Succeed, are ignored, so the view
+    /// Null keys, and any key pressed while the LPFR state is not CONNECTED_OK, are ignored, so the view
     /// cannot be switched during an error.
     /// </summary>
     private void OnKeyShortcut(object key)
@@ -131,7 +131,7 @@ public class PointOfSaleViewModel : BindableObject, IInitializableView
             return;
         }
 
-        if (this.appContext.LpfrStatus.State != PredefinedConnectionState.Succeed)
+        if (this.appContext.LpfrStatus.State != PredefinedConnectionState.CONNECTED_OK)
         {
             return;
         }
@@ -142,14 +142,14 @@ public class PointOfSaleViewModel : BindableObject, IInitializableView
             // Only the two sales destinations switch; from any other destination F5 does nothing.
             switch (this.navigationService.CurrentDestination)
             {
-                case PredefinedNavigationDestination.PointOfSale:
+                case PredefinedNavigationDestination.POS:
                 {
-                    this.navigationService.Navigate(PredefinedNavigationDestination.PointOfSaleFullScreen, false);
+                    this.navigationService.Navigate(PredefinedNavigationDestination.PAYMENT, false);
                     break;
                 }
-                case PredefinedNavigationDestination.PointOfSaleFullScreen:
+                case PredefinedNavigationDestination.PAYMENT:
                 {
-                    this.navigationService.Navigate(PredefinedNavigationDestination.PointOfSale);
+                    this.navigationService.Navigate(PredefinedNavigationDestination.POS);
                     break;
                 }
             }

@@ -213,9 +213,12 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
             this.localizationService = localizationService;
             this.printingService = printingService;
             this.syncService = syncService;
-            // Seeds the flag here. The AppContext handler keeps it in sync when the context's
-            // IsVatCompany changes.
+            // Seeds the flags here. The AppContext handler keeps them in sync when the context's
+            // IsVatCompany or connection state changes.
             this.IsVatCompany = this.appContext.IsVatCompany;
+            this.CanPrintA4 = this.appContext.InternetOnline == true &&
+                              this.appContext.ApiStatus.State == PredefinedConnectionState.CONNECTED_OK &&
+                              this.appContext.SyncStatus == null;
 
             // Defaults the filter to today. The start is 00:00:01 with an unspecified kind, which
             // ToUniversalTime treats as local time, and the end is 23:59:59 local. These setters
@@ -293,13 +296,13 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
                         this.IsVatCompany = appContext.IsVatCompany;
                         break;
                     // A4 printing needs the online API: InternetOnline must be true (null counts
-                    // as offline), the API state must be Ok, and SyncStatus must be unset. Any
+                    // as offline), the API state must be CONNECTED_OK, and SyncStatus must be unset. Any
                     // other combination disables it.
                     case nameof(AppContext.SyncStatus):
                     case nameof(AppContext.ApiStatus):
                     case nameof(AppContext.InternetOnline):
                         this.CanPrintA4 = this.appContext.InternetOnline == true &&
-                                          this.appContext.ApiStatus.State == PredefinedConnectionState.Ok &&
+                                          this.appContext.ApiStatus.State == PredefinedConnectionState.CONNECTED_OK &&
                                           this.appContext.SyncStatus == null;
                         break;
                 }
@@ -358,7 +361,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
                             // refreshes the advance amounts. Advance invoices show those amounts
                             // instead of item details, which is why ShowItemInfo is the inverse.
                             this.IsAdvancePayment =
-                                this.SelectedInvoice.Invoice.EsirInvoiceType == PredefinedEsirInvoiceType.Advance;
+                                this.SelectedInvoice.Invoice.EsirInvoiceType == PredefinedEsirInvoiceType.ADVANCE;
                             this.ShowItemInfo = this.IsAdvancePayment == false;
                             // Items are looked up by invoice id and partition key, the same key
                             // pair FilterAsync uses.
@@ -1118,7 +1121,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
             }
 
             // Unselected filters are sent as null. The first entries of the type lists send their
-            // Default ids, which FilterAsync treats as no filter.
+            // UNDEFINED ids, which FilterAsync treats as no filter.
             var request = new EsirReportRequest
             {
                 BusinessUnitId = appContext.SelectedStore.Id,
@@ -1157,7 +1160,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
 
             // Shown for ten seconds. The returned task is not awaited, so the method completes
             // without waiting for the notification.
-            this.notificationService.NotifyAsync(title, message, PredefinedNotificationType.Information, null, null, TimeSpan.FromSeconds(10), true);
+            this.notificationService.NotifyAsync(title, message, PredefinedNotificationType.INFORMATION, null, null, TimeSpan.FromSeconds(10), true);
         }
 
         private void Localize()
@@ -1190,16 +1193,16 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
         }
 
         /// <summary>
-        /// Copy needs only an Ok LpfrStatus. Refund also needs the selection not to be a copy. With
+        /// Copy needs only a CONNECTED_OK LpfrStatus. Refund also needs the selection not to be a copy. With
         /// no selection the null-conditional gives null, which differs from Copy, so refund stays
         /// enabled whenever connected and the visibility flags decide what is offered.
         /// </summary>
         private void InitConnectedCommands()
         {
-            var enabled = this.appContext.LpfrStatus.State == PredefinedConnectionState.Ok;
+            var enabled = this.appContext.LpfrStatus.State == PredefinedConnectionState.CONNECTED_OK;
             this.CanCopy = enabled;
 
-            this.CanRefund = enabled && this.SelectedInvoice?.Invoice.EsirInvoiceType != PredefinedEsirInvoiceType.Copy;
+            this.CanRefund = enabled && this.SelectedInvoice?.Invoice.EsirInvoiceType != PredefinedEsirInvoiceType.COPY;
         }
 
         /// <summary>
@@ -1228,12 +1231,12 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
 
             // Every invoice except a copy offers the copy entry. This check sets only AllowCopy,
             // so copies still go through the refund checks below.
-            this.AllowCopy = this.SelectedInvoice.Invoice.EsirInvoiceType != PredefinedEsirInvoiceType.Copy
+            this.AllowCopy = this.SelectedInvoice.Invoice.EsirInvoiceType != PredefinedEsirInvoiceType.COPY
                 ? Visibility.Visible
                 : Visibility.Collapsed;
 
             // not allow refund for already refunded
-            if (this.SelectedInvoice.Invoice.TransactionType == PredefinedTransactionType.Refund)
+            if (this.SelectedInvoice.Invoice.TransactionType == PredefinedTransactionType.REFUND)
             {
                 return;
             }
@@ -1247,7 +1250,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
 
             // An advance invoice is refundable only when it does not refer to another invoice.
             // Either way the normal-invoice checks below are skipped.
-            if (this.SelectedInvoice.Invoice.EsirInvoiceType == PredefinedEsirInvoiceType.Advance)
+            if (this.SelectedInvoice.Invoice.EsirInvoiceType == PredefinedEsirInvoiceType.ADVANCE)
             {
                 if (this.SelectedInvoice.Invoice.ReferringInvoiceId == null)
                 {
@@ -1259,7 +1262,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
 
             // Every other non-normal type, including copies, gets the plain refund entry. For
             // copies, CanRefund is false, so that entry stays disabled.
-            if (this.SelectedInvoice.Invoice.EsirInvoiceType != PredefinedEsirInvoiceType.Normal)
+            if (this.SelectedInvoice.Invoice.EsirInvoiceType != PredefinedEsirInvoiceType.NORMAL)
             {
                 this.AllowRefund = Visibility.Visible;
                 return;
@@ -1327,7 +1330,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
             var message = this.localizationService.GetLocalizedText("ARCHIVE_CONFIRMATION_REFUND");
             // Advance refunds use a warning icon and their own confirmation text. Other refunds
             // use the question text.
-            if (this.SelectedInvoice.Invoice.EsirInvoiceType == PredefinedEsirInvoiceType.Advance)
+            if (this.SelectedInvoice.Invoice.EsirInvoiceType == PredefinedEsirInvoiceType.ADVANCE)
             {
                 icon = MessageBoxImage.Warning;
                 message = this.localizationService.GetLocalizedText("ARCHIVE_CONFIRMATION_ADVANCE_REFUND");
@@ -1404,7 +1407,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
             }
 
             // do sync if possible
-            await this.syncService.SyncAsync(this.appContext, PredefinedSyncType.Invoices).ConfigureAwait(true);
+            await this.syncService.SyncAsync(this.appContext, PredefinedSyncType.AD_HOC).ConfigureAwait(true);
 
             // Printing happens after the sync call completes. The printout comes from the
             // processor's response rather than from the local invoice.
@@ -1435,7 +1438,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
 
             // The creation service receives Clone results rather than the instances bound to the
             // view.
-            var invoice = this.SelectedInvoice.Invoice.Clone();
+            var invoice = (Invoice)this.SelectedInvoice.Invoice.Clone();
 
             // The items come from SelectedInvoiceItems, which were loaded when this invoice was
             // selected.
@@ -1493,13 +1496,13 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
             // collection.
             var invoices = this.Invoices.Clone().ToList();
 
-            // The Default ids belong to the 'all' entries and skip their filter.
-            if (this.SelectedTransactionType != null && this.SelectedTransactionType.Id != PredefinedTransactionType.Default)
+            // The UNDEFINED ids belong to the 'all' entries and skip their filter.
+            if (this.SelectedTransactionType != null && this.SelectedTransactionType.Id != PredefinedTransactionType.UNDEFINED)
             {
                 invoices = invoices.Where(p => p.TransactionType == this.SelectedTransactionType.Id).ToList();
             }
 
-            if (this.SelectedInvoiceType != null && this.SelectedInvoiceType.Id != PredefinedEsirInvoiceType.Default)
+            if (this.SelectedInvoiceType != null && this.SelectedInvoiceType.Id != PredefinedEsirInvoiceType.UNDEFINED)
             {
                 invoices = invoices.Where(p => p.EsirInvoiceType == this.SelectedInvoiceType.Id).ToList();
             }
@@ -1683,7 +1686,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
 
             message = string.Format(message, settings.PrinterA4);
 
-            this.notificationService.NotifyAsync(title, message, PredefinedNotificationType.Information, null, null, TimeSpan.FromSeconds(10), false);
+            this.notificationService.NotifyAsync(title, message, PredefinedNotificationType.INFORMATION, null, null, TimeSpan.FromSeconds(10), false);
         }
 
         /// <summary>
@@ -1708,33 +1711,33 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
         }
 
         /// <summary>
-        /// The 'all' entry with the Default id comes first, so Localize's First() selects it and
+        /// The 'all' entry with the UNDEFINED id comes first, so Localize's First() selects it and
         /// FilterAsync applies no type filter.
         /// </summary>
         private void InitInvoiceTypes()
         {
             this.InvoiceTypes = new ObservableCollection<InvoiceType>
             {
-                new InvoiceType { Id = PredefinedEsirInvoiceType.Default, Text = this.localizationService.GetLocalizedText("DOCUMENTS_FILTERS_DOC_TYPE_ALL") },
-                new InvoiceType { Id = PredefinedEsirInvoiceType.Normal, Text = this.localizationService.GetLocalizedText("INVOICE_TYPE_NORMAL") },
-                new InvoiceType { Id = PredefinedEsirInvoiceType.Advance, Text = this.localizationService.GetLocalizedText("INVOICE_TYPE_ADVANCE") },
-                new InvoiceType { Id = PredefinedEsirInvoiceType.Proforma, Text = this.localizationService.GetLocalizedText("INVOICE_TYPE_PROFORMA") },
-                new InvoiceType { Id = PredefinedEsirInvoiceType.Training, Text = this.localizationService.GetLocalizedText("INVOICE_TYPE_TRAINING") },
-                new InvoiceType { Id = PredefinedEsirInvoiceType.Copy, Text = this.localizationService.GetLocalizedText("INVOICE_TYPE_COPY") }
+                new InvoiceType { Id = PredefinedEsirInvoiceType.UNDEFINED, Text = this.localizationService.GetLocalizedText("DOCUMENTS_FILTERS_DOC_TYPE_ALL") },
+                new InvoiceType { Id = PredefinedEsirInvoiceType.NORMAL, Text = this.localizationService.GetLocalizedText("INVOICE_TYPE_NORMAL") },
+                new InvoiceType { Id = PredefinedEsirInvoiceType.ADVANCE, Text = this.localizationService.GetLocalizedText("INVOICE_TYPE_ADVANCE") },
+                new InvoiceType { Id = PredefinedEsirInvoiceType.PROFORMA, Text = this.localizationService.GetLocalizedText("INVOICE_TYPE_PROFORMA") },
+                new InvoiceType { Id = PredefinedEsirInvoiceType.TRAINING, Text = this.localizationService.GetLocalizedText("INVOICE_TYPE_TRAINING") },
+                new InvoiceType { Id = PredefinedEsirInvoiceType.COPY, Text = this.localizationService.GetLocalizedText("INVOICE_TYPE_COPY") }
             };
         }
 
         /// <summary>
-        /// As with invoice types, the Default 'all' entry is first and means no transaction-type
+        /// As with invoice types, the UNDEFINED 'all' entry is first and means no transaction-type
         /// filter.
         /// </summary>
         private void InitTransactionTypes()
         {
             this.TransactionTypes = new ObservableCollection<TransactionType>
             {
-                new TransactionType { Id = PredefinedTransactionType.Default, Text = this.localizationService.GetLocalizedText("DOCUMENTS_FILTERS_TRANS_TYPE_ALL") },
-                new TransactionType { Id = PredefinedTransactionType.Sale, Text = this.localizationService.GetLocalizedText("TRANSACTION_TYPE_SALE") },
-                new TransactionType { Id = PredefinedTransactionType.Refund, Text = this.localizationService.GetLocalizedText("TRANSACTION_TYPE_REFUND") },
+                new TransactionType { Id = PredefinedTransactionType.UNDEFINED, Text = this.localizationService.GetLocalizedText("DOCUMENTS_FILTERS_TRANS_TYPE_ALL") },
+                new TransactionType { Id = PredefinedTransactionType.SALE, Text = this.localizationService.GetLocalizedText("TRANSACTION_TYPE_SALE") },
+                new TransactionType { Id = PredefinedTransactionType.REFUND, Text = this.localizationService.GetLocalizedText("TRANSACTION_TYPE_REFUND") },
             };
         }
 

@@ -36,13 +36,13 @@ public class InvoiceInfoWithSummary
         // type are included in TotalPaid but in none of these three, and an empty payment list
         // gives 0.
         i.Summary.TotalPaidCard = invoice.Payments
-            .Where(p => p.PaymentType == PredefinedEsirPaymentType.CashCard)
+            .Where(p => p.PaymentType == PredefinedEsirPaymentType.CARD)
             .Sum(p => p.Amount);
         i.Summary.TotalPaidCash = invoice.Payments
-            .Where(p => p.PaymentType == PredefinedEsirPaymentType.Cash)
+            .Where(p => p.PaymentType == PredefinedEsirPaymentType.CASH)
             .Sum(p => p.Amount);
         i.Summary.TotalPaidCheque = invoice.Payments
-            .Where(p => p.PaymentType == PredefinedEsirPaymentType.Cheque)
+            .Where(p => p.PaymentType == PredefinedEsirPaymentType.CHECK)
             .Sum(p => p.Amount);
 
         var devMode = AppContext.Current.IsDevelopmentVsdc == true;

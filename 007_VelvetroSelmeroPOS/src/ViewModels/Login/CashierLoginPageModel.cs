@@ -142,7 +142,7 @@ internal class CashierLoginPageModel : BindableObject, IInitializableView
         // to load the list and selection below.
         if (appContext.SelectedCashier != null)
         {
-            navigationService.Navigate(PredefinedNavigationDestination.Dashboard, true);
+            navigationService.Navigate(PredefinedNavigationDestination.POS, true);
         }
 
         Cashiers = appContext.Cashiers;
@@ -171,13 +171,13 @@ internal class CashierLoginPageModel : BindableObject, IInitializableView
             // GetOrCreateCurrentInvoiceAsync sees the logged-in cashier.
             appContext.IsLoggedIn = true;
             appContext.SelectedCashier = SelectedCashier;
-            await invoiceCreationService.GetOrCreateCurrentInvoiceAsync(appContext);
+            await invoiceCreationService.GetOrCreateCurrentInvoiceAsync(appContext, false);
             // Goes to Products when the current store has products and to Dashboard otherwise;
             // then Dashboard is always navigated with the flag set to true, the same call
             // InitAsync makes.
-            var destination = appContext.HasProductsInCurrentStore() ? PredefinedNavigationDestination.Products : PredefinedNavigationDestination.Dashboard;
+            var destination = appContext.HasProductsInCurrentStore() ? PredefinedNavigationDestination.PRODUCTS : PredefinedNavigationDestination.POS;
             navigationService.Navigate(destination, false);
-            navigationService.Navigate(PredefinedNavigationDestination.Dashboard, true);
+            navigationService.Navigate(PredefinedNavigationDestination.POS, true);
             return;
         }
 

@@ -43,7 +43,7 @@ public class PinEntryViewModel : BindableObject, IInitializableView
             {
                 switch (appContext.LpfrStatus.State)
                 {
-                    case Enums.PredefinedConnectionState.Connected or Enums.PredefinedConnectionState.Failed:
+                    case Enums.PredefinedConnectionState.CONNECTED_OK or Enums.PredefinedConnectionState.CONNECTED_ERR:
                         IsConnecting = false;
                         break;
                 }
@@ -64,7 +64,7 @@ public class PinEntryViewModel : BindableObject, IInitializableView
             await pfrHealthService.ConnectAsync(PfrPin);
             // The state is read from the context after the await, so the result depends on
             // ConnectAsync having updated LpfrStatus. ErrorMessage is only written on Failed.
-            if (appContext.LpfrStatus.State == Enums.PredefinedConnectionState.Failed)
+            if (appContext.LpfrStatus.State == Enums.PredefinedConnectionState.CONNECTED_ERR)
             {
                 ErrorMessage = appContext.LpfrStatus.Message;
             }

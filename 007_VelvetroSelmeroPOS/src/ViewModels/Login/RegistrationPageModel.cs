@@ -102,7 +102,7 @@ public class RegistrationPageModel : BindableObject, IInitializableView, INotify
         Locale = TranslationSource.Instance.CurrentCulture.ToLocale();
         // Selects Windows by its position in Themes.Values, the same order the handler uses to
         // index into the themes, so the handler applies it immediately.
-        SelectedThemeIndex = Themes.Values.ToList().IndexOf(PredefinedTheme.Windows);
+        SelectedThemeIndex = Themes.Values.ToList().IndexOf(PredefinedTheme.SYSTEM);
 
         logger.LogDebug("[RegistrationPageModel]::ctor - END");
     }
@@ -411,13 +411,13 @@ public class RegistrationPageModel : BindableObject, IInitializableView, INotify
             appContext.SessionId = response.SessionId;
             appContext.TenantId = response.RegistrationInfo.TenantId;
 
-            navigationService.Navigate(PredefinedNavigationDestination.CompanyConfirmation, false);
+            navigationService.Navigate(PredefinedNavigationDestination.CASHIER_VERIFY, false);
         }
         catch (Exception ex)
         {
             // Any failure in the call, the save or the navigation is shown as an error
             // notification carrying the exception message.
-            notificationService.NotifyAsync(string.Empty, ex.Message, PredefinedNotificationType.Error);
+            notificationService.NotifyAsync(string.Empty, ex.Message, PredefinedNotificationType.ERROR);
         }
 
         // Reached on both success and failure; this recomputes CanRegister so the form can be
@@ -435,25 +435,25 @@ public class RegistrationPageModel : BindableObject, IInitializableView, INotify
         Locales = new Dictionary<string, PredefinedLocale>
         {
             {
-                localizationService.GetLocalizedText("SETTINGS_GENERAL_LANGUAGE_SR_LATIN"), PredefinedLocale.SerbianLatin
+                localizationService.GetLocalizedText("SETTINGS_GENERAL_LANGUAGE_SR_LATIN"), PredefinedLocale.SERBIAN_LATIN
             },
             {
-                localizationService.GetLocalizedText("SETTINGS_GENERAL_LANGUAGE_SR_CYRILIC"), PredefinedLocale.SerbianCyrillic
+                localizationService.GetLocalizedText("SETTINGS_GENERAL_LANGUAGE_SR_CYRILIC"), PredefinedLocale.SERBIAN_CYRILLIC
             },
             {
-                localizationService.GetLocalizedText("SETTINGS_GENERAL_LANGUAGE_SR_ENGLISH"), PredefinedLocale.English
+                localizationService.GetLocalizedText("SETTINGS_GENERAL_LANGUAGE_SR_ENGLISH"), PredefinedLocale.ENGLISH
             }
         };
         Themes = new Dictionary<string, PredefinedTheme>
         {
             {
-                localizationService.GetLocalizedText("SETTINGS_GENERAL_THEME_WINDOWS"), PredefinedTheme.Windows
+                localizationService.GetLocalizedText("SETTINGS_GENERAL_THEME_WINDOWS"), PredefinedTheme.SYSTEM
             },
             {
-                localizationService.GetLocalizedText("SETTINGS_GENERAL_THEME_DARK"), PredefinedTheme.Dark
+                localizationService.GetLocalizedText("SETTINGS_GENERAL_THEME_DARK"), PredefinedTheme.DARK
             },
             {
-                localizationService.GetLocalizedText("SETTINGS_GENERAL_THEME_LIGHT"), PredefinedTheme.Light
+                localizationService.GetLocalizedText("SETTINGS_GENERAL_THEME_LIGHT"), PredefinedTheme.LIGHT
             }
         };
         SelectedThemeIndex = previousThemeIndex;

@@ -253,7 +253,7 @@ public class VerificationPageModel : BindableObject, IInitializableView
             // device (unless it is None) and the current UI culture. For an existing registration,
             // the server's values are kept.
             if (!response.ExistingRegistration) {
-                if (appContext.Theme != PredefinedTheme.None) {
+                if (appContext.Theme != PredefinedTheme.UNDEFINED) {
                     esirSettings.Theme = appContext.Theme;
                 }
                 esirSettings.Locale = TranslationSource.Instance.CurrentCulture.ToLocale();
@@ -315,7 +315,7 @@ public class VerificationPageModel : BindableObject, IInitializableView
             // only after the license has been loaded.
             await invoiceCreationService.GetOrCreateCurrentInvoiceAsync(appContext, false);
             appContext.License = await licensingService.GetSubscriptionTicketAsync(appContext.TenantId.Value, appContext.CancellationToken);
-            navigationService.Navigate(PredefinedNavigationDestination.MainPage);
+            navigationService.Navigate(PredefinedNavigationDestination.POS);
         }
         else {
             // The server's error text is shown unchanged, and the cashier stays on this page.
@@ -346,6 +346,6 @@ public class VerificationPageModel : BindableObject, IInitializableView
         notificationService.NotifyAsync(
             localizationService.GetLocalizedText("VERIFY_RESEND_EMAIL_NOTIFICATION_TITLE"),
             string.Format(localizationService.GetLocalizedText("VERIFY_RESEND_EMAIL_NOTIFICATION_TEXT"), registration.Email),
-            PredefinedNotificationType.Information);
+            PredefinedNotificationType.INFORMATION);
     }
 }

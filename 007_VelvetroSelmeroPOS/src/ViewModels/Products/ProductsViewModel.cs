@@ -18,9 +18,7 @@ using Velvetro.Mercury.Products;
 using Velvetro.Selmero.POS.Domain;
 using Velvetro.Selmero.POS.Enums;
 using Velvetro.Selmero.POS.Fx;
-using Velvetro.Selmero.POS.Serializers;
 using Velvetro.Selmero.POS.Services;
-using Velvetro.Selmero.POS.ViewModels.Receipts;
 using Velvetro.Selmero.POS.ViewModels.Settings;
 using System;
 using System.Collections.Generic;
@@ -49,10 +47,10 @@ public class ProductsViewModel : BindableObject, IInitializableView
     private readonly IProductRepository productRepository;
     private readonly INavigationService navigationService;
     /// <summary>
-    /// Csv unless changed; ExportAsync picks both the file extension and the export format from
+    /// CSV unless changed; ExportAsync picks both the file extension and the export format from
     /// this value.
     /// </summary>
-    private PredefinedExportFileType exportFileType = PredefinedExportFileType.Csv;
+    private PredefinedExportFileType exportFileType = PredefinedExportFileType.CSV;
     private ObservableCollection<string> importErrorLines = new();
     private ObservableCollection<Product> products = new();
     private ObservableCollection<ProductTax> productTaxes = new();
@@ -597,7 +595,7 @@ public class ProductsViewModel : BindableObject, IInitializableView
         Product = new Product
         {
             BusinessUnitId = appContext.SelectedStore!.Id,
-            MeasurementUnitId = PredefinedMeasurementUnit.Piece,
+            MeasurementUnitId = PredefinedMeasurementUnit.H87,
             Code = searchCriteria ?? (appContext.GetCurrentStoreProducts().Count() + 1).ToString(),
             TaxId = PredefinedProductTaxExtensions.GetRegularTaxId(vsdc.Value),
             PartitionKey = appContext.TenantId.Value,
@@ -606,7 +604,7 @@ public class ProductsViewModel : BindableObject, IInitializableView
             QuantityMinimal = 0
         };
 
-        // Single throws if Piece is missing from Units; InitMeasurementUnits always adds it.
+        // Single throws if H87 is missing from Units; InitMeasurementUnits always adds it.
         SelectedUnit = Units.Single(p => p.Value == Product.MeasurementUnitId);
         ShowCatalog = false;
         ShowDetails = true;
@@ -639,15 +637,15 @@ public class ProductsViewModel : BindableObject, IInitializableView
         }
 
         // When the shared list holds exactly one product after the save, an onboarding notice is
-        // shown for 20 seconds, and its action opens the invoices screen; saving that sole product
+        // shown for 20 seconds, and its action opens the point of sale; saving that sole product
         // again shows the notice again.
         if (appContext.AllProducts.Count == 1)
         {
             var title = localizationService.GetLocalizedText("ONBOARDING_PRODUCT_FIRST_TITLE");
             var message = localizationService.GetLocalizedText("ONBOARDING_PRODUCT_FIRST_MESSAGE");
-            notificationService.NotifyAsync(title, message, PredefinedNotificationType.Info, () =>
+            notificationService.NotifyAsync(title, message, PredefinedNotificationType.INFORMATION, () =>
             {
-                navigationService.Navigate(PredefinedNavigationDestination.Invoices, false);
+                navigationService.Navigate(PredefinedNavigationDestination.POS, false);
             }, null, TimeSpan.FromSeconds(20));
         }
 
@@ -779,12 +777,12 @@ public class ProductsViewModel : BindableObject, IInitializableView
     /// </summary>
     private void InitMeasurementUnits()
     {
-        units.Add(new MeasurementUnit { Text = localizationService.GetLocalizedText("UNIT_PIECE"), Value = PredefinedMeasurementUnit.Piece });
-        units.Add(new MeasurementUnit { Text = localizationService.GetLocalizedText("UNIT_KG"), Value = PredefinedMeasurementUnit.Kilogram });
-        units.Add(new MeasurementUnit { Text = localizationService.GetLocalizedText("UNIT_LITER"), Value = PredefinedMeasurementUnit.Liter });
-        units.Add(new MeasurementUnit { Text = localizationService.GetLocalizedText("UNIT_METER"), Value = PredefinedMeasurementUnit.Meter });
-        units.Add(new MeasurementUnit { Text = localizationService.GetLocalizedText("UNIT_M2"), Value = PredefinedMeasurementUnit.SquareMeter });
-        units.Add(new MeasurementUnit { Text = localizationService.GetLocalizedText("UNIT_M3"), Value = PredefinedMeasurementUnit.CubicMeter });
+        units.Add(new MeasurementUnit { Text = localizationService.GetLocalizedText("UNIT_PIECE"), Value = PredefinedMeasurementUnit.H87 });
+        units.Add(new MeasurementUnit { Text = localizationService.GetLocalizedText("UNIT_KG"), Value = PredefinedMeasurementUnit.KGM });
+        units.Add(new MeasurementUnit { Text = localizationService.GetLocalizedText("UNIT_LITER"), Value = PredefinedMeasurementUnit.LTR });
+        units.Add(new MeasurementUnit { Text = localizationService.GetLocalizedText("UNIT_METER"), Value = PredefinedMeasurementUnit.MTR });
+        units.Add(new MeasurementUnit { Text = localizationService.GetLocalizedText("UNIT_M2"), Value = PredefinedMeasurementUnit.MTK });
+        units.Add(new MeasurementUnit { Text = localizationService.GetLocalizedText("UNIT_M3"), Value = PredefinedMeasurementUnit.MTQ });
     }
 
     /// <summary>
@@ -798,9 +796,9 @@ public class ProductsViewModel : BindableObject, IInitializableView
         var isDevelopmentVsdc = appContext.IsDevelopmentVsdc;
         if (!isDevelopmentVsdc.HasValue) return;
         var temp = new ObservableCollection<ProductTax>();
-        var regularTaxId = isDevelopmentVsdc.Value.GetRegularTaxId();
-        var lowTaxId = isDevelopmentVsdc.Value.GetLowTaxId();
-        var noTaxId = isDevelopmentVsdc.Value.GetNoTaxId();
+        var regularTaxId = PredefinedProductTaxExtensions.GetRegularTaxId(isDevelopmentVsdc.Value);
+        var lowTaxId = PredefinedProductTaxExtensions.GetLowTaxId(isDevelopmentVsdc.Value);
+        var noTaxId = PredefinedProductTaxExtensions.GetNoTaxId(isDevelopmentVsdc.Value, true);
         // Each tax from AppContext is mapped by its label to a product tax id for the current
         // mode, and only those equal to the regular, low or no-tax id are kept; for a tax with
         // rate 20, Text ends in "-(20%)".
@@ -825,7 +823,7 @@ public class ProductsViewModel : BindableObject, IInitializableView
     /// <summary>
     /// Selects the tax choice whose label belongs to the given id. Single throws when no entry, or
     /// more than one, carries that label, for example when InitProductTaxes filtered that tax out.
-    /// None keeps the current selection, an unlisted id throws ArgumentOutOfRangeException, and two
+    /// UNDEFINED keeps the current selection, an unlisted id throws ArgumentOutOfRangeException, and two
     /// of the cases share one label.
     /// </summary>
     private void InitSelectedTax(PredefinedProductTax taxId)
@@ -833,35 +831,35 @@ public class ProductsViewModel : BindableObject, IInitializableView
         if (ProductTaxes.Count == 0) return;
         switch (taxId)
         {
-            case PredefinedProductTax.VatCalculatedExempt:
+            case PredefinedProductTax._TEST_VAT_0_B:
                 SelectedTax = ProductTaxes.Single(p => p.EsirTax.Label == "B");
                 break;
 
-            case PredefinedProductTax.A:
+            case PredefinedProductTax.VAT_0_Г:
                 SelectedTax = ProductTaxes.Single(p => p.EsirTax.Label == "Г");
                 break;
 
-            case PredefinedProductTax.B:
+            case PredefinedProductTax.VAT_20_Ђ:
                 SelectedTax = ProductTaxes.Single(p => p.EsirTax.Label == "Ђ");
                 break;
 
-            case PredefinedProductTax.D:
+            case PredefinedProductTax.VAT_EXCL_0_A:
                 SelectedTax = ProductTaxes.Single(p => p.EsirTax.Label == "A");
                 break;
 
-            case PredefinedProductTax.C:
-                SelectedTax = ProductTaxes.Single(p => p.EsirTax.Label == "E");
+            case PredefinedProductTax.VAT_10_Е:
+                SelectedTax = ProductTaxes.Single(p => p.EsirTax.Label == "Е");
                 break;
 
-            case PredefinedProductTax.E:
+            case PredefinedProductTax._TEST_VAT_9_A:
                 SelectedTax = ProductTaxes.Single(p => p.EsirTax.Label == "A");
                 break;
 
-            case PredefinedProductTax.F:
+            case PredefinedProductTax._TEST_VAT_19_Ж:
                 SelectedTax = ProductTaxes.Single(p => p.EsirTax.Label == "Ж");
                 break;
 
-            case PredefinedProductTax.None:
+            case PredefinedProductTax.UNDEFINED:
                 break;
 
             default:
@@ -912,9 +910,9 @@ public class ProductsViewModel : BindableObject, IInitializableView
     /// <returns>Task.</returns>
     public async Task ExportAsync()
     {
-        // Csv is the default extension; only Excel switches it to xlsx.
+        // CSV is the default extension; only XLSX switches it to xlsx.
         var extention = "csv";
-        if (ExportFileType == PredefinedExportFileType.Excel)
+        if (ExportFileType == PredefinedExportFileType.XLSX)
         {
             extention = "xlsx";
         }
@@ -937,7 +935,7 @@ public class ProductsViewModel : BindableObject, IInitializableView
                 // The success notice is shown only after the export completes; a SecurityException
                 // is caught and dropped without any notice.
                 await productExportingService.ExportAsync(ExportFileType, saveFileDialog.FileName);
-                notificationService.NotifyAsync(localizationService.GetLocalizedText("EXPORT_HEADING_TITLE"), localizationService.GetLocalizedText("EXPORT_NOTIFICATION_OK"));
+                notificationService.NotifyAsync(localizationService.GetLocalizedText("EXPORT_HEADING_TITLE"), localizationService.GetLocalizedText("EXPORT_NOTIFICATION_OK"), PredefinedNotificationType.SUCCES);
             }
             catch (SecurityException)
             {

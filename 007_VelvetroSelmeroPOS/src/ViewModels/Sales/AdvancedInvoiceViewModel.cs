@@ -225,10 +225,10 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
 
             // The tax identifier, and so the percentage shown, is chosen by the development flag.
             // The two settings can therefore show different rates under the same localized text.
-            var regular = devOnly.Value.GetRegularTaxId();
+            var regular = PredefinedProductTaxExtensions.GetRegularTaxId(devOnly.Value);
             RegularVatLabel = string.Format(localizationService.GetLocalizedText("ADVANCE_INVOICE_COLUMN_REGULAR"), regular.GetPercentage());
 
-            var reduced = devOnly.Value.GetLowTaxId();
+            var reduced = PredefinedProductTaxExtensions.GetLowTaxId(devOnly.Value);
             ReducedVatLabel = string.Format(localizationService.GetLocalizedText("ADVANCE_INVOICE_COLUMN_REDUCED"), reduced.GetPercentage());
         }
 
@@ -862,8 +862,8 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
                                             BuyerId = Invoice.BuyerId,
                                             BuyerCostCenterId = Invoice.BuyerCostCenterId,
                                             DateAndTimeOfIssue = DateTime.UtcNow,
-                                            EsirInvoiceType = PredefinedEsirInvoiceType.Advance,
-                                            TransactionType = PredefinedTransactionType.Refund,
+                                            EsirInvoiceType = PredefinedEsirInvoiceType.ADVANCE,
+                                            TransactionType = PredefinedTransactionType.REFUND,
                                             PartitionKey = Invoice.PartitionKey,
 
                                             ReferentDocumentNumber = lastRefundingAdvancePayment.InvoiceNumber,
@@ -880,7 +880,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
                                                                // tax-group totals. For example, advances of 80
                                                                // regular and 20 reduced give a single payment of
                                                                // 100.
-                                                               PaymentType = PredefinedEsirPaymentType.WireTransfer,
+                                                               PaymentType = PredefinedEsirPaymentType.WIRE_TRANSFER,
                                                                Amount = paymentInfo.ZeroVatAmount + paymentInfo.NoVatAmount + paymentInfo.ReducedVatAmount + paymentInfo.RegularVatAmount,
                                                            },
                                                        },
@@ -954,14 +954,14 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
 
                 await invoiceRepository.AddOrUpdateAsync(Invoice, appContext.CancellationToken);
 
-                // Called with appContext once the sale is fully saved. Because Invoice reads
-                // appContext.CurrentInvoice, whatever this call leaves there is what later reads
-                // of Invoice and InvoiceItems return.
-                await this.invoiceCreationService.GetOrCreateCurrentInvoiceAsync(appContext, false);
+                // Called with appContext once the sale is fully saved. The finished sale is no
+                // longer a draft, so the reload replaces it as the current invoice; because Invoice
+                // reads appContext.CurrentInvoice, later reads of Invoice and InvoiceItems follow.
+                await this.invoiceCreationService.GetOrCreateCurrentInvoiceAsync(appContext, true);
 
-                // Navigation to the start screen happens before the final receipt prints, and the
+                // Navigation to the POS screen happens before the final receipt prints, and the
                 // print is the last awaited step.
-                this.navigationService.Navigate(PredefinedNavigationDestination.Start, true);
+                this.navigationService.Navigate(PredefinedNavigationDestination.POS, true);
                 await printingService.PrintAsync(finalSaleInvoiceResponse, appContext.CancellationToken);
             }
             catch (PfrStatusException x)
@@ -983,7 +983,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
                 var cashPayment = new InvoicePayment
                                   {
                                       Amount = CashPayedAmount,
-                                      PaymentType = PredefinedEsirPaymentType.Cash,
+                                      PaymentType = PredefinedEsirPaymentType.CASH,
                                   };
                 payments.Add(cashPayment);
             }
@@ -993,7 +993,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
                 var cardPayment = new InvoicePayment
                                   {
                                       Amount = CardPayedAmount,
-                                      PaymentType = PredefinedEsirPaymentType.Card,
+                                      PaymentType = PredefinedEsirPaymentType.CARD,
                                   };
                 payments.Add(cardPayment);
             }
@@ -1003,7 +1003,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
                 var chequePayment = new InvoicePayment
                                     {
                                         Amount = ChequePayedAmount,
-                                        PaymentType = PredefinedEsirPaymentType.Cheque,
+                                        PaymentType = PredefinedEsirPaymentType.CHECK,
                                     };
                 payments.Add(chequePayment);
             }
@@ -1013,18 +1013,18 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
                 var wireTransferPayment = new InvoicePayment
                                           {
                                               Amount = WireTransferPayedAmount,
-                                              PaymentType = PredefinedEsirPaymentType.WireTransfer,
+                                              PaymentType = PredefinedEsirPaymentType.WIRE_TRANSFER,
                                           };
                 payments.Add(wireTransferPayment);
             }
 
-            // The voucher amount is recorded as the meal-voucher payment type.
+            // The voucher amount is recorded as the voucher payment type.
             if (VoucherPayedAmount > decimal.Zero)
             {
                 var voucherPayment = new InvoicePayment
                                      {
                                          Amount = VoucherPayedAmount,
-                                         PaymentType = PredefinedEsirPaymentType.MealVouchers,
+                                         PaymentType = PredefinedEsirPaymentType.VOUCHER,
                                      };
                 payments.Add(voucherPayment);
             }
@@ -1035,25 +1035,25 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
                 var instantPayment = new InvoicePayment
                                      {
                                          Amount = InstantPaymentPayedAmount,
-                                         PaymentType = PredefinedEsirPaymentType.MobileMoney,
+                                         PaymentType = PredefinedEsirPaymentType.MOBILE_MONEY,
                                      };
                 payments.Add(instantPayment);
             }
 
-            // The other amount is recorded as the unknown payment type.
+            // The other amount is recorded as the other payment type.
             if (OtherPaymentPayedAmount > decimal.Zero)
             {
                 var otherPayment = new InvoicePayment
                                    {
                                        Amount = OtherPaymentPayedAmount,
-                                       PaymentType = PredefinedEsirPaymentType.Unknown,
+                                       PaymentType = PredefinedEsirPaymentType.OTHER,
                                    };
                 payments.Add(otherPayment);
             }
         }
 
         /// <summary>
-        /// F5 switches between the start screen and the POS screen in either direction. The key is
+        /// F5 switches between the POS screen and the advance invoice screen in either direction. The key is
         /// compared by its lower-cased string, so both "F5" and "f5" match; a null key or any other
         /// destination does nothing.
         /// </summary>
@@ -1068,12 +1068,12 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
             {
                 switch (navigationService.CurrentDestination)
                 {
-                    case PredefinedNavigationDestination.Start:
-                        navigationService.Navigate(PredefinedNavigationDestination.EsirPos, false);
+                    case PredefinedNavigationDestination.POS:
+                        navigationService.Navigate(PredefinedNavigationDestination.ADVANCE_INVOICE, false);
                         break;
 
-                    case PredefinedNavigationDestination.EsirPos:
-                        navigationService.Navigate(PredefinedNavigationDestination.Start, false);
+                    case PredefinedNavigationDestination.ADVANCE_INVOICE:
+                        navigationService.Navigate(PredefinedNavigationDestination.POS, false);
                         break;
                 }
             }

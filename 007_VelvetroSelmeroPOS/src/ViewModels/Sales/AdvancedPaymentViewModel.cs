@@ -6,7 +6,7 @@
  * ValidateProperty, which fills ValidationErrors and raises ErrorsChanged for the binding;
  * CanFinish is then recomputed from those errors. OnFinishAsync writes the rounded amounts onto
  * the invoice, saves it, sends it to the fiscal processor, stores and links the response, starts a
- * new current invoice, prints and navigates to the keypad. Shared application state is read and
+ * new current invoice, prints and navigates to the POS screen. Shared application state is read and
  * watched through AppContext.Current.
  */
 using System;
@@ -528,8 +528,8 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
         // and the handler recomputes it.
         CanFinish = false;
 
-        if (invoice.EsirInvoiceType == PredefinedEsirInvoiceType.AdvancePaymentInvoice &&
-            invoice.TransactionType == PredefinedTransactionType.Sell)
+        if (invoice.EsirInvoiceType == PredefinedEsirInvoiceType.ADVANCE &&
+            invoice.TransactionType == PredefinedTransactionType.SALE)
         {
             // Only advance invoices for a sale get a fresh issue time; other invoice types keep
             // the time they already carry.
@@ -548,7 +548,7 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
         // regular plus 20 reduced gives 120.
         invoice.Payments.Add(new InvoicePayment
         {
-            PaymentType = PredefinedEsirPaymentType.NonCash,
+            PaymentType = PredefinedEsirPaymentType.OTHER,
             Amount = invoice.AdvancePaymentInfo.NoVatAmount +
                      invoice.AdvancePaymentInfo.ZeroVatAmount +
                      invoice.AdvancePaymentInfo.ReducedVatAmount +
@@ -608,7 +608,7 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
             await printingService.PrintAsync(invoiceResponse, appContext.CancellationToken);
 
 
-            navigationService.Navigate(PredefinedNavigationDestination.NumPad, true);
+            navigationService.Navigate(PredefinedNavigationDestination.POS, true);
         }
         catch (PfrStatusException ex)
         {
@@ -618,7 +618,7 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
     }
     
     /// <summary>
-    /// F5 toggles between the keypad and the reference number screen; the key's text is compared in
+    /// F5 toggles between the POS screen and the advance payment screen; the key's text is compared in
     /// lower case, so both "F5" and "f5" match, and on any other screen the key does nothing.
     /// </summary>
     private void OnKeyShortcut(object? key)
@@ -633,13 +633,13 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
         {
             switch (navigationService.CurrentDestination)
             {
-                case PredefinedNavigationDestination.NumPad:
-                    navigationService.Navigate(PredefinedNavigationDestination.ReferenceNumber, false);
+                case PredefinedNavigationDestination.POS:
+                    navigationService.Navigate(PredefinedNavigationDestination.ADVANCE_PAYMENT, false);
 
                     break;
-                case PredefinedNavigationDestination.ReferenceNumber:
+                case PredefinedNavigationDestination.ADVANCE_PAYMENT:
 
-                    navigationService.Navigate(PredefinedNavigationDestination.NumPad, false);
+                    navigationService.Navigate(PredefinedNavigationDestination.POS, false);
                     break;
             }
            

@@ -19,7 +19,6 @@ using Velvetro.Atlas.Companies;
 using Velvetro.Esir;
 using Velvetro.Esir.Enums;
 using Velvetro.Esir.Invoices;
-using Velvetro.Esir.Validators;
 using Velvetro.Framework;
 using Velvetro.Framework.Exceptions;
 using Velvetro.Selmero.POS.Data;
@@ -521,12 +520,12 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
             return;
         }
 
-        var unreferencedAdvancements = await invoiceRepository.GetUnreferencedInvoicesAsync(PredefinedEsirInvoiceType.Advance,
+        var unreferencedAdvancements = await invoiceRepository.GetUnreferencedInvoicesAsync(PredefinedEsirInvoiceType.ADVANCE,
                                                                                             appContext.SelectedStore.Id,
                                                                                             appContext.TenantId.Value,
                                                                                             false,
                                                                                             appContext.CancellationToken);
-        var unreferencedQuotes = await invoiceRepository.GetUnreferencedInvoicesAsync(PredefinedEsirInvoiceType.Proforma,
+        var unreferencedQuotes = await invoiceRepository.GetUnreferencedInvoicesAsync(PredefinedEsirInvoiceType.PROFORMA,
                                                                                       appContext.SelectedStore.Id,
                                                                                       appContext.TenantId.Value,
                                                                                       false,
@@ -644,87 +643,87 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
         {
             new()
             {
-                Id = PredefinedIdentityType.Tin,
-                Text = $"{((byte)PredefinedIdentityType.Tin).ToString()}:{localizationService
+                Id = PredefinedIdentityType.COMPANY_TAX_ID,
+                Text = $"{((byte)PredefinedIdentityType.COMPANY_TAX_ID).ToString()}:{localizationService
                                                                       .GetLocalizedText("IDENTITY_TYPE_COMPANY_TAX_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.Jmbg,
-                Text = $"{((byte)PredefinedIdentityType.Jmbg).ToString()}:{localizationService
+                Id = PredefinedIdentityType.PERSONAL_ID,
+                Text = $"{((byte)PredefinedIdentityType.PERSONAL_ID).ToString()}:{localizationService
                                                                         .GetLocalizedText("IDENTITY_TYPE_PERSONAL_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.Taxpayer,
-                Text = $"{((byte)PredefinedIdentityType.Taxpayer).ToString()}:{localizationService
+                Id = PredefinedIdentityType.COMPANY_TAX_JBKJC_ID,
+                Text = $"{((byte)PredefinedIdentityType.COMPANY_TAX_JBKJC_ID).ToString()}:{localizationService
                                                                             .GetLocalizedText("IDENTITY_TYPE_TAX_JBKJC_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.PersonalId,
-                Text = $"{((byte)PredefinedIdentityType.PersonalId).ToString()}:{localizationService
+                Id = PredefinedIdentityType.PERSON_CARD_ID,
+                Text = $"{((byte)PredefinedIdentityType.PERSON_CARD_ID).ToString()}:{localizationService
                                                                                .GetLocalizedText("IDENTITY_TYPE_PERSON_CARD_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.Ebs,
-                Text = $"{((byte)PredefinedIdentityType.Ebs).ToString()}:{localizationService
+                Id = PredefinedIdentityType.EBS_ID,
+                Text = $"{((byte)PredefinedIdentityType.EBS_ID).ToString()}:{localizationService
                                                                         .GetLocalizedText("IDENTITY_TYPE_EBS_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.RefugeeId,
-                Text = $"{((byte)PredefinedIdentityType.RefugeeId).ToString()}:{localizationService
+                Id = PredefinedIdentityType.REFUGEE_CARD_ID,
+                Text = $"{((byte)PredefinedIdentityType.REFUGEE_CARD_ID).ToString()}:{localizationService
                                                                             .GetLocalizedText("IDENTITY_TYPE_REFUGEE_CARD_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.Passport_Serbia,
-                Text = $"{((byte)PredefinedIdentityType.Passport_Serbia).ToString()}:{localizationService
+                Id = PredefinedIdentityType.PASSPORT_SERBIA_ID,
+                Text = $"{((byte)PredefinedIdentityType.PASSPORT_SERBIA_ID).ToString()}:{localizationService
                                                                             .GetLocalizedText("IDENTITY_TYPE_PASSPORT_SERBIA_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.Passport,
-                Text = $"{((byte)PredefinedIdentityType.Passport).ToString()}:{localizationService
+                Id = PredefinedIdentityType.PASSPORT_ID,
+                Text = $"{((byte)PredefinedIdentityType.PASSPORT_ID).ToString()}:{localizationService
                                                                             .GetLocalizedText("IDENTITY_TYPE_PASSPORT_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.DiplomaticId,
+                Id = PredefinedIdentityType.DIPLOMATIC_ID,
                 Text =
-                    $"{((byte)PredefinedIdentityType.DiplomaticId).ToString()}:{localizationService.GetLocalizedText("IDENTITY_TYPE_DIPLOMATIC_ID")}"
+                    $"{((byte)PredefinedIdentityType.DIPLOMATIC_ID).ToString()}:{localizationService.GetLocalizedText("IDENTITY_TYPE_DIPLOMATIC_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.MacedonianId,
+                Id = PredefinedIdentityType.MACEDONIAN_ID,
                 Text =
-                    $"{((byte)PredefinedIdentityType.MacedonianId).ToString()}:{localizationService.GetLocalizedText("IDENTITY_TYPE_MACEDONIAN_ID")}"
+                    $"{((byte)PredefinedIdentityType.MACEDONIAN_ID).ToString()}:{localizationService.GetLocalizedText("IDENTITY_TYPE_MACEDONIAN_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.MontenegrianId,
+                Id = PredefinedIdentityType.MONTENEGRIAN_ID,
                 Text =
-                    $"{((byte)PredefinedIdentityType.MontenegrianId).ToString()}:{localizationService.GetLocalizedText("IDENTITY_TYPE_MONTENEGRIAN_ID")}"
+                    $"{((byte)PredefinedIdentityType.MONTENEGRIAN_ID).ToString()}:{localizationService.GetLocalizedText("IDENTITY_TYPE_MONTENEGRIAN_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.AlbanianId,
+                Id = PredefinedIdentityType.ALBANIAN_ID,
                 Text =
-                    $"{((byte)PredefinedIdentityType.AlbanianId).ToString()}:{localizationService.GetLocalizedText("IDENTITY_TYPE_ALBANIAN_ID")}"
+                    $"{((byte)PredefinedIdentityType.ALBANIAN_ID).ToString()}:{localizationService.GetLocalizedText("IDENTITY_TYPE_ALBANIAN_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.BosnianId,
+                Id = PredefinedIdentityType.BOSNIAN_ID,
                 Text =
-                    $"{((byte)PredefinedIdentityType.BosnianId).ToString()}:{localizationService.GetLocalizedText("IDENTITY_TYPE_BOSNIAN_ID")}"
+                    $"{((byte)PredefinedIdentityType.BOSNIAN_ID).ToString()}:{localizationService.GetLocalizedText("IDENTITY_TYPE_BOSNIAN_ID")}"
             },
             new()
             {
-                Id = PredefinedIdentityType.ForeignTaxIdentifier,
+                Id = PredefinedIdentityType.FOREIGN_TAX_IDENTIFIER,
                 Text =
-                    $"{((byte)PredefinedIdentityType.ForeignTaxIdentifier).ToString()}:{localizationService.GetLocalizedText("IDENTITY_TYPE_FOREIGN_TAX_IDENTIFIER")}"
+                    $"{((byte)PredefinedIdentityType.FOREIGN_TAX_IDENTIFIER).ToString()}:{localizationService.GetLocalizedText("IDENTITY_TYPE_FOREIGN_TAX_IDENTIFIER")}"
             }
         };
     }
@@ -739,22 +738,22 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
         {
             new()
             {
-                Id = PredefinedEsirInvoiceType.Normal,
+                Id = PredefinedEsirInvoiceType.NORMAL,
                 Text = localizationService.GetLocalizedText("INVOICE_TYPE_NORMAL")
             },
             new()
             {
-                Id = PredefinedEsirInvoiceType.Advance,
+                Id = PredefinedEsirInvoiceType.ADVANCE,
                 Text = localizationService.GetLocalizedText("INVOICE_TYPE_ADVANCE")
             },
             new()
             {
-                Id = PredefinedEsirInvoiceType.Proforma,
+                Id = PredefinedEsirInvoiceType.PROFORMA,
                 Text = localizationService.GetLocalizedText("INVOICE_TYPE_PROFORMA")
             },
             new()
             {
-                Id = PredefinedEsirInvoiceType.Training,
+                Id = PredefinedEsirInvoiceType.TRAINING,
                 Text = localizationService.GetLocalizedText("INVOICE_TYPE_TRAINING")
             }
         };
@@ -770,62 +769,62 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
         {
             new()
             {
-                Id = PredefinedInvoiceCustomerOptionType.NotDefined,
+                Id = PredefinedInvoiceCustomerOptionType.UNDEFINED,
                 Text = ""
             },
             new()
             {
-                Id = PredefinedInvoiceCustomerOptionType.OrderNumber,
+                Id = PredefinedInvoiceCustomerOptionType.ZPPPDV,
                 Text =
-                    $"{((byte)PredefinedInvoiceCustomerOptionType.OrderNumber).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_ZPPDV")}"
+                    $"{((byte)PredefinedInvoiceCustomerOptionType.ZPPPDV).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_ZPPDV")}"
             },
             new()
             {
-                Id = PredefinedInvoiceCustomerOptionType.ReferenceCode,
+                Id = PredefinedInvoiceCustomerOptionType.REFACTION_NUMBER,
                 Text =
-                    $"{((byte)PredefinedInvoiceCustomerOptionType.ReferenceCode).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_REFACTION_NUMBER")}"
+                    $"{((byte)PredefinedInvoiceCustomerOptionType.REFACTION_NUMBER).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_REFACTION_NUMBER")}"
             },
             new()
             {
-                Id = PredefinedInvoiceCustomerOptionType.RequestNumber,
+                Id = PredefinedInvoiceCustomerOptionType.SNPDV,
                 Text =
-                    $"{((byte)PredefinedInvoiceCustomerOptionType.RequestNumber).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_SNPDV")}"
+                    $"{((byte)PredefinedInvoiceCustomerOptionType.SNPDV).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_SNPDV")}"
             },
             new()
             {
-                Id = PredefinedInvoiceCustomerOptionType.InquiryNumber,
+                Id = PredefinedInvoiceCustomerOptionType.LNPDV,
                 Text =
-                    $"{((byte)PredefinedInvoiceCustomerOptionType.InquiryNumber).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_LNPDV")}"
+                    $"{((byte)PredefinedInvoiceCustomerOptionType.LNPDV).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_LNPDV")}"
             },
             new()
             {
-                Id = PredefinedInvoiceCustomerOptionType.PurchaseOrderNumber,
+                Id = PredefinedInvoiceCustomerOptionType.PPO_PDV,
                 Text =
-                    $"{((byte)PredefinedInvoiceCustomerOptionType.PurchaseOrderNumber).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_PPO_PDV")}"
+                    $"{((byte)PredefinedInvoiceCustomerOptionType.PPO_PDV).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_PPO_PDV")}"
             },
             new()
             {
-                Id = PredefinedInvoiceCustomerOptionType.SaleOrderNumber,
+                Id = PredefinedInvoiceCustomerOptionType.ZPPO_PDV,
                 Text =
-                    $"{((byte)PredefinedInvoiceCustomerOptionType.SaleOrderNumber).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_ZPPO_PDV")}"
+                    $"{((byte)PredefinedInvoiceCustomerOptionType.ZPPO_PDV).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_ZPPO_PDV")}"
             },
             new()
             {
-                Id = PredefinedInvoiceCustomerOptionType.OrderRequestNumber,
+                Id = PredefinedInvoiceCustomerOptionType.MPPO_PDV,
                 Text =
-                    $"{((byte)PredefinedInvoiceCustomerOptionType.OrderRequestNumber).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_MPPO_PDV")}"
+                    $"{((byte)PredefinedInvoiceCustomerOptionType.MPPO_PDV).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_MPPO_PDV")}"
             },
             new()
             {
-                Id = PredefinedInvoiceCustomerOptionType.OfferRequestNumber,
+                Id = PredefinedInvoiceCustomerOptionType.IPPO_PDV,
                 Text =
-                    $"{((byte)PredefinedInvoiceCustomerOptionType.OfferRequestNumber).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_IPPO_PDV")}"
+                    $"{((byte)PredefinedInvoiceCustomerOptionType.IPPO_PDV).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_IPPO_PDV")}"
             },
             new()
             {
-                Id = PredefinedInvoiceCustomerOptionType.VoucherId,
+                Id = PredefinedInvoiceCustomerOptionType.VOUCHER_ID,
                 Text =
-                    $"{((byte)PredefinedInvoiceCustomerOptionType.VoucherId).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_VOUCHER_ID")}"
+                    $"{((byte)PredefinedInvoiceCustomerOptionType.VOUCHER_ID).ToString()}:{localizationService.GetLocalizedText("INVOICE_CUSTOMER_OPINION_VOUCHER_ID")}"
             }
         };
     }
@@ -981,7 +980,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                 // and the value box blanked; setting it to "" re-enters the CustomerOptionValue
                 // case, which returns early because no real option is selected.
                 if (SelectedCustomerOption == null
-                 || SelectedCustomerOption.Id == PredefinedInvoiceCustomerOptionType.NotDefined)
+                 || SelectedCustomerOption.Id == PredefinedInvoiceCustomerOptionType.UNDEFINED)
                 {
                     if (invoice6.BuyerCostCenterId == null)
                     {
@@ -1019,7 +1018,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                 // Without a real option the text cannot form an "id:value" key, so it is not
                 // persisted.
                 if (SelectedCustomerOption == null
-                 || SelectedCustomerOption.Id == PredefinedInvoiceCustomerOptionType.NotDefined)
+                 || SelectedCustomerOption.Id == PredefinedInvoiceCustomerOptionType.UNDEFINED)
                 {
                     return;
                 }
@@ -1068,7 +1067,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                 else
                 {
                     // Turning the buyer on starts from the Tin type with an empty value.
-                    SelectedIdentityType = IdentityTypes.Single(p => p.Id == PredefinedIdentityType.Tin);
+                    SelectedIdentityType = IdentityTypes.Single(p => p.Id == PredefinedIdentityType.COMPANY_TAX_ID);
                     IdentityValue        = null;
                 }
 
@@ -1092,19 +1091,19 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                 await esirInvoiceRepository.AddOrUpdateAsync(invoice, appContext.CancellationToken);
 
                 // Drives the reference placeholder text through the IsAdvancedPayment case.
-                IsAdvancedPayment = invoice.EsirInvoiceType == PredefinedEsirInvoiceType.Advance;
+                IsAdvancedPayment = invoice.EsirInvoiceType == PredefinedEsirInvoiceType.ADVANCE;
 
                 HasCustomer = !string.IsNullOrWhiteSpace(invoice.BuyerId);
 
                 // The None identity entry exists only for types where a buyer is optional; it is
                 // looked up so it is inserted at most once.
-                var nullIdentityType = IdentityTypes.SingleOrDefault(p => p.Id == PredefinedIdentityType.None);
+                var nullIdentityType = IdentityTypes.SingleOrDefault(p => p.Id == PredefinedIdentityType.UNDEFINED);
 
                 switch (invoice.EsirInvoiceType)
                 {
-                    case PredefinedEsirInvoiceType.Normal:
-                    case PredefinedEsirInvoiceType.Proforma:
-                    case PredefinedEsirInvoiceType.Training:
+                    case PredefinedEsirInvoiceType.NORMAL:
+                    case PredefinedEsirInvoiceType.PROFORMA:
+                    case PredefinedEsirInvoiceType.TRAINING:
                         if (nullIdentityType == null)
                         {
                             // The insert is queued on the UI dispatcher at background priority,
@@ -1115,7 +1114,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                                                                                  IdentityTypes.Insert(0,
                                                                                      new()
                                                                                      {
-                                                                                         Id = PredefinedIdentityType.None,
+                                                                                         Id = PredefinedIdentityType.UNDEFINED,
                                                                                          Text = ""
                                                                                      });
                                                                              });
@@ -1123,7 +1122,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
 
                         break;
                     // Advance invoices need a real buyer identity, so the None entry is removed.
-                    case PredefinedEsirInvoiceType.Advance when nullIdentityType != null:
+                    case PredefinedEsirInvoiceType.ADVANCE when nullIdentityType != null:
                         IdentityTypes.Remove(nullIdentityType);
 
                         break;
@@ -1131,7 +1130,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
 
                 switch (invoice.EsirInvoiceType)
                 {
-                    case PredefinedEsirInvoiceType.Normal:
+                    case PredefinedEsirInvoiceType.NORMAL:
                         // Normal and Training invoices may link either an advance or a proforma
                         // invoice.
                         ReferableDocuments = new(ReferableAdvancements.Union(referableQuotes));
@@ -1139,19 +1138,19 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                         HasCustomerOptions = HasCustomer;
 
                         break;
-                    case PredefinedEsirInvoiceType.Training:
+                    case PredefinedEsirInvoiceType.TRAINING:
                         ReferableDocuments = new(ReferableAdvancements.Union(referableQuotes));
                         HasCustomerOptions = HasCustomer;
 
                         break;
-                    case PredefinedEsirInvoiceType.Proforma:
+                    case PredefinedEsirInvoiceType.PROFORMA:
                         // A proforma invoice offers nothing to link.
                         ReferableDocuments = new();
                         CanSelectReferenceDate = false;
                         HasCustomerOptions = HasCustomer;
 
                         break;
-                    case PredefinedEsirInvoiceType.Advance:
+                    case PredefinedEsirInvoiceType.ADVANCE:
                         // An advance invoice links only earlier advances, always has a buyer
                         // identified by Tin, allows a reference date and hides cost-center
                         // options.
@@ -1159,7 +1158,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                         HasCustomer = true;
                         CanSelectReferenceDate = true;
                         HasCustomerOptions = false;
-                        SelectedIdentityType = IdentityTypes.Single(p => p.Id == PredefinedIdentityType.Tin);
+                        SelectedIdentityType = IdentityTypes.Single(p => p.Id == PredefinedIdentityType.COMPANY_TAX_ID);
 
                         break;
                 }
@@ -1273,7 +1272,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                 {
                     result = localizationService.GetLocalizedText("INVOICE_HEADER_COMPANY_ID_REQUIRED");
                 }
-                else if (SelectedIdentityType.Id == PredefinedIdentityType.Tin)
+                else if (SelectedIdentityType.Id == PredefinedIdentityType.COMPANY_TAX_ID)
                 {
                     // Always called, so SelectedCompany is reset even when the value is too short
                     // to search.
@@ -1299,7 +1298,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                         result = localizationService.GetLocalizedText("INVOICE_HEADER_COMPANY_ID_TOO_SHORT");
                     }
                 }
-                else if (SelectedIdentityType.Id == PredefinedIdentityType.Jmbg)
+                else if (SelectedIdentityType.Id == PredefinedIdentityType.PERSONAL_ID)
                 {
                     // The value must be exactly 13 characters before the checksum-style check in
                     // Guard.CheckJMBG is tried.
@@ -1342,7 +1341,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
     {
         SelectedCompany = null;
 
-        if (SelectedIdentityType.Id == PredefinedIdentityType.Tin && !string.IsNullOrWhiteSpace(companyIdentifier)
+        if (SelectedIdentityType.Id == PredefinedIdentityType.COMPANY_TAX_ID && !string.IsNullOrWhiteSpace(companyIdentifier)
            && companyIdentifier.Length > 7)
         {
             var companies = await companyDataService.SearchAsync(companyIdentifier, appContext.CancellationToken);

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Microsoft.Xaml.Behaviors.Core;
-using Velvetro.Framework.Core;
 using Velvetro.Framework.Domain;
 using Velvetro.Esir;
 using Velvetro.Esir.Invoices;
@@ -256,6 +255,9 @@ public class CurrentInvoiceItemViewModel : BindableObject, IInitializableView
         // Writing only on change keeps repeated or echoed values from hitting the repository.
         if (invoiceItemChanged)
         {
+            // The percentage is read by the totals as a per-unit discount.
+            invoiceItem.UnitDiscount = Math.Round(invoiceItem.UnitPrice * invoiceItem.PercentageDiscount / 100, 2);
+            invoiceItem.TotalAmount = Math.Round(invoiceItem.Quantity * (invoiceItem.UnitPrice - invoiceItem.UnitDiscount), 2);
             await esirInvoiceItemRepository.AddOrUpdateAsync(
                 invoiceItem,
                 appContext.CancellationToken

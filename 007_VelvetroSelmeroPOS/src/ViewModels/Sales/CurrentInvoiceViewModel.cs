@@ -95,9 +95,9 @@ public class CurrentInvoiceViewModel : BindableObject
         PrintQuote = new ActionCommand(async () => await OnQuotePrintingAsync());
         // Only Pay carries a can-execute check, and it reads CanPay, which InitAsync sets from the
         // total.
-        Pay = new RelayCommand((obj) => navigationService.Navigate(PredefinedNavigationDestination.PaymentInvoice, false), (p) => CanPay);
-        AdvancePayment = new ActionCommand((obj) => navigationService.Navigate(PredefinedNavigationDestination.AdvancePaymentInvoice));
-        AdvanceInvoice = new ActionCommand((p) => navigationService.Navigate(PredefinedNavigationDestination.AdvanceInvoice));
+        Pay = new RelayCommand((obj) => navigationService.Navigate(PredefinedNavigationDestination.PAYMENT, false), (p) => CanPay);
+        AdvancePayment = new ActionCommand((obj) => navigationService.Navigate(PredefinedNavigationDestination.ADVANCE_PAYMENT));
+        AdvanceInvoice = new ActionCommand((p) => navigationService.Navigate(PredefinedNavigationDestination.ADVANCE_INVOICE));
         DeleteItem = new ActionCommand(async () => await OnDeleteAsync());
 
         // Reacts to this object's own notifications: a new TotalAmount rebuilds the label text,
@@ -460,8 +460,8 @@ public class CurrentInvoiceViewModel : BindableObject
         appContext.CurrentInvoice.BusinessUnitId = appContext.SelectedStore.Id;
         appContext.CurrentInvoice.Cashier = appContext.SelectedCashier.Name;
         appContext.CurrentInvoice.DateLastUpdated = DateTime.UtcNow;
-        appContext.CurrentInvoice.EsirInvoiceType = PredefinedEsirInvoiceType.Normal;
-        appContext.CurrentInvoice.TransactionType = PredefinedTransactionType.Sale;
+        appContext.CurrentInvoice.EsirInvoiceType = PredefinedEsirInvoiceType.NORMAL;
+        appContext.CurrentInvoice.TransactionType = PredefinedTransactionType.SALE;
         appContext.CurrentInvoice.BuyerId = null;
         appContext.CurrentInvoice.BuyerCostCenterId = null;
         appContext.CurrentInvoice.ReferentDocumentNumber = null;
@@ -593,21 +593,21 @@ public class CurrentInvoiceViewModel : BindableObject
         // Set indicators
         switch (invoice.EsirInvoiceType)
         {
-            // An Advance invoice marks advance payment only; DocumentType and Normal mark a sales
-            // invoice; TXP marks a quote and enables printing when items exist. Any other type
+            // An Advance invoice marks advance payment only; Training and Normal mark a sales
+            // invoice; Proforma marks a quote and enables printing when items exist. Any other type
             // leaves every flag false.
-            case PredefinedEsirInvoiceType.Advance:
-                IsAdvancedPayment = invoice.EsirInvoiceType == PredefinedEsirInvoiceType.Advance;
+            case PredefinedEsirInvoiceType.ADVANCE:
+                IsAdvancedPayment = invoice.EsirInvoiceType == PredefinedEsirInvoiceType.ADVANCE;
                 break;
-            case PredefinedEsirInvoiceType.DocumentType:
+            case PredefinedEsirInvoiceType.TRAINING:
                 IsSalesInvoice = true;
                 break;
-            case PredefinedEsirInvoiceType.TXP:
+            case PredefinedEsirInvoiceType.PROFORMA:
                 // Check if quote has any items
                 IsQuoteInvoice = true;
                 CanPrintQuote = appContext.CurrentInvoiceItems.Any();
                 break;
-            case PredefinedEsirInvoiceType.Normal:
+            case PredefinedEsirInvoiceType.NORMAL:
                 IsSalesInvoice = true;
 
                 // Check if invoice has referent document and whether it's advanced payment
@@ -620,7 +620,7 @@ public class CurrentInvoiceViewModel : BindableObject
                         await invoiceRepository.GetByPfrNumberAsync(invoice.ReferentDocumentNumber, invoice.PartitionKey,
                             appContext.CancellationToken);
                     if (referentDocument != null &&
-                        referentDocument.EsirInvoiceType == PredefinedEsirInvoiceType.Advance)
+                        referentDocument.EsirInvoiceType == PredefinedEsirInvoiceType.ADVANCE)
                     {
                         IsSalesInvoice = false;
                         IsAdvancedInvoice = true;

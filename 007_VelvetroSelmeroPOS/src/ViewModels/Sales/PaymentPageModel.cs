@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Velvetro.Esir;
 using Velvetro.Esir.Enums;
-using Velvetro.Esir.Extension.Invoices;
 using Velvetro.Esir.Invoices;
 using Velvetro.Framework.Exceptions;
 using Velvetro.Selmero.POS.Data.Pfr;
@@ -769,8 +768,8 @@ public class PaymentPageModel : BindableObject, IInitializableView
         // a paid amount changes.
         this.CanFinish = false;
         // A proforma sale gets the moment of finishing as its issue time, in UTC.
-        if (invoice.EsirInvoiceType == PredefinedEsirInvoiceType.Proforma &&
-            invoice.TransactionType == PredefinedTransactionType.Sale)
+        if (invoice.EsirInvoiceType == PredefinedEsirInvoiceType.PROFORMA &&
+            invoice.TransactionType == PredefinedTransactionType.SALE)
             invoice.DateAndTimeOfIssue = DateTime.UtcNow;
 
         // Payments are rebuilt from scratch on every call, so finishing again after a failed send
@@ -783,7 +782,7 @@ public class PaymentPageModel : BindableObject, IInitializableView
             var payment = new InvoicePayment
             {
                 Amount = this.CashPayedAmount,
-                PaymentType = PredefinedEsirPaymentType.Cash
+                PaymentType = PredefinedEsirPaymentType.CASH
             };
             invoice.Payments.Add(payment);
         }
@@ -793,7 +792,7 @@ public class PaymentPageModel : BindableObject, IInitializableView
             var payment = new InvoicePayment
             {
                 Amount = this.CardPayedAmount,
-                PaymentType = PredefinedEsirPaymentType.Card
+                PaymentType = PredefinedEsirPaymentType.CARD
             };
             invoice.Payments.Add(payment);
         }
@@ -803,7 +802,7 @@ public class PaymentPageModel : BindableObject, IInitializableView
             var payment = new InvoicePayment
             {
                 Amount = this.ChequePayedAmount,
-                PaymentType = PredefinedEsirPaymentType.Cheque
+                PaymentType = PredefinedEsirPaymentType.CHECK
             };
             invoice.Payments.Add(payment);
         }
@@ -812,7 +811,7 @@ public class PaymentPageModel : BindableObject, IInitializableView
             var payment = new InvoicePayment
             {
                 Amount = this.WireTransferPayedAmount,
-                PaymentType = PredefinedEsirPaymentType.WireTransfer
+                PaymentType = PredefinedEsirPaymentType.WIRE_TRANSFER
             };
             invoice.Payments.Add(payment);
         }
@@ -822,7 +821,7 @@ public class PaymentPageModel : BindableObject, IInitializableView
             var payment = new InvoicePayment
             {
                 Amount = this.VoucherPayedAmount,
-                PaymentType = PredefinedEsirPaymentType.Voucher
+                PaymentType = PredefinedEsirPaymentType.VOUCHER
             };
             invoice.Payments.Add(payment);
         }
@@ -833,7 +832,7 @@ public class PaymentPageModel : BindableObject, IInitializableView
             var payment = new InvoicePayment
             {
                 Amount = this.InstantPaymentPayedAmount,
-                PaymentType = PredefinedEsirPaymentType.MobileMoney
+                PaymentType = PredefinedEsirPaymentType.MOBILE_MONEY
             };
             invoice.Payments.Add(payment);
         }
@@ -842,7 +841,7 @@ public class PaymentPageModel : BindableObject, IInitializableView
             var payment = new InvoicePayment
             {
                 Amount = this.OtherPaymentPayedAmount,
-                PaymentType = PredefinedEsirPaymentType.Other
+                PaymentType = PredefinedEsirPaymentType.OTHER
             };
             invoice.Payments.Add(payment);
         }
@@ -923,7 +922,7 @@ public class PaymentPageModel : BindableObject, IInitializableView
 
             // Prints from the pfr response, then opens the invoice screen with a new sale.
             await this.printingService.PrintAsync(invoiceResponse, this.appContext.CancellationToken);
-            this.navigationService.Navigate(PredefinedNavigationDestination.Invoice, true);
+            this.navigationService.Navigate(PredefinedNavigationDestination.POS, true);
         }
         catch (PfrStatusException pex)
         {
@@ -1190,12 +1189,12 @@ public class PaymentPageModel : BindableObject, IInitializableView
         if (key.ToString()!.ToLowerInvariant() == "f5")
             switch (navigationService.CurrentDestination)
             {
-                case PredefinedNavigationDestination.Payment:
-                    navigationService.Navigate(PredefinedNavigationDestination.Invoice, false);
+                case PredefinedNavigationDestination.PAYMENT:
+                    navigationService.Navigate(PredefinedNavigationDestination.POS, false);
 
                     break;
-                case PredefinedNavigationDestination.Invoice:
-                    navigationService.Navigate(PredefinedNavigationDestination.Payment, false);
+                case PredefinedNavigationDestination.POS:
+                    navigationService.Navigate(PredefinedNavigationDestination.PAYMENT, false);
                     break;
             }
     }

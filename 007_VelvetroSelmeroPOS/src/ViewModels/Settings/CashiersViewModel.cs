@@ -1,10 +1,10 @@
 /*
  * Edits the list of cashiers for the current tenant and saves it back through the cashier
  * repository. The grid always holds the stored cashiers in creation order, followed by blank rows
- * so new cashiers can be typed straight in. Roles maps localized labels to role values and is
- * rebuilt when the language changes. Saving first deletes stored cashiers whose name and PIN were
- * both cleared, then writes every row with a name or PIN, keeps AppContext.Cashiers in step, and
- * returns to the sales view.
+ * so new cashiers can be typed straight in. Roles maps localized labels to role values; it is
+ * built at construction and rebuilt when the language changes. Saving first deletes stored
+ * cashiers whose name and PIN were both cleared, then writes every row with a name or PIN, keeps
+ * AppContext.Cashiers in step, and returns to the sales view.
  */
 using System.Collections.ObjectModel;
 using System.Windows.Input;
@@ -34,7 +34,7 @@ public class CashiersViewModel : BindableObject, IInitializableView
 
     /// <summary>
     /// Keys are display labels, so the map is rebuilt whenever translations change; if both labels
-    /// translate to the same text, the indexer initializer keeps a single entry, for Cashier.
+    /// translate to the same text, the indexer initializer keeps a single entry, for CASHIER.
     /// </summary>
     private Dictionary<string, PredefinedCashierRole> roles = new();
 
@@ -54,6 +54,7 @@ public class CashiersViewModel : BindableObject, IInitializableView
         this.navigationService = navigationService;
         this.localizationService = localizationService;
         this.Save = new RelayCommand(async _ => await this.OnSaveAsync());
+        this.InitEnums();
         this.InitCashiers();
         // A language change rebuilds both the role labels and the grid.
         TranslationSource.Instance.PropertyChanged += async (_, _) =>
@@ -132,8 +133,8 @@ public class CashiersViewModel : BindableObject, IInitializableView
     public void InitEnums() =>
         this.Roles = new Dictionary<string, PredefinedCashierRole>
         {
-            [this.localizationService.GetLocalizedText("SETTINGS_CASHIER_ROLE_ADMIN")] = PredefinedCashierRole.Admin,
-            [this.localizationService.GetLocalizedText("SETTINGS_CASHIER_ROLE_CASHIER")] = PredefinedCashierRole.Cashier
+            [this.localizationService.GetLocalizedText("SETTINGS_CASHIER_ROLE_ADMIN")] = PredefinedCashierRole.ADMIN,
+            [this.localizationService.GetLocalizedText("SETTINGS_CASHIER_ROLE_CASHIER")] = PredefinedCashierRole.CASHIER
         };
 
     /// <inheritdoc />
@@ -158,7 +159,7 @@ public class CashiersViewModel : BindableObject, IInitializableView
         // adds four blank rows; with six or more stored, none are added.
         for (var i = cashiers.Count; i <= 5; i++)
         {
-            cashiers.Add(new Cashier { PartitionKey = this.appContext.TenantId.GetValueOrDefault(), Role = PredefinedCashierRole.Cashier });
+            cashiers.Add(new Cashier { PartitionKey = this.appContext.TenantId.GetValueOrDefault(), Role = PredefinedCashierRole.CASHIER });
         }
 
         // The bound collection is replaced only when SequenceEqual finds a difference, so an
@@ -205,7 +206,7 @@ public class CashiersViewModel : BindableObject, IInitializableView
         {
             // Admins get no business unit, so they are not bound to one store; every other role is
             // bound to the selected store.
-            if (cashier.Role != PredefinedCashierRole.Admin)
+            if (cashier.Role != PredefinedCashierRole.ADMIN)
             {
                 cashier.BusinessUnitId = this.appContext.SelectedStore.Id;
             }
@@ -226,6 +227,6 @@ public class CashiersViewModel : BindableObject, IInitializableView
             this.appContext.Cashiers.Add(cashier);
         }
 
-        this.navigationService.Navigate(PredefinedNavigationDestination.PointOfSale);
+        this.navigationService.Navigate(PredefinedNavigationDestination.POS);
     }
 }

@@ -61,9 +61,9 @@ public class CompanyInfoViewModel : BindableObject, IInitializableView
         this.esirRegistrationRepository = esirRegistrationRepository;
         this.companyDataService = companyDataService;
         this.locationsDataService = locationsDataService;
-        // With no selected cashier the null-conditional yields null, which is not Admin, so
+        // With no selected cashier the null-conditional yields null, which is not ADMIN, so
         // IsAdminUser is false.
-        this.IsAdminUser = this.appContext.SelectedCashier?.Role == PredefinedCashierRole.Admin;
+        this.IsAdminUser = this.appContext.SelectedCashier?.Role == PredefinedCashierRole.ADMIN;
         this.appContext.PropertyChanged += async (_, args) =>
         {
             switch (args.PropertyName)
@@ -83,7 +83,7 @@ public class CompanyInfoViewModel : BindableObject, IInitializableView
                 }
                 case nameof(AppContext.SelectedCashier):
                 {
-                    this.IsAdminUser = this.appContext.SelectedCashier?.Role == PredefinedCashierRole.Admin;
+                    this.IsAdminUser = this.appContext.SelectedCashier?.Role == PredefinedCashierRole.ADMIN;
                     break;
                 }
             }

@@ -50,9 +50,9 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
             // ArgumentException on the duplicate key.
             this.Locales = new Dictionary<string, PredefinedLocale>
             {
-                { localizationService.GetLocalizedText("SETTINGS_GENERAL_LANGUAGE_SR_LATIN"), PredefinedLocale.sr_Latn },
-                { localizationService.GetLocalizedText("SETTINGS_GENERAL_LANGUAGE_SR_CYRILIC"), PredefinedLocale.sr_Cyrl },
-                { localizationService.GetLocalizedText("SETTINGS_GENERAL_LANGUAGE_SR_ENGLISH"), PredefinedLocale.en_US }
+                { localizationService.GetLocalizedText("SETTINGS_GENERAL_LANGUAGE_SR_LATIN"), PredefinedLocale.SERBIAN_LATIN },
+                { localizationService.GetLocalizedText("SETTINGS_GENERAL_LANGUAGE_SR_CYRILIC"), PredefinedLocale.SERBIAN_CYRILLIC },
+                { localizationService.GetLocalizedText("SETTINGS_GENERAL_LANGUAGE_SR_ENGLISH"), PredefinedLocale.ENGLISH }
             };
             // A tenant switch reloads all four values from that tenant's record.
             this.appContext.PropertyChanged += async (_, ea) =>
@@ -197,20 +197,20 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
             if (!this.appContext.TenantId.HasValue)
                 throw new InvalidOperationException("Undefined tenant");
 
-            // Maps the enum to a culture name and switches the translation source. Undefined and
+            // Maps the enum to a culture name and switches the translation source. UNDEFINED and
             // unknown values throw before the repository is touched, so nothing is saved for them.
             switch (this.Locale)
             {
-                case PredefinedLocale.en_US:
+                case PredefinedLocale.ENGLISH:
                     TranslationSource.Instance.CurrentCulture = new CultureInfo("en-US");
                     break;
-                case PredefinedLocale.sr_Cyrl:
+                case PredefinedLocale.SERBIAN_CYRILLIC:
                     TranslationSource.Instance.CurrentCulture = new CultureInfo("sr-Cyrl");
                     break;
-                case PredefinedLocale.sr_Latn:
+                case PredefinedLocale.SERBIAN_LATIN:
                     TranslationSource.Instance.CurrentCulture = new CultureInfo("sr-Latn");
                     break;
-                case PredefinedLocale.Undefined:
+                case PredefinedLocale.UNDEFINED:
                     throw new InvalidOperationException("Undefined locale value");
                 default:
                     throw new ArgumentOutOfRangeException();

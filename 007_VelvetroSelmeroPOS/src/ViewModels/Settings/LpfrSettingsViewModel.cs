@@ -15,7 +15,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Microsoft.Xaml.Behaviors.Core;
-using Velvetro.Framework.Domain.Authentication;
 using Velvetro.Framework.Enums;
 using Velvetro.Framework.Exceptions;
 using Velvetro.Mercury.Auxiliary.BusinessUnits;
@@ -24,7 +23,6 @@ using Velvetro.Mercury.Products;
 using Velvetro.Esir;
 using Velvetro.Selmero.POS.Enums;
 using Velvetro.Selmero.POS.Services;
-using Velvetro.Selmero.POS.Utilities;
 
 namespace Velvetro.Selmero.POS.ViewModels.Settings
 {
@@ -113,8 +111,8 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
                             this.appContext.CancellationToken);
                         break;
                     case nameof(AppContext.LpfrStatus):
-                        // Any state other than Connected shows as not connected.
-                        this.PfrConnected = this.appContext.LpfrStatus.State == PredefinedConnectionState.Connected;
+                        // Any state other than CONNECTED_OK shows as not connected.
+                        this.PfrConnected = this.appContext.LpfrStatus.State == PredefinedConnectionState.CONNECTED_OK;
                         break;
                 }
             };
@@ -318,15 +316,15 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
             await this.pfrHealthService.PingAsync();
 
             // Only on first run: the flag is cleared and products are seeded. The app then goes to
-            // registration when the current store has no products and the app is registered, and
-            // to the transaction screen otherwise.
+            // the products screen when the current store has no products and the app is registered, and
+            // to the point of sale otherwise.
             if (this.appContext.IsFirstRun)
             {
                 this.appContext.IsFirstRun = false;
                 await this.InitProductStoreIfNeededAsync(this.appContext.TenantId.Value,
                     this.appContext.CancellationToken);
                 var registration = !this.appContext.HasProductsInCurrentStore() && this.appContext.IsRegistered;
-                this.navigationService.Navigate(registration ? PredefinedNavigationDestination.Registration : PredefinedNavigationDestination.Transaction);
+                this.navigationService.Navigate(registration ? PredefinedNavigationDestination.PRODUCTS : PredefinedNavigationDestination.POS);
             }
         }
 
@@ -350,7 +348,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
             {
                 Code = "0001",
                 Name = "Test artikal (0% PDV)",
-                MeasurementUnitId = PredefinedMeasurementUnit.Count,
+                MeasurementUnitId = PredefinedMeasurementUnit.H87,
                 BusinessUnitId = this.appContext.SelectedStore.Id,
                 PartitionKey = tenantId.Value,
                 TaxId = PredefinedProductTaxExtensions.GetNoTaxId(devPfr, true),
@@ -368,7 +366,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
             {
                 Code = "0002",
                 Name = $"Test artikal ({PredefinedProductTaxExtensions.GetPercentage(lowTaxId)}% PDV)",
-                MeasurementUnitId = PredefinedMeasurementUnit.Count,
+                MeasurementUnitId = PredefinedMeasurementUnit.H87,
                 BusinessUnitId = this.appContext.SelectedStore.Id,
                 PartitionKey = tenantId.Value,
                 TaxId = lowTaxId,
@@ -385,7 +383,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
             {
                 Code = "0003",
                 Name = $"Test artikal ({PredefinedProductTaxExtensions.GetPercentage(regularTaxId)}% PDV)",
-                MeasurementUnitId = PredefinedMeasurementUnit.Count,
+                MeasurementUnitId = PredefinedMeasurementUnit.H87,
                 BusinessUnitId = this.appContext.SelectedStore.Id,
                 PartitionKey = tenantId.Value,
                 TaxId = regularTaxId,

@@ -1,7 +1,7 @@
 /*
- * Mirrors the status of the current processor config from the shared app context, refreshed
- * whenever LpfrConfig changes. A null config clears Status to null. InitAsync has no work, since
- * the status arrives only through the change event.
+ * Mirrors the status of the current processor config from the shared app context, read at
+ * construction and refreshed whenever LpfrConfig changes. A null config clears Status to null.
+ * InitAsync has no work.
  */
 using Velvetro.Selmero.POS.Data.Pfr;
 
@@ -14,6 +14,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
         public PfrInfoViewModel()
         {
             var appContext = AppContext.Current;
+            this.Status = appContext.LpfrConfig?.Status;
             appContext.PropertyChanged += (_, ea) =>
             {
                 if (ea.PropertyName == nameof(AppContext.LpfrConfig))

@@ -1,7 +1,8 @@
 /*
  * Exposes the signed-in user's profile and a command that signs out and returns to the login page.
- * Me reads and writes AppContext.Me directly and keeps no copy of its own. The command clears the
- * session in AppContext before navigating and asks for no confirmation.
+ * Me reads and writes AppContext.Me directly and keeps no copy of its own; InitAsync re-announces
+ * it so a shown view reads the current value. The command clears the session in AppContext before
+ * navigating and asks for no confirmation.
  */
 using Microsoft.Xaml.Behaviors.Core;
 using Velvetro.Selmero.POS.Data;
@@ -12,7 +13,7 @@ using System.Windows.Input;
 
 namespace Velvetro.Selmero.POS.ViewModels.Settings
 {
-    public class ProfileViewModel : BindableObject
+    public class ProfileViewModel : BindableObject, IInitializableView
     {
         private readonly AppContext appContext;
         private ICommand signOut;
@@ -25,7 +26,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
             {
                 appContext.SignOut();
 
-                navigationService.Navigate(PredefinedNavigationDestination.Login, true);
+                navigationService.Navigate(PredefinedNavigationDestination.CASHIER_LOGIN, true);
             }, null);
         }
 
@@ -56,6 +57,12 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
                 signOut = value;
                 OnPropertyChanged(nameof(SignOut));
             }
+        }
+
+        public async Task InitAsync()
+        {
+            OnPropertyChanged(nameof(Me));
+            await Task.CompletedTask;
         }
     }
 }

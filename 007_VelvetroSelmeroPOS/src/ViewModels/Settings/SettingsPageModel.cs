@@ -40,7 +40,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
 
             SignOut = new ActionCommand(OnSignOut);
             // A null cashier, or a cashier with any other role, yields false.
-            IsAdminUser = appContext.SelectedCashier?.Role == Esir.Enums.PredefinedCashierRole.Admin;
+            IsAdminUser = appContext.SelectedCashier?.Role == Esir.Enums.PredefinedCashierRole.ADMIN;
 
             // The flag is recomputed when the cashier changes, so admin-only sections appear or
             // hide without reopening the page.
@@ -48,7 +48,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
             {
                 if(args.PropertyName == nameof(appContext.SelectedCashier))
                 {
-                    IsAdminUser = appContext.SelectedCashier?.Role == Esir.Enums.PredefinedCashierRole.Admin;
+                    IsAdminUser = appContext.SelectedCashier?.Role == Esir.Enums.PredefinedCashierRole.ADMIN;
                 }
             };
 
@@ -255,7 +255,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
             // whereas ProfileViewModel passes true.
             appContext.SignOut();
 
-            navigationService.Navigate(PredefinedNavigationDestination.Login, false);
+            navigationService.Navigate(PredefinedNavigationDestination.CASHIER_LOGIN, false);
         }
 
         /// <summary>

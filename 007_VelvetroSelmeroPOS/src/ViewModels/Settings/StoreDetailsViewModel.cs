@@ -106,7 +106,7 @@ public class StoreDetailsViewModel : BindableObject, IInitializableView
         Cashier? cashierToLogin = appContext.SelectedCashier;
         // The admin flag is computed once here and again whenever the context reports a new
         // SelectedCashier.
-        IsAdminUser = cashierToLogin != null && cashierToLogin.Role == PredefinedCashierRole.Admin;
+        IsAdminUser = cashierToLogin != null && cashierToLogin.Role == PredefinedCashierRole.ADMIN;
 
         InitStores();
     }
@@ -329,7 +329,7 @@ public class StoreDetailsViewModel : BindableObject, IInitializableView
         notificationService.NotifyAsync(
             string.Empty,
             string.Format(caption, SelectedStore.Name),
-            PredefinedNotificationType.Success);
+            PredefinedNotificationType.SUCCES);
     }
 
     private async Task OnSaveAsync()
@@ -352,7 +352,7 @@ public class StoreDetailsViewModel : BindableObject, IInitializableView
             Code = Code,
             Name = Name,
             PartitionKey = appContext.TenantId.Value,
-            TypeId = Mercury.Enums.PredefinedBusinessUnitType.Store,
+            TypeId = Mercury.Enums.PredefinedBusinessUnitType.RETAIL,
             LocationId = appContext.SelectedStore.LocationId
         };
 
@@ -366,12 +366,12 @@ public class StoreDetailsViewModel : BindableObject, IInitializableView
 
         await syncService.SyncAsync(
             appContext,
-            PredefinedSyncType.SynchronizeData);
+            PredefinedSyncType.AD_HOC);
 
         notificationService.NotifyAsync(
             localizationService.GetLocalizedText("NOTIFICATION_SAVE_TITLE"),
             localizationService.GetLocalizedText("STORE_CREATED_TOAST"),
-            PredefinedNotificationType.Information);
+            PredefinedNotificationType.INFORMATION);
 
         // Clearing the inputs also sets CanSave back to false through the local handler.
         Code = string.Empty;
@@ -396,7 +396,7 @@ public class StoreDetailsViewModel : BindableObject, IInitializableView
                 break;
             case nameof(AppContext.SelectedCashier):
                 Cashier? cashierToLogin = appContext.SelectedCashier;
-                IsAdminUser = cashierToLogin != null && cashierToLogin.Role == PredefinedCashierRole.Admin;
+                IsAdminUser = cashierToLogin != null && cashierToLogin.Role == PredefinedCashierRole.ADMIN;
 
                 break;
         }

@@ -1,6 +1,6 @@
  /*
-  * Keeps a bindable copy of the shared tax list from AppContext.Current, replacing it whenever the
-  * context reports that its Taxes property changed.
+  * Keeps a bindable copy of the shared tax list from AppContext.Current, taken at construction and
+  * replaced whenever the context reports that its Taxes property changed.
   */
  using System.Collections.ObjectModel;
 using Velvetro.Selmero.POS.Domain;
@@ -16,8 +16,7 @@ public class TaxesViewModel : BindableObject, IInitializableView
     public TaxesViewModel()
     {
         AppContext appContext = AppContext.Current;
-        // The constructor does not copy the current taxes, so the list stays empty until the
-        // context raises a Taxes change.
+        Taxes = appContext.Taxes;
         appContext.PropertyChanged += (_, ea) =>
         {
             if (ea.PropertyName == nameof(AppContext.Taxes))

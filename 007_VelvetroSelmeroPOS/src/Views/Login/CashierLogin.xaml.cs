@@ -3,7 +3,6 @@
  * awaits the model's InitAsync before focusing the PinCode box. It focuses the box again one
  * second later, so the box gets focus back if something else took it.
  */
-using Velvetro.Framework.Core;
 using Velvetro.Selmero.POS.ViewModels;
 using Velvetro.Selmero.POS.ViewModels.Login;
 using System;

@@ -5,7 +5,6 @@
  * F3 focuses the product list and F4 focuses the invoice list. The numeric-keypad Add and Subtract
  * keys pressed in the product selector are passed on to the invoice.
  */
-using Velvetro.Selmero.POS.Models.Sales;
 using Velvetro.Selmero.POS.ViewModels;
 using System;
 using System.Windows;

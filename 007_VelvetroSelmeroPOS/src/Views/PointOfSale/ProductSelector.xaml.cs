@@ -8,10 +8,6 @@
  * type.
  */
 using Microsoft.Extensions.Options;
-using Velvetro.Selmero.POS.Conversions;
-using Velvetro.Selmero.POS.Requests;
-using Velvetro.Selmero.POS.Settings;
-using Velvetro.Selmero.POS.Validations.Sales;
 using Velvetro.Selmero.POS.ViewModels;
 using Velvetro.Selmero.POS.ViewModels.Sales;
 using System;

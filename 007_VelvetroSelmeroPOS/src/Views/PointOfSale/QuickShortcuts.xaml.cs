@@ -5,10 +5,8 @@
  */
 using Microsoft.Extensions.Options;
 using Velvetro.Mercury.Products;
-using Velvetro.Selmero.POS.Settings;
 using Velvetro.Selmero.POS.ViewModels;
 using Velvetro.Selmero.POS.ViewModels.Sales;
-using Velvetro.Selmero.POS.Windows.Styles.Material;
 using System;
 using System.Windows;
 using System.Windows.Controls;

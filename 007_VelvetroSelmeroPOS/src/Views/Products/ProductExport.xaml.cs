@@ -37,11 +37,11 @@ public partial class ProductExport
 
     private void CsvFileType_Checked(object sender, RoutedEventArgs e)
     {
-        ((ProductsViewModel)DataContext).ExportFileType = PredefinedExportFileType.Csv;
+        ((ProductsViewModel)DataContext).ExportFileType = PredefinedExportFileType.CSV;
     }
 
     private void XlsxFileType_Checked(object sender, RoutedEventArgs e)
     {
-        ((ProductsViewModel)DataContext).ExportFileType = PredefinedExportFileType.Xlsx;
+        ((ProductsViewModel)DataContext).ExportFileType = PredefinedExportFileType.XLSX;
     }
 }

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Velvetro.Framework.Core.Mvvm;
 using Velvetro.Selmero.POS.ViewModels.Products;
 
 namespace Velvetro.Selmero.POS.Views.Products

@@ -4,7 +4,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Velvetro.Framework.Views;
 using Velvetro.Selmero.POS.ViewModels.Products;
 
 namespace Velvetro.Selmero.POS.Views.Settings;

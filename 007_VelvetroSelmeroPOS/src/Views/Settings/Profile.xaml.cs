@@ -1,5 +1,5 @@
 /*
- * Profile view that binds a StoreDetailsViewModel from the container and refreshes it through
+ * Profile view that binds a ProfileViewModel from the container and refreshes it through
  * InitAsync each time the view is shown.
  */
 using System.Windows;
@@ -17,9 +17,7 @@ public partial class Profile : UserControl
     {
         InitializeComponent();
 
-        // Same view model type as StoreDetails, and the container registration decides whether the
-        // two views share one instance.
-        var viewModel = ServicesProvider.GetService<StoreDetailsViewModel>();
+        var viewModel = ServicesProvider.GetService<ProfileViewModel>();
         DataContext = viewModel;
 
         IsVisibleChanged += async (_, ea) =>
