@@ -130,6 +130,8 @@ public class FiscalJobsTests(PosFixture fixture) : IClassFixture<PosFixture>, IA
         Assert.Contains("ОВО НИЈЕ ФИСКАЛНИ РАЧУН", copied.Journal);
         Assert.Equal((sale.TotalAmount, "10:900000011"), (refunded.TotalAmount, refund.BuyerId));
         Assert.Contains(refund.BuyerId, refunded.Journal);
+        // A receipt is refunded only once.
+        Assert.Null(await creation.RefundInvoiceAsync(InvoiceInfo.Create(invoice, items), context, PredefinedRefundingType.NO_BUYER_ID));
     }
 
     [Fact]
