@@ -141,7 +141,8 @@ public class EventsSubscriber : IEventsSubscriber
                     saveDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                     saveDialog.FileName = info.Name;
                     saveDialog.Filter = "PDF datoteke (*.pdf)|*.pdf|Sve datoteke (*.*)|*.*";
-                    var result = saveDialog.ShowDialog();
+                    // Hub events arrive on a pool thread, so the dialog is shown on the WPF dispatcher.
+                    var result = Application.Current.Dispatcher.Invoke(() => saveDialog.ShowDialog());
                     if (result == true)
                     {
                         // The file is moved rather than copied, replacing any existing file at the

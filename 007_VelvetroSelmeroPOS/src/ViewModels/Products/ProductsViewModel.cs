@@ -147,6 +147,8 @@ public class ProductsViewModel : BindableObject, IInitializableView
         // From here on every notification raised by this object is also routed to
         // OnPropertyChangedEventHandler, which keeps Product in step with the editing properties.
         PropertyChanged += OnPropertyChangedEventHandler;
+        // Taxes already known were filled above, before the handler could enable creation.
+        CanCreate = ProductTaxes.Count > 0;
         // Product list or store changes rebuild the shown list and drop any active search filter;
         // IsDevelopmentVsdc or tax-table changes try to rebuild the tax choices.
         appContext.PropertyChanged += (_, args) =>

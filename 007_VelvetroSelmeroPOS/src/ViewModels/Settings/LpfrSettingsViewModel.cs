@@ -90,6 +90,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
             };
             // Until a stored setting is loaded, the first preset is selected.
             this.SelectedLpfrConfig = this.LpfrConfigs.First();
+            this.PfrConnected = this.appContext.LpfrStatus.State == PredefinedConnectionState.CONNECTED_OK;
 
             this.appContext.PropertyChanged += async (_, ea) =>
             {
