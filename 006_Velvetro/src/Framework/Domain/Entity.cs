@@ -1,25 +1,21 @@
 /*
  * Base of stored entities: a Guid Id and UTC creation, update and deletion times, with change
- * notification like BindableBase. Apply copies those base values from another instance (used by
+ * notification from BindableBase. Apply copies those base values from another instance (used by
  * Clone), and BaseEqual compares Id, DateCreated and DateDeleted; DateLastUpdated is left out so
  * that two copies with the same content but different update times compare equal. Validate and
  * IsValid check the data annotations through LightEntityValidator.
  */
-using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using Velvetro.Framework.Validation;
 
 namespace Velvetro.Framework.Domain;
 
-public abstract class Entity<T> : IEntity<T>, INotifyPropertyChanged
+public abstract class Entity<T> : BindableBase<T>, IEntity<T>
     where T : Entity<T>
 {
     private Guid id;
     private DateTime dateCreated;
     private DateTime dateLastUpdated;
     private DateTime? dateDeleted;
-
-    public event PropertyChangedEventHandler PropertyChanged;
 
     public Guid Id
     {
@@ -45,15 +41,6 @@ public abstract class Entity<T> : IEntity<T>, INotifyPropertyChanged
         set => SetProperty(ref dateDeleted, value);
     }
 
-    public abstract object Clone();
-
-    public abstract bool Equals(T other);
-
-    public override bool Equals(object obj)
-    {
-        return obj is T other && Equals(other);
-    }
-
     public T Apply(T source)
     {
         Id = source.Id;
@@ -76,19 +63,5 @@ public abstract class Entity<T> : IEntity<T>, INotifyPropertyChanged
     public virtual bool IsValid()
     {
         return LightEntityValidator.Current.IsValid(this);
-    }
-
-    protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
-    {
-        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-    }
-
-    protected bool SetProperty<TValue>(ref TValue field, TValue value, [CallerMemberName] string propertyName = null)
-    {
-        if (EqualityComparer<TValue>.Default.Equals(field, value)) return false;
-
-        field = value;
-        OnPropertyChanged(propertyName);
-        return true;
     }
 }
