@@ -33,13 +33,21 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
     }
 
     /// <summary>
-    /// An InvoiceInfo is not an entity type of the context, so a plain Invoice copy of it is stored.
+    /// An InvoiceInfo is not an entity type of the context, so a plain Invoice copy of it is stored,
+    /// and the Id and timestamps that storing gives the copy are handed back to the InvoiceInfo.
     /// </summary>
     public override Task AddAsync(Invoice entity, CancellationToken cancellationToken) =>
-        base.AddAsync(entity is InvoiceInfo ? (Invoice)entity.Clone() : entity, cancellationToken);
+        StoreAsync(entity, p => base.AddAsync(p, cancellationToken));
 
     public override Task AddOrUpdateAsync(Invoice entity, CancellationToken cancellationToken) =>
-        base.AddOrUpdateAsync(entity is InvoiceInfo ? (Invoice)entity.Clone() : entity, cancellationToken);
+        StoreAsync(entity, p => base.AddOrUpdateAsync(p, cancellationToken));
+
+    private static async Task StoreAsync(Invoice entity, Func<Invoice, Task> store)
+    {
+        var stored = entity is InvoiceInfo ? (Invoice)entity.Clone() : entity;
+        await store(stored);
+        entity.Apply(stored);
+    }
 
     /// <summary>
     /// Retrieves all invoices associated with the specified business unit and tenant, performing the operation asynchronously and respecting cancellation.

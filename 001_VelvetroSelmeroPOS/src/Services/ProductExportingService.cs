@@ -74,7 +74,7 @@ public class ProductExportingService : IProductExportingService
             var code = product.Code.Length < 13 ? product.Code : string.Empty;
 
             builder.Append($"\"{product.Name}\",");
-            builder.Append($"{product.Price},");
+            builder.Append(FormattableString.Invariant($"{product.Price},"));
             builder.Append($"\"{product.Tags}\",");
             builder.Append("0,");
             builder.Append($"{product.TaxId.GetPercentage()},");

@@ -17,6 +17,7 @@ using Velvetro.Mercury.Products;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 using System.ComponentModel.DataAnnotations;
+using System.Globalization;
 using Velvetro.Framework.Exceptions;
 
 namespace Velvetro.Selmero.POS.Services;
@@ -140,12 +141,12 @@ public class ProductImportingService : IProductImportingService
                var tax = GetProductTax( vatPercentage );
                var unit = GetMeasurementUnit( measurementUnit );
 
-               // double.Parse uses the current culture, so the decimal separator it expects
-               // follows the machine's settings.
+               // The price is read in the invariant culture, as the export writes it, so a file
+               // reads back the same whatever the machine's regional settings.
                var data = new ProductData()
                {
                   Name = name,
-                  UnitPrice = double.Parse( unitPrice ),
+                  UnitPrice = double.Parse( unitPrice, CultureInfo.InvariantCulture ),
                   Category = category,
                   Quantity = double.Parse( quantity ),
                   Tax = tax,

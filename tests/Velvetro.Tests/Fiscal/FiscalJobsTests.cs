@@ -132,6 +132,11 @@ public class FiscalJobsTests(PosFixture fixture) : IClassFixture<PosFixture>, IA
         Assert.Contains(refund.BuyerId, refunded.Journal);
         // A receipt is refunded only once.
         Assert.Null(await creation.RefundInvoiceAsync(InvoiceInfo.Create(invoice, items), context, PredefinedRefundingType.NO_BUYER_ID));
+        // Each request carries the unit once; the stored items keep their names.
+        Assert.All(new[] { sale, copied, refunded }, p => Assert.Contains("Sto/PCS", p.Journal));
+        Assert.All(new[] { sale, copied, refunded }, p => Assert.DoesNotContain("/PCS/PCS", p.Journal));
+        foreach (var stored in new[] { invoice.Id, copy.Id, refund.Id })
+            Assert.Equal("Sto", Assert.Single(await Get<IEsirInvoiceItemRepository>().GetAllAsync(stored, invoice.PartitionKey, context.CancellationToken)).Name);
     }
 
     [Fact]
@@ -156,14 +161,23 @@ public class FiscalJobsTests(PosFixture fixture) : IClassFixture<PosFixture>, IA
         };
         var refundInfo = await creation.TransformToAdvancePaymentInvoiceAsync(refund);
         var refunded = await SignAsync(context, refundInfo, refundInfo.Items);
+        advance.RefundingDocumentNumber = refundInfo.PfrNumber;
+        advance.ReferringInvoiceId = refundInfo.Id;
+        await Get<IEsirInvoiceRepository>().AddOrUpdateAsync(advance, context.CancellationToken);
         var (invoice, items) = await ReceiptAsync(context, ("Sto", 119m, Regular, 1));
         invoice.ReferentDocumentNumber = refunded.InvoiceNumber;
         invoice.RefundingDocumentNumber = advanced.InvoiceNumber;
         invoice.Payments.Add(new InvoicePayment { Amount = 119m, PaymentType = PredefinedEsirPaymentType.CASH });
         var sold = await SignAsync(context, invoice, items);
+        await creation.GetOrCreateCurrentInvoiceAsync(context, true);
 
         Assert.Equal(new[] { "АП", "АР", "ПП" }, new[] { advanced, refunded, sold }.Select(p => p.InvoiceCounterExtension));
         Assert.All(new[] { advanced, refunded, sold }, p => Assert.Equal(("Ж", 19m), (p.TaxItems.Single().Label, p.TaxItems.Single().Amount)));
+        // The refund is stored once, linked to the advance, and a fresh sale is current afterwards.
+        var stored = await Get<IEsirInvoiceRepository>().GetAllAsync(advance.BusinessUnitId, advance.PartitionKey, context.CancellationToken);
+        var storedRefund = Assert.Single(stored, p => p.TransactionType == PredefinedTransactionType.REFUND);
+        Assert.Equal((refunded.InvoiceNumber, storedRefund.Id), (storedRefund.PfrNumber, stored.Single(p => p.Id == advance.Id).ReferringInvoiceId));
+        Assert.Equal((null, PredefinedEsirInvoiceType.NORMAL, 0), (context.CurrentInvoice!.InvoiceResponseId, context.CurrentInvoice.EsirInvoiceType, context.CurrentInvoiceItems.Count));
     }
 
     [Fact]

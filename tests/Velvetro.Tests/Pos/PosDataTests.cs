@@ -1,5 +1,6 @@
 using Xunit;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Text;
 using ClosedXML.Excel;
 using Microsoft.Extensions.DependencyInjection;
@@ -85,11 +86,18 @@ public class PosDataTests(PosFixture fixture) : IClassFixture<PosFixture>
         var suffix = Guid.NewGuid().ToString("N")[..8];
         context.AllProducts = new ObservableCollection<Product> { NewProduct(context, "C" + suffix, PredefinedProductTax._TEST_VAT_19_Ж), NewProduct(context, "4006381" + suffix[..6], PredefinedProductTax._TEST_VAT_9_A) };
         var file = Path.Combine(fixture.Folder, $"export-{suffix}.{fileType}");
+        // Serbian regional settings write a decimal comma; the file reads back the same.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("sr-Latn-RS");
 
-        await Get<IProductExportingService>().ExportAsync(fileType, file);
         ProductImportingResult result;
-        await using (var stream = File.OpenRead(file))
+        try
+        {
+            await Get<IProductExportingService>().ExportAsync(fileType, file);
+            await using var stream = File.OpenRead(file);
             result = await Get<IProductImportingService>().ImportAsync(stream, context.CancellationToken);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
 
         Assert.Empty(result.ErrorLines);
         Assert.Equal(context.AllProducts.Select(p => (p.Name, p.Code, p.Price, p.TaxId, p.MeasurementUnitId, p.Tags)),

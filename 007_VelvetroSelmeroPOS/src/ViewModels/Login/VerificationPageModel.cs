@@ -280,6 +280,7 @@ public class VerificationPageModel : BindableObject, IInitializableView
             if (!await mercuryDbContext.BusinessUnits
                                        .AnyAsync(p => p.Id == response.StoreInfo.Id)) {
                 await mercuryDbContext.BusinessUnits.AddAsync(response.StoreInfo, appContext.CancellationToken);
+                await mercuryDbContext.SaveChangesAsync(appContext.CancellationToken);
             }
 
             // The store list holds every business unit whose PartitionKey equals the tenant id
