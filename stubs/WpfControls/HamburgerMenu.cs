@@ -1,10 +1,11 @@
 /*
  * Replaces MahApps.Metro's HamburgerMenu (package MahApps.Metro, not served here) with the members
  * the till uses: a list of HamburgerMenuIconItem entries (Tag, Label, Icon) that raises ItemInvoked
- * with the picked item.
+ * with the clicked item on every click.
  */
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace MahApps.Metro.Controls;
 
@@ -17,12 +18,15 @@ public class HamburgerMenu : ListBox
         DisplayMemberPath = nameof(HamburgerMenuIconItem.Label);
     }
 
-    protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+    /// <summary>
+    /// Every click of an item raises ItemInvoked, the selected one included.
+    /// </summary>
+    protected override void OnPreviewMouseLeftButtonUp(MouseButtonEventArgs e)
     {
-        base.OnSelectionChanged(e);
-        if (SelectedItem != null)
+        base.OnPreviewMouseLeftButtonUp(e);
+        if (ContainerFromElement((DependencyObject)e.OriginalSource) is ListBoxItem item)
         {
-            ItemInvoked?.Invoke(this, new HamburgerMenuItemInvokedEventArgs { InvokedItem = SelectedItem });
+            ItemInvoked?.Invoke(this, new HamburgerMenuItemInvokedEventArgs { InvokedItem = ItemContainerGenerator.ItemFromContainer(item) });
         }
     }
 }

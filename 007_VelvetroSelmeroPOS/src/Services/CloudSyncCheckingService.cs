@@ -3,6 +3,7 @@
  * ISyncService for the current AppContext. A failed sync goes to the exception handler and is
  * shown to the user as a localized error notification. The loop then continues with the next wait.
  */
+using System.Windows;
 using Velvetro.Esir.Enums;
 using Velvetro.Framework.Logging;
 using Velvetro.Selmero.POS.Enums;
@@ -36,8 +37,10 @@ public class CloudSyncCheckingService : BackgroundService
             await Task.Delay(TimeSpan.FromMinutes(EsirClientConstants.CLOUD_SYNC_TIMEOUT), stoppingToken);
             try
             {
-                await ServicesProvider.GetService<ISyncService>()
-                    .SyncAsync(AppContext.Current, PredefinedSyncType.PERIODIC);
+                // The loop itself runs on the thread pool, so the sync is handed to the UI thread:
+                // it changes collections that the views are bound to.
+                await Application.Current.Dispatcher.InvokeAsync(() => ServicesProvider.GetService<ISyncService>()
+                    .SyncAsync(AppContext.Current, PredefinedSyncType.PERIODIC)).Task.Unwrap();
             }
             catch (Exception ex)
             {

@@ -144,7 +144,14 @@ public class PointOfSaleViewModel : BindableObject, IInitializableView
             {
                 case PredefinedNavigationDestination.POS:
                 {
-                    this.navigationService.Navigate(PredefinedNavigationDestination.PAYMENT, false);
+                    // Payment opens only where the Pay command could: a current invoice whose
+                    // total, computed as CurrentInvoiceViewModel does, is not zero.
+                    if (this.appContext.CurrentInvoice != null &&
+                        Math.Round(this.appContext.CurrentInvoiceItems.Sum(p => p.Quantity * (p.UnitPrice - p.UnitDiscount)), 2) != decimal.Zero)
+                    {
+                        this.navigationService.Navigate(PredefinedNavigationDestination.PAYMENT, false);
+                    }
+
                     break;
                 }
                 case PredefinedNavigationDestination.PAYMENT:

@@ -681,7 +681,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
             {
                 Id = PredefinedIdentityType.PASSPORT_SERBIA_ID,
                 Text = $"{((byte)PredefinedIdentityType.PASSPORT_SERBIA_ID).ToString()}:{localizationService
-                                                                            .GetLocalizedText("IDENTITY_TYPE_PASSPORT_SERBIA_ID")}"
+                                                                            .GetLocalizedText("IDENTITY_TYPE_PASSPORT_SERBIAN_ID")}"
             },
             new()
             {
