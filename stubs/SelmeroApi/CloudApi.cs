@@ -3,9 +3,10 @@
  * It keeps everything in memory, per tenant, and answers from what it was sent: registrations with
  * a confirmation code that it prints to its console in place of an e-mail, API keys and tokens,
  * settings (the later DateLastUpdated wins), stores, cashiers and products kept with the
- * timestamps they were sent with, invoices, sync history, plain A4 PDFs announced over the hub,
- * and telemetry. Company search runs over the made-up companies of companies.json. Licence
- * renewal always refuses: it is no licence server.
+ * timestamps they were sent with, invoices, sync history, plain A4 PDFs (an invoice, or a report
+ * of the synced receipts under the till's filter) announced over the hub, and telemetry. Company
+ * search runs over the made-up companies of companies.json. Licence renewal always refuses: it is
+ * no licence server.
  */
 using System.Security.Cryptography;
 using System.Text.Json;
@@ -150,8 +151,13 @@ public static class CloudApi
 
         tenantApi.MapPost("/v1/esir/reports/print", async (Tenant tenant, bool downloadOnly, JsonObject body, IHubContext<ShellHub> hub) =>
         {
-            var filter = body.Where(p => p.Value != null).Select(p => $"{p.Key}: {p.Value}").ToArray();
-            await Archive(tenant, hub, $"report-{DateTime.UtcNow:yyyyMMddHHmmss}.pdf", downloadOnly, new[] { "Invoice report" }.Concat(filter).ToArray());
+            List<JsonObject> invoices;
+            lock (tenant) invoices = tenant.Invoices.Where(p => InReport(p, body)).ToList();
+            var lines = invoices.Select(p => FormattableString.Invariant(
+                $"{p["response"]?["invoiceNumber"]}  {InvoiceTypes[(int)p["invoice"]["esirInvoiceType"]]}  {TransactionTypes[(int)p["invoice"]["transactionType"]]}  {(decimal?)p["response"]?["totalAmount"] ?? 0:0.00}"));
+            var sum = invoices.Sum(p => (decimal?)p["response"]?["totalAmount"] ?? 0);
+            await Archive(tenant, hub, $"report-{DateTime.UtcNow:yyyyMMddHHmmss}.pdf", downloadOnly,
+                          new[] { "Invoice report" }.Concat(lines).Append(FormattableString.Invariant($"Receipts: {invoices.Count}  Total: {sum:0.00}")).ToArray());
             return Results.Accepted();
         });
 
@@ -233,6 +239,32 @@ public static class CloudApi
             lock (data) data.Telemetry.Add(body);
             return Results.Accepted();
         });
+    }
+
+    private static readonly string[] InvoiceTypes = { "NORMAL", "PROFORMA", "COPY", "TRAINING", "ADVANCE" }, TransactionTypes = { "SALE", "REFUND" };
+
+    // Whether a synced receipt falls under the till's report filter (EsirReportRequest), applied as
+    // DocumentsPageModel.FilterAsync applies its own: null, an empty cashier id and UNDEFINED (-1)
+    // filter nothing; the period runs from DateFrom to the end of DateTo's day in this machine's
+    // time, against the invoice's DateLastUpdated (UTC); the search text matches any field that the
+    // page searches.
+    private static bool InReport(JsonObject info, JsonObject filter)
+    {
+        var invoice = info["invoice"];
+        var items = invoice["items"].AsArray();
+        var search = (string)filter["searchCriteria"];
+        var updated = (DateTime)invoice["dateLastUpdated"];
+        var cashierId = (Guid?)filter["cashierId"] ?? Guid.Empty;
+        bool Is(string name, string field) => filter[name] == null || (int)filter[name] == -1 || (int)filter[name] == (int)invoice[field];
+        bool Has(JsonNode node, string field) => ((string)node[field])?.Contains(search, StringComparison.InvariantCultureIgnoreCase) == true;
+
+        return (Guid)invoice["businessUnitId"] == (Guid)filter["businessUnitId"] && (cashierId == Guid.Empty || (Guid)invoice["cashierId"] == cashierId)
+               && Is("invoiceType", "esirInvoiceType") && Is("transactionType", "transactionType")
+               && (filter["dateFrom"] == null || updated >= ((DateTime)filter["dateFrom"]).ToUniversalTime())
+               && (filter["dateTo"] == null || updated <= DateTime.SpecifyKind(((DateTime)filter["dateTo"]).Date.AddDays(1).AddSeconds(-1), DateTimeKind.Local).ToUniversalTime())
+               && (string.IsNullOrWhiteSpace(search) || new[] { "cashier", "buyerCostCenterId", "buyerId", "tags", "referentDocumentNumber", "pfrNumber" }.Any(p => Has(invoice, p))
+                   || items.Any(p => Has(p, "name") || Has(p, "gtin")))
+               && (filter["onlyWithDiscounts"]?.GetValue<bool>() != true || items.Any(p => (decimal)p["unitDiscount"] != 0));
     }
 
     private static JsonObject Upsert(List<JsonObject> list, JsonObject item)

@@ -115,6 +115,43 @@ public class CloudJobsTests(PosFixture fixture) : IClassFixture<PosFixture>, IAs
         var receipt = StubTill.SignedReceipt(context);
         var invoices = Get<IEsirInvoicesDataService>();
         await invoices.UploadNewInvoicesAsync(new[] { receipt }, context.CancellationToken);
+
+        var (report, pdf) = await AnnouncedPdfAsync(context, () => invoices.PrintAsync(receipt.Invoice.Id, false, context.CancellationToken));
+
+        Assert.Equal(PredefinedAction.PRINT, report.RequestedAction);
+        Assert.StartsWith("%PDF", pdf);
+        Assert.Contains(receipt.Response.InvoiceNumber, pdf);
+    }
+
+    [Fact]
+    public async Task ReportListsTheSyncedReceiptsOfTheStoreAndPeriod()
+    {
+        var (context, _) = await StubTill.RegisterAsync(fixture, stub);
+        var receipt = StubTill.SignedReceipt(context);
+        var invoices = Get<IEsirInvoicesDataService>();
+        await invoices.UploadNewInvoicesAsync(new[] { receipt }, context.CancellationToken);
+        // The page's default filter: the selected store, today, all types and cashiers.
+        var today = DateTime.Now.Date;
+        var request = new EsirReportRequest
+        {
+            BusinessUnitId = context.SelectedStore!.Id, DateFrom = today.AddSeconds(1), DateTo = DateTime.SpecifyKind(today.AddDays(1).AddSeconds(-1), DateTimeKind.Local),
+            InvoiceType = PredefinedEsirInvoiceType.UNDEFINED, TransactionType = PredefinedTransactionType.UNDEFINED
+        };
+
+        var (report, pdf) = await AnnouncedPdfAsync(context, () => invoices.PrintReportAsync(request, true, context.CancellationToken));
+        Assert.Equal(PredefinedAction.DOWNLOAD, report.RequestedAction);
+        Assert.Contains($"{receipt.Response.InvoiceNumber}  NORMAL  SALE  120.00", pdf);
+        Assert.Contains("Receipts: 1  Total: 120.00", pdf);
+
+        request.DateFrom = request.DateTo = today.AddDays(-1);
+        (_, pdf) = await AnnouncedPdfAsync(context, () => invoices.PrintReportAsync(request, false, context.CancellationToken));
+        Assert.DoesNotContain(receipt.Response.InvoiceNumber, pdf);
+        Assert.Contains("Receipts: 0  Total: 0.00", pdf);
+    }
+
+    // Runs a print call and returns what the hub announced and the downloaded file.
+    private async Task<(ReportInfo Report, string Pdf)> AnnouncedPdfAsync(Velvetro.Selmero.POS.AppContext context, Func<Task> print)
+    {
         var announced = new TaskCompletionSource<ReportInfo>();
         await using var hub = new HubConnectionBuilder()
             .WithUrl($"{fixture.Configuration["selmero-api-base"]}/hubs/shell", options => options.AccessTokenProvider = () => Task.FromResult(context.ApiToken))
@@ -122,13 +159,10 @@ public class CloudJobsTests(PosFixture fixture) : IClassFixture<PosFixture>, IAs
         hub.On<ReportInfo>("ReportStateChanged", info => announced.TrySetResult(info));
         await hub.StartAsync();
 
-        await invoices.PrintAsync(receipt.Invoice.Id, false, context.CancellationToken);
+        await print();
 
         var report = await announced.Task.WaitAsync(TimeSpan.FromSeconds(10));
-        Assert.Equal(PredefinedAction.PRINT, report.RequestedAction);
         var path = await Get<IArchiveDataService>().GetFileAsync(report.ArchiveItemId, report.Name, context.CancellationToken);
-        var pdf = await File.ReadAllTextAsync(path);
-        Assert.StartsWith("%PDF", pdf);
-        Assert.Contains(receipt.Response.InvoiceNumber, pdf);
+        return (report, await File.ReadAllTextAsync(path));
     }
 }

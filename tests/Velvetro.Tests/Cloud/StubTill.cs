@@ -82,7 +82,7 @@ public static class StubTill
         var invoice = new Invoice
         {
             Id = Guid.NewGuid(), PartitionKey = context.TenantId!.Value, BusinessUnitId = context.SelectedStore!.Id, Cashier = "Ana",
-            DateAndTimeOfIssue = DateTime.UtcNow, PfrNumber = "VLVTSTND-VLVTSTND-" + Random.Shared.Next(1000)
+            DateAndTimeOfIssue = DateTime.UtcNow, DateLastUpdated = DateTime.UtcNow, PfrNumber = "VLVTSTND-VLVTSTND-" + Random.Shared.Next(1000)
         };
         var item = new InvoiceItem { PartitionKey = invoice.PartitionKey, InvoiceId = invoice.Id, Name = "Hleb", Quantity = 2, UnitPrice = 60m, TotalAmount = 120m };
         item.Labels.Add("Ђ");
