@@ -63,7 +63,9 @@ public class AppContext : INotifyPropertyChanged, IDisposable
     private        Guid?              companyId;
     ObservableCollection<Cashier> cashiers = [];
     private        Invoice?           currentInvoice;
+    private        PropertyChangedEventHandler? currentInvoiceChangedHandler;
     private        InvoiceItem?       currentInvoiceItem;
+    private        PropertyChangedEventHandler? currentInvoiceItemChangedHandler;
     ObservableCollection<InvoiceItem> currentInvoiceItems = [];
     private        object?            currentTheme;
     private        DateTime?          expiresAt;
@@ -317,13 +319,14 @@ public class AppContext : INotifyPropertyChanged, IDisposable
         get => currentInvoice;
         set
         {
+            if (currentInvoice != null) currentInvoice.PropertyChanged -= currentInvoiceChangedHandler;
             currentInvoice = value;
             if(currentInvoice != null)
             {
                 // Forwards the invoice's own changes as a CurrentInvoice change, so bindings and
                 // the Sentry invoice context follow edits. DateLastUpdated changes are not
                 // forwarded, so a change to that timestamp alone raises nothing here.
-                currentInvoice.PropertyChanged += (_, args) =>
+                currentInvoiceChangedHandler = (_, args) =>
                 {
                     switch(args.PropertyName)
                     {
@@ -334,6 +337,7 @@ public class AppContext : INotifyPropertyChanged, IDisposable
                             break;
                     }
                 };
+                currentInvoice.PropertyChanged += currentInvoiceChangedHandler;
             }
             OnPropertyChanged(nameof(CurrentInvoice));
         }
@@ -344,12 +348,14 @@ public class AppContext : INotifyPropertyChanged, IDisposable
         get => currentInvoiceItem;
         set
         {
+            if (currentInvoiceItem != null) currentInvoiceItem.PropertyChanged -= currentInvoiceItemChangedHandler;
             currentInvoiceItem = value;
             if (currentInvoiceItem != null)
             {
                 // Every property change on the item re-raises CurrentInvoiceItem, with no
                 // filtering by name.
-                currentInvoiceItem.PropertyChanged += (_, _) => OnPropertyChanged(nameof(CurrentInvoiceItem));
+                currentInvoiceItemChangedHandler = (_, _) => OnPropertyChanged(nameof(CurrentInvoiceItem));
+                currentInvoiceItem.PropertyChanged += currentInvoiceItemChangedHandler;
             }
 
             OnPropertyChanged(nameof(CurrentInvoiceItem));
@@ -930,7 +936,14 @@ public class AppContext : INotifyPropertyChanged, IDisposable
         // Called by the timer; it does nothing until tokenRefreshTime is in the past.
         if (tokenRefreshTime < DateTime.UtcNow)
         {
-            await RefreshTokenAsync();
+            try
+            {
+                await RefreshTokenAsync();
+            }
+            catch (Exception ex)
+            {
+                SentrySdk.CaptureException(ex);
+            }
         }
     }
 
@@ -954,10 +967,10 @@ public class AppContext : INotifyPropertyChanged, IDisposable
 
     public async Task RefreshTokenAsync()
     {
-        // Returns early unless the expiry is unset or more than five minutes past. For example,
-        // with an expiry at 12:00, a call at 12:04 returns and a call at 12:06 goes on. A null
-        // expiresAt makes the comparison false, so the call goes on.
-        if (expiresAt > DateTime.UtcNow.AddMinutes(-5))
+        // Returns early while the expiry is set and its refresh time has not yet passed. For
+        // example, with an expiry at 12:00, a call at 11:49 returns and a call at 11:51 goes on. A
+        // null expiresAt lets the call go on.
+        if (expiresAt.HasValue && tokenRefreshTime > DateTime.UtcNow)
             return;
 
         if (TenantId == null)

@@ -54,6 +54,11 @@ public class CloudJobsTests(PosFixture fixture) : IClassFixture<PosFixture>, IAs
         Assert.Equal(confirmation.TenantId, context.TenantId);
         Assert.False(string.IsNullOrEmpty(context.ApiToken));
 
+        // Ten minutes before it expires, the token is renewed.
+        context.SetToken(new TokenResponseInfo { TenantId = confirmation.TenantId, access_token = "old", expires_at = DateTimeOffset.UtcNow.AddMinutes(5).ToUnixTimeMilliseconds() });
+        await context.RefreshTokenAsync();
+        Assert.NotEqual("old", context.ApiToken);
+
         var settings = Get<IEsirSettingsRepository>();
         confirmation.EsirSettings.ApiSecret = "wrong";
         await settings.AddOrUpdateAsync(confirmation.EsirSettings, context.CancellationToken);
