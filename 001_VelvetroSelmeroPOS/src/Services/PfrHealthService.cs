@@ -106,7 +106,19 @@ public class PfrHealthService : IPfrHealthService
         appContext.PfrHealthServiceInitialized = true;
         appContext.RefreshHealthDaemonToken();
 
-        await ExecuteAsync();
+        try
+        {
+            await ExecuteAsync();
+        }
+        catch (OperationCanceledException)
+        {
+            logger.LogDebug($"({DateTime.UtcNow}) [PfrHealthService][StartAsync]-> CANCELED");
+        }
+        catch (Exception e)
+        {
+            logger.LogError(e, $"({DateTime.UtcNow}) [PfrHealthService][StartAsync]-> ERR");
+            appContext.PfrHealthServiceInitialized = false;
+        }
     }
 
     public async Task StopAsync()
@@ -189,12 +201,19 @@ public class PfrHealthService : IPfrHealthService
         }
 
         logger.LogInformation($"({DateTime.UtcNow}) [PfrHealthService][ExecuteAsync]::<----START--->");
-        var timer = new PeriodicTimer(TimeSpan.FromSeconds(10));
+        using var timer = new PeriodicTimer(TimeSpan.FromSeconds(10));
         while (await timer.WaitForNextTickAsync(appContext.PfrHealthServiceToken))
         {
             if (appContext.PfrHealthServiceToken.IsCancellationRequested) return;
             logger.LogInformation($"({DateTime.UtcNow}) [PfrHealthService][ExecuteAsync]::---> PING");
-            await PingAsync();
+            try
+            {
+                await PingAsync();
+            }
+            catch (Exception e)
+            {
+                logger.LogError(e, $"({DateTime.UtcNow}) [PfrHealthService][ExecuteAsync]::health check FAIL. {e.Message}");
+            }
         }
     }
 }
