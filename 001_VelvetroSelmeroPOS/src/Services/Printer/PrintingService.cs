@@ -157,7 +157,7 @@ public class PrintingService : IPrintingService
   /// because they insert lines ahead of it. The bottom message is appended last, so it lands after
   /// the QR code.
   /// </summary>
-  private async void pd_PrintPage(object sender, PrintPageEventArgs ev)
+  private void pd_PrintPage(object sender, PrintPageEventArgs ev)
   {
     if (!OperatingSystem.IsWindows())
     {
@@ -171,6 +171,9 @@ public class PrintingService : IPrintingService
     Font watermarkFont = new Font("Consolas", 16f);
     if (this.isNarowPaperPrinter)
     {
+      printFont.Dispose();
+      largeFont.Dispose();
+      watermarkFont.Dispose();
       printFont = new Font("Consolas", 6f);
       largeFont = new Font("Consolas", 8f);
       watermarkFont = new Font("Consolas", 12f);
@@ -210,8 +213,8 @@ public class PrintingService : IPrintingService
     }
 
     FixHeaderAlignments(lines);
-    await FixAdvancePaymentInvoicePaymentLinesAsync(lines);
-    await AppendAdvancePaymentItemLinesAsync(lines);
+    Task.Run(() => FixAdvancePaymentInvoicePaymentLinesAsync(lines)).GetAwaiter().GetResult();
+    Task.Run(() => AppendAdvancePaymentItemLinesAsync(lines)).GetAwaiter().GetResult();
     FixMissingChangeLine(lines);
     FixBuyerId(lines);
     List<string> bottomLines = new List<string>();
@@ -241,6 +244,7 @@ public class PrintingService : IPrintingService
     StringFormat centerStringFormat = new StringFormat();
     centerStringFormat.LineAlignment = StringAlignment.Center;
     centerStringFormat.Alignment = StringAlignment.Center;
+    StringFormat lineStringFormat = new StringFormat();
 
     int countNormalLines = 0;
     int countLargeLines = 0;
@@ -264,12 +268,12 @@ public class PrintingService : IPrintingService
         {
           line = line.Replace("=", "").Trim();
           line = "= " + line + " = ";
-          ev.Graphics.DrawString(line, largeFont, Brushes.Black, (float) leftMargin, yPos, new StringFormat());
+          ev.Graphics.DrawString(line, largeFont, Brushes.Black, (float) leftMargin, yPos, lineStringFormat);
           countLargeLines++;
         }
         else
         {
-          ev.Graphics.DrawString(line, printFont, Brushes.Black, (float) leftMargin, yPos, new StringFormat());
+          ev.Graphics.DrawString(line, printFont, Brushes.Black, (float) leftMargin, yPos, lineStringFormat);
           countNormalLines++;
         }
 
@@ -308,12 +312,12 @@ public class PrintingService : IPrintingService
       {
         line = line.Replace("=", "").Trim();
         line = "= " + line + " = ";
-        ev.Graphics.DrawString(line, largeFont, Brushes.Black, (float) leftMargin, yPos, new StringFormat());
+        ev.Graphics.DrawString(line, largeFont, Brushes.Black, (float) leftMargin, yPos, lineStringFormat);
         countLargeLines++;
       }
       else
       {
-        ev.Graphics.DrawString(line, printFont, Brushes.Black, (float) leftMargin, yPos, new StringFormat());
+        ev.Graphics.DrawString(line, printFont, Brushes.Black, (float) leftMargin, yPos, lineStringFormat);
         countNormalLines++;
       }
 
@@ -328,6 +332,12 @@ public class PrintingService : IPrintingService
       ev.Graphics.DrawString("VELVETRO DEMO PFR ", watermarkFont, Brushes.Gray, new PointF(120f, 48f));
       ev.Graphics.RotateTransform(-45.0f);
     }
+
+    lineStringFormat.Dispose();
+    centerStringFormat.Dispose();
+    printFont.Dispose();
+    largeFont.Dispose();
+    watermarkFont.Dispose();
   }
 
   /// <summary>
@@ -561,6 +571,8 @@ public class PrintingService : IPrintingService
     float width = (float)qrCodeImage.Width / qrCodeImage.HorizontalResolution;
     if (width > FiftyMillimetersInInch)
     {
+      qrCodeImage.Dispose();
+      ms.Dispose();
       ms = GenerateQrCode(this.invoiceResponse.VerificationUrl, 2, QrCode.Ecc.Low);
       qrCodeImage = Image.FromStream(ms);
     }
@@ -603,6 +615,7 @@ public class PrintingService : IPrintingService
     decimal qrCodeHeight = Math.Round((decimal)qrCodeImage.Height * qrCodeWidth / qrCodeImage.Width, 0);
     Bitmap resized = PrintingService.ResizeImage(qrCodeImage, (int)qrCodeWidth, (int)qrCodeHeight);
     ev.Graphics.DrawImage(resized, new Point(0, Convert.ToInt32(yPos)));
+    resized.Dispose();
 
     float ratio = (float)qrCodeImage.VerticalResolution / qrCodeImage.Height;
     int additionalLines = Convert.ToInt32(qrCodeImage.Height * ratio);
