@@ -51,7 +51,7 @@ public class ProductImportingService : IProductImportingService
       // beginning.
       if (IsExcelFile(stream))
       {
-         var workbook = new XLWorkbook( stream );
+         using var workbook = new XLWorkbook( stream );
          var worksheet = workbook.Worksheets.First();
          // Reading starts at the first used row and moves down with RowBelow until a row's first
          // cell is empty, so one blank name ends the sheet even if rows follow it.
@@ -61,8 +61,10 @@ public class ProductImportingService : IProductImportingService
          while ( !productRow.Cell( 1 ).IsEmpty() )
          {
             // Columns are fixed by position: 1 name, 2 price, 3 category, 4 quantity, 5 VAT, 6
-            // code, 7 barcode, 8 unit. An unknown VAT rate throws from GetProductTax, and this
-            // branch does not catch it, so the whole import ends.
+            // code, 7 barcode, 8 unit. An unknown VAT rate or an unreadable number throws, and the
+            // catch below records that row as an error line.
+            try
+            {
             var vatPercentage = productRow.Cell( 5 ).GetString();
             var tax = GetProductTax( vatPercentage );
 
@@ -84,6 +86,11 @@ public class ProductImportingService : IProductImportingService
                imported.Add( data );
             else
                importErrorLines.Add( $"{productRow}:       -> {JsonConvert.SerializeObject( data )}" );
+            }
+            catch ( Exception )
+            {
+               importErrorLines.Add( $"{productRow}" );
+            }
 
             productRow = productRow.RowBelow();
          }
@@ -174,8 +181,8 @@ public class ProductImportingService : IProductImportingService
          ErrorLines = importErrorLines
       };
 
-      // Every product is loaded once as a snapshot, so two imported rows with the same code are
-      // both added rather than the second being ignored.
+      // Every product is loaded once and each new product is added to that list, so a second
+      // imported row with the same code is ignored.
       var allProducts = await mercuryDbContext.Products.ToListAsync( cancellationToken );
       foreach ( var data in imported )
       {
@@ -188,7 +195,8 @@ public class ProductImportingService : IProductImportingService
             // A match is restored by clearing DateDeleted, but its stored price, name and tax are
             // kept, and it is reported as ignored.
             alreadyExistingProduct.DateDeleted = null;
-            mercuryDbContext.Products.Update( alreadyExistingProduct );
+            if ( mercuryDbContext.Entry( alreadyExistingProduct ).State != EntityState.Added )
+               mercuryDbContext.Products.Update( alreadyExistingProduct );
             result.Ignored.Add( alreadyExistingProduct );
          }
          else
@@ -213,6 +221,7 @@ public class ProductImportingService : IProductImportingService
             if ( LightEntityValidator.Current.IsValid( product ) )
             {
                await mercuryDbContext.Products.AddAsync( product, cancellationToken );
+               allProducts.Add( product );
                result.Added.Add( product );
             }
             else

@@ -37,12 +37,12 @@ public class PosDataTests(PosFixture fixture) : IClassFixture<PosFixture>
         var known = NewProduct(context, "K" + Guid.NewGuid().ToString("N")[..8], PredefinedProductTax._TEST_VAT_9_A);
         await Get<IProductRepository>().AddAsync(known, context.CancellationToken);
         var code = "N" + Guid.NewGuid().ToString("N")[..8];
-        var csv = $"\"Milk\";2;Food;10;20;{code};;kg\r\nOld;3;Food;1;10;{known.Code};;kom\r\nBad;3;Food;1;7;X1;;kom\r\nShort;1\r\n";
+        var csv = $"\"Milk\";2;Food;10;20;{code};;kg\r\nMilk again;3;Food;1;20;{code};;kg\r\nOld;3;Food;1;10;{known.Code};;kom\r\nBad;3;Food;1;7;X1;;kom\r\nShort;1\r\n";
 
         var result = await Get<IProductImportingService>().ImportAsync(new MemoryStream(Encoding.UTF8.GetBytes(csv)), context.CancellationToken);
 
         var added = Assert.Single(result.Added);
-        Assert.Equal(known.Id, Assert.Single(result.Ignored).Id);
+        Assert.Equal([added.Id, known.Id], result.Ignored.Select(p => p.Id));
         Assert.Equal(2, result.ErrorLines.Count);
         var stored = await Get<IProductRepository>().GetAsync(code, context.TenantId!.Value, context.CancellationToken);
         Assert.Equal(("Milk", 2m, PredefinedProductTax._TEST_VAT_19_Ж, PredefinedMeasurementUnit.KGM, context.SelectedStore!.Id),
