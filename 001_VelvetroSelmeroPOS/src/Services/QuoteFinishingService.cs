@@ -66,25 +66,26 @@ public class QuoteFinishingService : IQuoteFinishingService
          } );
 
       var quote = InvoiceInfo.Create( invoice, items );
+      using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource( cancellationToken, appContext.CancellationToken );
       try
       {
-         var invoiceResponse = await pfrDataService.CreateInvoiceAsync( quote, pfrHost, appContext.TenantId.Value, appContext.CancellationToken );
+         var invoiceResponse = await pfrDataService.CreateInvoiceAsync( quote, pfrHost, appContext.TenantId.Value, linkedCts.Token );
          if ( invoiceResponse == null )
             throw new InvalidOperationException( $"No invoice response received for invoice with id:{invoice.Id}" );
 
          // The response is stored first so that the invoice saved next can point at it through
          // InvoiceResponseId.
-         await invoiceResponseRepository.AddOrUpdateAsync( invoiceResponse, appContext.CancellationToken );
+         await invoiceResponseRepository.AddOrUpdateAsync( invoiceResponse, linkedCts.Token );
 
          invoice.Request = quote.Request;
          invoice.PfrNumber = invoiceResponse.InvoiceNumber;
          invoice.InvoiceResponseId = invoiceResponse.Id;
-         await invoiceRepository.AddOrUpdateAsync( invoice, appContext.CancellationToken );
+         await invoiceRepository.AddOrUpdateAsync( invoice, linkedCts.Token );
 
          // These steps run only after both saves succeed, so a failure while printing leaves the
          // invoice already stored with its fiscal number.
          await invoiceCreationService.NewCurrentInvoiceAsync( appContext );
-         await printingService.PrintAsync( invoiceResponse, appContext.CancellationToken );
+         await printingService.PrintAsync( invoiceResponse, linkedCts.Token );
             
          navigationService.Navigate( PredefinedNavigationDestination.POS, true );
       }
