@@ -486,6 +486,7 @@ namespace Velvetro.Selmero.POS.Services
                         // A product deleted remotely moves from the active list to the deleted
                         // list under its remote instance.
                         appContext.AllProducts.Remove(localProduct);
+                        appContext.DeletedProducts.Remove(localProduct);
                         appContext.DeletedProducts.Add(remoteProduct);
                     }
                 }
@@ -496,6 +497,7 @@ namespace Velvetro.Selmero.POS.Services
                     {
                         await productRepository.AddOrUpdateAsync(remoteProduct, appContext.CancellationToken);
                         appContext.AllProducts.Remove(localProduct);
+                        appContext.DeletedProducts.Remove(localProduct);
                         appContext.AllProducts.Add(remoteProduct);
                     }
                 }
