@@ -264,6 +264,11 @@ namespace Velvetro.Mercury.Accounting
 
             accountState.TotalCredit = decimal.Parse(reader["TotalCredit"].ToString()!);
             accountState.TotalDebit = decimal.Parse(reader["TotalDebit"].ToString()!);
+            while (await reader.ReadAsync(cancellationToken))
+            {
+                accountState.TotalCredit += decimal.Parse(reader["TotalCredit"].ToString()!);
+                accountState.TotalDebit += decimal.Parse(reader["TotalDebit"].ToString()!);
+            }
             return accountState;
         }
 
