@@ -76,7 +76,7 @@ public class AtlasSqlLiteDataBootstrapper: Bootstrapper
      });       
       
      options.ConfigureWarnings(cfg => cfg.Throw());      
-     options.EnableSensitiveDataLogging();
+     options.EnableSensitiveDataLogging(false);
    },  ServiceLifetime.Scoped,  ServiceLifetime.Scoped);
   }
 }
