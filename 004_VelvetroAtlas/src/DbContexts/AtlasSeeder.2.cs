@@ -205,7 +205,7 @@ public partial class AtlasSeeder : IDbContextSeeder
         accMas.Add(new GeneralLedgerAccountMaster() { Code = "205", Name = "Kupci u inostranstvu", IsReadOnly = true });
         accMas.Add(new GeneralLedgerAccountMaster() { Code = "2050", Name = "Kupci u inostranstvu" });
         accMas.Add(new GeneralLedgerAccountMaster() { Code = "206", Name = "Ostala potraživanja po osnovu prodaje" });
-        accMas.Add(new GeneralLedgerAccountMaster() { Code = "209", Name = "209", IsReadOnly = true });
+        accMas.Add(new GeneralLedgerAccountMaster() { Code = "209", Name = "Ispravka vrednosti potraživanja po osnovu prodaje", IsReadOnly = true });
         accMas.Add(new GeneralLedgerAccountMaster() { Code = "2090", Name = "Ispravka brednosti potraživanja od kupaca (sporna potraživanja)" });
         // Group 21 holds receivables from specific transactions: exporters, imports on another's
         // account, and commission and consignment sales. Group 44 mirrors it on the liability
@@ -390,7 +390,7 @@ public partial class AtlasSeeder : IDbContextSeeder
         accMas.Add(new GeneralLedgerAccountMaster() { Code = "4500", Name = "Obaveze za neto zarade i naknade zarada, osim naknada zarada koje se refundiraju" });
         accMas.Add(new GeneralLedgerAccountMaster() { Code = "451", Name = "Obaveze za porez na zarade i naknade zarada na teret zaposlenog" });
         accMas.Add(new GeneralLedgerAccountMaster() { Code = "452", Name = "Obaveze za doprinose na zarade i naknade zarada na teret zaposlenog" });
-        accMas.Add(new GeneralLedgerAccountMaster() { Code = "453", Name = "Obaveze za poreze i doprinose na zarade i naknade zarada na teret poslodavca", IsReadOnly = true });
+        accMas.Add(new GeneralLedgerAccountMaster() { Code = "453", Name = "Obaveze za poreze i doprinose na zarade i naknade zarada na teret poslodavca" });
         accMas.Add(new GeneralLedgerAccountMaster() { Code = "454", Name = "Obaveze za neto naknade zarada koje se refundiraju" });
         accMas.Add(new GeneralLedgerAccountMaster() { Code = "455", Name = "Obaveze za poreze i doprinose na naknade zarada na teret zaposlenog koje se refundiraju" });
         accMas.Add(new GeneralLedgerAccountMaster() { Code = "456", Name = "Obaveze za poreze i doprinose na naknade zarada na teret poslodavca koje se refundiraju" });
