@@ -183,6 +183,7 @@ namespace Velvetro.Mercury.Accounting
         {
             return other is not null &&
                    BaseEqual(other) &&
+                   BusinessUnitId == other.BusinessUnitId &&
                    DocumentId == other.DocumentId &&
                    DocumentType == other.DocumentType &&
                    Note == other.Note &&
