@@ -128,7 +128,7 @@ namespace Velvetro.Mercury.Accounting
             && Credit == other.Credit
             && Debit == other.Debit
             && PartnerId == other.PartnerId
-            && Account.Equals(other.Account);
+            && (Account == null ? other.Account == null : Account.Equals(other.Account));
 
         #endregion
     }
