@@ -285,7 +285,8 @@ namespace Velvetro.Mercury.Documents
 				   OutputTax == other.OutputTax &&
 				   OutputProfit == other.OutputProfit &&
 				   ProductId == other.ProductId &&
-				   TaxExemptionReasonId == other.TaxExemptionReasonId;
+				   TaxExemptionReasonId == other.TaxExemptionReasonId &&
+				   TaxPercentage == other.TaxPercentage;
 		}
 	}
 }
