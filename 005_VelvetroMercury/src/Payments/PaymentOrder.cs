@@ -9,6 +9,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 
 namespace Velvetro.Mercury.Payments;
@@ -211,8 +212,9 @@ public class PaymentOrder : PartitionedEntity<PaymentOrder>, IDocumentDescribabl
                 payeeVariableSymbol);
         }
 
-        dataSet.WriteXml(@"C:\Temp\PaymentOrder-17102013-1.xml");
-        dataSet.WriteXmlSchema(@"C:\Temp\PaymentOrder-17102013-1.xsd");
+        var debugPath = Path.Combine(Path.GetTempPath(), "PaymentOrder-" + Guid.NewGuid().ToString("N"));
+        dataSet.WriteXml(debugPath + ".xml");
+        dataSet.WriteXmlSchema(debugPath + ".xsd");
 
         return dataSet;
     }
