@@ -43,7 +43,7 @@ public static class DateExtensions
         // is 2, reduced to 1 because 15 < 31. The shifted start is Feb 28, because AddMonths
         // clamps, so days is 15.
         var years = end.Year - start.Year;
-        if (years > 0 && end.Month < start.Month) years--;
+        if (years > 0 && (end.Month < start.Month || (end.Month == start.Month && end.Day < start.Day))) years--;
 
         int months;
         if (end.Month < start.Month)
@@ -51,7 +51,7 @@ public static class DateExtensions
         else
             months = end.Month - start.Month;
 
-        if (months > 0 & end.Day < start.Day) months--;
+        if (end.Day < start.Day) months = (months + 11) % 12;
 
         var tmpStart = start.AddYears(years).AddMonths(months);
 
