@@ -31,7 +31,7 @@ public class RsaCryptoData
         Guard.Check(publicKey);
 
 #pragma warning disable CA1416 // This call site is reachable on all platforms. '...' is unsupported on: 'ios', 'maccatalyst', 'tvos'
-        var provider = new RSACryptoServiceProvider();
+        using var provider = new RSACryptoServiceProvider();
 #pragma warning restore CA1416
 
         provider.FromXmlString(publicKey);
@@ -61,7 +61,7 @@ public class RsaCryptoData
         Guard.Check(privateKey);
 
 #pragma warning disable CA1416 // This call site is reachable on all platforms. '...' is unsupported on: 'ios', 'maccatalyst', 'tvos'
-        var provider = new RSACryptoServiceProvider();
+        using var provider = new RSACryptoServiceProvider();
 #pragma warning restore CA1416
 
         provider.FromXmlString(privateKey);
