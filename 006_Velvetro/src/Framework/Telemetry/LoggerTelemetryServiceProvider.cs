@@ -20,7 +20,7 @@ namespace Velvetro.Framework.Telemetry
 
         public async Task SendTelemetryEventAsync<T>(T eventData, CancellationToken cancellationToken) where T : TelemetryEvent
         {
-            logger.LogInformation(eventData.Name, $"TX:>> \n " + JsonConvert.SerializeObject(eventData,
+            logger.LogInformation("{EventName} TX:>> \n {EventData}", eventData.Name, JsonConvert.SerializeObject(eventData,
                                                       Formatting.Indented));
             await Task.CompletedTask;
 
