@@ -27,7 +27,7 @@ namespace Velvetro.Framework.Validation
                 return false;
             }
 
-            var result = IsValid(value, new ValidationContext(value));
+            var result = IsValid(value, new ValidationContext(value) { MemberName = value.GetType().Name });
             ErrorMessage = result?.ErrorMessage;
             return result == ValidationResult.Success;
         }
