@@ -1,7 +1,7 @@
 /*
  * Rule that passes a value when Guard.CheckBankAccountNumber accepts its text and fails when that
  * call throws any exception. A null value passes when the constructor flag is set or when
- * validationContext.ObjectType is a Nullable<T>; otherwise it fails.
+ * the type of the validated member is a Nullable<T>; otherwise it fails.
  */
 using System;
 using System.Collections.Generic;
@@ -32,7 +32,8 @@ namespace Velvetro.Framework.Validation
             if (value == null)
             {
                 // Provera da li tip atributa na koji se prosledjuje ovaj dozvoljava null vrednost
-                if (Nullable.GetUnderlyingType(validationContext.ObjectType) != null || nullable)
+                var memberType = validationContext.ObjectType.GetProperty(validationContext.MemberName)?.PropertyType;
+                if ((memberType != null && Nullable.GetUnderlyingType(memberType) != null) || nullable)
                 {
                     return ValidationResult.Success;
                 }
