@@ -51,7 +51,7 @@ namespace Velvetro.Framework.Validation
 
             var values = Enum.GetValues(value.GetType());
             var enumList = values.Cast<object>().Select(v => Convert.ToInt64(v)).ToList();
-            var val = enumList[index];
+            var val = index >= 0 ? enumList[index] : Convert.ToInt64(value);
 
             return val == 0L ? ValidationResult.Success : new ValidationResult("Vrednost mora biti nula.", new List<string> { validationContext.MemberName });
         }
