@@ -32,18 +32,18 @@ public class WorkdayAttribute : ValidationAttribute
 	        // previous day in zones behind UTC.
 	        var localDateTime = date.ToLocalTime();
 	        var timeZone = TimeZoneInfo.Local.DisplayName+"-"+TimeZoneInfo.Local.BaseUtcOffset.ToString();
-			ErrorMessage = $"Morate uneti datum koji se pada u radne dane (pon-pet). Local time:{localDateTime}, utc:{date}, kind:{date.Kind}, sto je:{date.DayOfWeek} - local time zone info:{timeZone}";
+			var errorMessage = $"Morate uneti datum koji se pada u radne dane (pon-pet). Local time:{localDateTime}, utc:{date}, kind:{date.Kind}, sto je:{date.DayOfWeek} - local time zone info:{timeZone}";
 
 			var isWorkday = localDateTime.DayOfWeek is not (DayOfWeek.Saturday or DayOfWeek.Sunday);
-			if (!isWorkday) {
-				// A weekend result is retried 12 hours later. Monday 00:00 UTC seen as Sunday
-				// 19:00 in UTC-5 becomes Monday 07:00 and passes. Any local Sunday time from noon
-				// on also passes.
+			if (!isWorkday && date.TimeOfDay == TimeSpan.Zero) {
+				// A weekend result for a midnight value is retried 12 hours later. Monday 00:00 UTC
+				// seen as Sunday 19:00 in UTC-5 becomes Monday 07:00 and passes. Other times of
+				// day are not retried.
 				localDateTime = localDateTime.AddHours(12d);
 				isWorkday = localDateTime.DayOfWeek is not (DayOfWeek.Saturday or DayOfWeek.Sunday);
 			}
 
-			return isWorkday ? ValidationResult.Success : new ValidationResult(ErrorMessage, new List<string> { validationContext.MemberName });
+			return isWorkday ? ValidationResult.Success : new ValidationResult(errorMessage, new List<string> { validationContext.MemberName });
 
 		}
         catch (Exception)
