@@ -182,11 +182,11 @@ public static class Mod97Generator
                 case '/':
                 default:
                 {
-                    // Any other character adds no digits and removes the last two characters from
-                    // the reference when it holds at least two.
-                    if (reference.Length >= 2)
+                    // Any other character adds no digits and removes itself from the reference
+                    // again.
+                    if (reference.Length >= 1)
                     {
-                        reference = reference[..^2];
+                        reference = reference[..^1];
                     }
 
                     break;
@@ -196,16 +196,16 @@ public static class Mod97Generator
 
         // Multiplying by 100 appends two zeros, which leave room for the check digits; 1011
         // becomes 101100.
-        var number = Convert.ToInt64(digits) * 100;
-        var quotient = (decimal) number / 97;
+        var number = (decimal) Convert.ToInt64(digits) * 100;
+        var quotient = number / 97;
         // The fractional part of number/97, times 97 and rounded, gives number mod 97 using
         // decimal arithmetic. For 101100 that is 26, since 97 × 1042 = 101074.
-        var fraction = quotient - Math.Floor((decimal) number / 97);
+        var fraction = quotient - Math.Floor(number / 97);
         // 98 minus the remainder gives a check from 2 to 98; for "ab" this is 72, so the result is
         // "72-AB".
         var checkSum = 98 - Math.Round(fraction * 97, 0);
 
-        // The check is printed without padding, so a value below 10 appears as one digit.
-        return $"{checkSum}-{reference.ToUpperInvariant()}";
+        // The check is padded to two digits, so a value below 10 gets a leading zero.
+        return $"{checkSum:00}-{reference.ToUpperInvariant()}";
     }
 }

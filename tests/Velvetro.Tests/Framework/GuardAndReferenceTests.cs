@@ -47,6 +47,7 @@ public class GuardAndReferenceTests
     {
         Assert.Equal("72-AB", "ab".GetMod97());
         Assert.Equal("73-2024-15", "2024/15".GetMod97());
+        Assert.Equal("02-32", "3.2".GetMod97());
         Assert.Equal(76, 123456L.GetMod97Checksum());
     }
 
