@@ -24,7 +24,7 @@ public static class StreamExtensions
             await compressedArray.DecompressAsync(cancellationToken);
             return true;
         }
-        catch (Exception)
+        catch (Exception ex) when (ex is not OperationCanceledException)
         {
             return false;
         }
