@@ -1,6 +1,6 @@
 /*
  * Boots the till application. The constructor builds a generic host from appsettings.json, Sentry
- * logging and the registrations in ServiceMappings, and stores a separately built provider on
+ * logging and the registrations in ServiceMappings, and stores the host's provider on
  * ServicesProvider.Current. OnStartup resolves core services to initialise the shared AppContext,
  * starts the host so its hosted background checkers run, wires theme syncing and shows the main
  * window. On exit the host is stopped before the Exit event disposes the app context. Exceptions
@@ -17,6 +17,7 @@ using Velvetro.Selmero.POS.Services;
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Threading.Tasks;
 using System.Windows;
 using Velvetro.Framework.Enums;
 using Velvetro.Framework.Telemetry;
@@ -62,8 +63,6 @@ namespace Velvetro.Selmero.POS
                 .ConfigureServices((context, services) =>
                 {
                     ServiceMappings.ConfigureMappings(services, context.Configuration);
-                    // The provider is built only from the registrations made up to this point.
-                    ServicesProvider.Current = services.BuildServiceProvider();
                 })
                 .ConfigureAppConfiguration((context, configurationBuilder) =>
                 {
@@ -89,6 +88,7 @@ namespace Velvetro.Selmero.POS
                         opt.AttachStacktrace = true;
                     });
                 }).Build();
+            ServicesProvider.Current = Host.Services;
         }
 
         protected override async void OnStartup(StartupEventArgs e)
@@ -136,11 +136,11 @@ namespace Velvetro.Selmero.POS
             base.OnStartup(e);
         }
 
-        protected override async void OnExit(ExitEventArgs e)
+        protected override void OnExit(ExitEventArgs e)
         {
             // base.OnExit raises the Exit event that the XAML wires to Application_Exit, so the
             // app context is disposed only after the host has stopped.
-            await Host.StopAsync();
+            Task.Run(() => Host.StopAsync()).GetAwaiter().GetResult();
 
             base.OnExit(e);
         }
