@@ -67,6 +67,10 @@ public static class ResourceDictionaryEx
                 return (T)d[key];
             }
         }
+        if (dictionary.Contains(key))
+        {
+            return (T)dictionary[key];
+        }
         return default(T);
 
     }
