@@ -120,6 +120,8 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
 
         private bool discountedOnly;
 
+        private int filterVersion;
+
         /// <summary>
         /// Cached, unfiltered invoices for the current store. Only InitAsync replaces it, and
         /// FilterAsync reads it without changing it.
@@ -357,6 +359,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
 
                         if (this.SelectedInvoice != null)
                         {
+                            var selected = this.SelectedInvoice;
                             // Setting IsAdvancePayment re-enters this handler in its own case and
                             // refreshes the advance amounts. Advance invoices show those amounts
                             // instead of item details, which is why ShowItemInfo is the inverse.
@@ -366,16 +369,26 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
                             // Items are looked up by invoice id and partition key, the same key
                             // pair FilterAsync uses.
                             var items = await this.invoiceItemsRepository.GetAllAsync(
-                                this.SelectedInvoice.Invoice.Id,
-                                this.SelectedInvoice.Invoice.PartitionKey,
+                                selected.Invoice.Id,
+                                selected.Invoice.PartitionKey,
                                 AppContext.Current.CancellationToken).ConfigureAwait(true);
+
+                            if (this.SelectedInvoice != selected)
+                            {
+                                break;
+                            }
 
                             this.SelectedInvoiceItems = new ObservableCollection<InvoiceItem>(items);
 
                             var response = await this.invoiceResponseRepository.GetInvoiceResponseAsync(
-                                this.SelectedInvoice.Invoice.Id,
-                                this.SelectedInvoice.Invoice.PartitionKey,
+                                selected.Invoice.Id,
+                                selected.Invoice.PartitionKey,
                                 this.appContext.CancellationToken).ConfigureAwait(true);
+
+                            if (this.SelectedInvoice != selected)
+                            {
+                                break;
+                            }
 
                             this.SelectedInvoiceResponse = response;
                             // Must run after SelectedInvoiceItems is assigned, because
@@ -1492,6 +1505,8 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
         /// </summary>
         private async Task FilterAsync()
         {
+            var version = ++this.filterVersion;
+
             // Builds a separate list, so the filters below never change the cached Invoices
             // collection.
             var invoices = this.Invoices.Clone().ToList();
@@ -1646,6 +1661,11 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
             summary.Vat0Info = $"{summary.TotalVat0:#,0.00} / {summary.TotalAmountVat0:#,0.00}";
             summary.Vat10Info = $"{summary.TotalVat10:#,0.00} / {summary.TotalAmountVat10:#,0.00}";
             summary.Vat20Info = $"{summary.TotalVat20:#,0.00} / {summary.TotalAmountVat20:#,0.00}";
+
+            if (version != this.filterVersion)
+            {
+                return;
+            }
 
             this.Summary = summary;
 
