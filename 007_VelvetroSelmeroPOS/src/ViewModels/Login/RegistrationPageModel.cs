@@ -486,47 +486,67 @@ public class RegistrationPageModel : BindableObject, IInitializableView, INotify
                 // error, while "12345678" triggers the lookup.
                 if (CompanyIdentifier?.Length > 7)
                 {
-                    var companies = await companyDataService.SearchAsync(CompanyIdentifier, appContext.CancellationToken);
-                    if (!companies.Any())
+                    var identifier = CompanyIdentifier;
+                    try
                     {
-                        var isEq = false;
-                        if (Company != null)
+                        var companies = await companyDataService.SearchAsync(identifier, appContext.CancellationToken);
+                        if (identifier != CompanyIdentifier)
                         {
-                            // With no search hits, the identifier still counts as valid when it is
-                            // a prefix of the company already chosen. For example,
-                            // Company.TaxIdentifier "123456789" and the input "12345678" give isEq
-                            // true.
-                            isEq = Company.NationalIdentifier.StartsWith(CompanyIdentifier) || Company.TaxIdentifier.StartsWith(CompanyIdentifier);
+                            return;
                         }
 
-                        if (isEq)
+                        if (!companies.Any())
                         {
-                            RemoveValidationError("CompanyIdentifier");
-                            // Both early returns here skip the CanRegister recompute at the end of
-                            // this case.
-                            return;
+                            var isEq = false;
+                            if (Company != null)
+                            {
+                                // With no search hits, the identifier still counts as valid when it is
+                                // a prefix of the company already chosen. For example,
+                                // Company.TaxIdentifier "123456789" and the input "12345678" give isEq
+                                // true.
+                                isEq = Company.NationalIdentifier.StartsWith(CompanyIdentifier) || Company.TaxIdentifier.StartsWith(CompanyIdentifier);
+                            }
+
+                            if (isEq)
+                            {
+                                RemoveValidationError("CompanyIdentifier");
+                                // This early return skips the CanRegister recompute at the end of this
+                                // case.
+                                return;
+                            }
+                            else
+                            {
+                                IsInvalidCompany = true;
+                                Company = null;
+                                CanRegister = HasValidData();
+                                AddValidationError(nameof(CompanyIdentifier), localizationService.GetLocalizedText("REGISTRATION_ERROR_COMPANY_NOT_FOUND"));
+                                return;
+                            }
                         }
                         else
                         {
-                            IsInvalidCompany = true;
-                            AddValidationError(nameof(CompanyIdentifier), localizationService.GetLocalizedText("REGISTRATION_ERROR_COMPANY_NOT_FOUND"));
-                            return;
+                            RemoveValidationError("CompanyIdentifier");
+                            IsInvalidCompany = false;
+                            // Takes the first search result; any others are ignored.
+                            Company = companies.First();
+                            // The company is written to the local repository only when no record with
+                            // its tax identifier exists yet. Its Id is reset to Guid.Empty before
+                            // AddOrUpdateAsync.
+                            if (await companyRepository.GetAsync(Company.TaxIdentifier, appContext.CancellationToken) == null)
+                            {
+                                Company.Id = Guid.Empty;
+                                await companyRepository.AddOrUpdateAsync(Company, appContext.CancellationToken);
+                            }
                         }
                     }
-                    else
+                    catch (Exception ex)
                     {
-                        RemoveValidationError("CompanyIdentifier");
-                        // Takes the first search result; any others are ignored.
-                        Company = companies.First();
-                        // The company is written to the local repository only when no record with
-                        // its tax identifier exists yet. Its Id is reset to Guid.Empty before
-                        // AddOrUpdateAsync.
-                        if (await companyRepository.GetAsync(Company.TaxIdentifier, appContext.CancellationToken) == null)
-                        {
-                            Company.Id = Guid.Empty;
-                            await companyRepository.AddOrUpdateAsync(Company, appContext.CancellationToken);
-                        }
+                        logger.LogError(ex, "[RegistrationPageModel]::OnPropertyChanged - company lookup failed");
                     }
+                }
+                else
+                {
+                    Company = null;
                 }
 
                 CanRegister = HasValidData();
