@@ -208,6 +208,7 @@ public class VerificationPageModel : BindableObject, IInitializableView
             throw new NeverShouldHappenException();
         }
         IsVerifying = true;
+        try {
 
         // A new correlation key from KeyGenerator, called with 6, is made for every attempt. The
         // session id comes straight from AppContext.
@@ -262,9 +263,9 @@ public class VerificationPageModel : BindableObject, IInitializableView
             // the flow before SaveChanges.
             LightEntityValidator.Current.Validate(esirSettings);
             
-            // Upsert by Id: add when no row exists, otherwise overwrite the tracked row with the
+            // Upsert by Id: add when no row exists, otherwise overwrite the stored row with the
             // server copy.
-            if (await esirDbContext.Settings.SingleOrDefaultAsync(p => p.Id == esirSettings.Id) ==
+            if (await esirDbContext.Settings.AsNoTracking().SingleOrDefaultAsync(p => p.Id == esirSettings.Id) ==
                 null) {
                 await esirDbContext.Settings.AddAsync(esirSettings, appContext.CancellationToken);
             }
@@ -323,9 +324,12 @@ public class VerificationPageModel : BindableObject, IInitializableView
             ErrorMessage = response.Error;
         }
 
-        // Reached after both a successful verification and an error response, so the Verify
-        // command becomes usable again.
-        IsVerifying = false;
+        }
+        finally {
+            // Reached after a successful verification, an error response or an exception, so the
+            // Verify command becomes usable again.
+            IsVerifying = false;
+        }
     }
 
     /// <summary>
