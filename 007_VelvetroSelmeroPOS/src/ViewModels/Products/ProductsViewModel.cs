@@ -218,7 +218,7 @@ public class ProductsViewModel : BindableObject, IInitializableView
         set
         {
             if (selectedTax == value) return;
-            if (value == null) System.Diagnostics.Debugger.Break();
+            if (value == null && System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
             selectedTax = value;
             OnPropertyChanged(nameof(SelectedTax));
         }
@@ -886,7 +886,7 @@ public class ProductsViewModel : BindableObject, IInitializableView
         {
             try
             {
-                Stream fileStream = openFileDialog.OpenFile();
+                using Stream fileStream = openFileDialog.OpenFile();
 
                 // The result is kept in ImportingResult for the view; only its Added products
                 // reach the shared list.
@@ -899,8 +899,9 @@ public class ProductsViewModel : BindableObject, IInitializableView
                 // AppContext announces that change, the constructor's handler rebuilds Products.
                 appContext.AllProducts = products;
             }
-            catch (SecurityException)
+            catch (Exception ex)
             {
+                notificationService.NotifyAsync(localizationService.GetLocalizedText("IMPORT_DIALOG_TITLE"), ex.Message, PredefinedNotificationType.ERROR);
             }
         }
         ActiveImporting = false;
@@ -935,12 +936,13 @@ public class ProductsViewModel : BindableObject, IInitializableView
             try
             {
                 // The success notice is shown only after the export completes; a SecurityException
-                // is caught and dropped without any notice.
+                // is caught and reported through a notice.
                 await productExportingService.ExportAsync(ExportFileType, saveFileDialog.FileName);
                 notificationService.NotifyAsync(localizationService.GetLocalizedText("EXPORT_HEADING_TITLE"), localizationService.GetLocalizedText("EXPORT_NOTIFICATION_OK"), PredefinedNotificationType.SUCCES);
             }
-            catch (SecurityException)
+            catch (SecurityException ex)
             {
+                notificationService.NotifyAsync(localizationService.GetLocalizedText("EXPORT_HEADING_TITLE"), ex.Message, PredefinedNotificationType.ERROR);
             }
         }
 
