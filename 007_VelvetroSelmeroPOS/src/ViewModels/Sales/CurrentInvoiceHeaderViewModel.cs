@@ -604,7 +604,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
         // option.
         if (!string.IsNullOrWhiteSpace(invoice.BuyerCostCenterId))
         {
-            var splits = invoice.BuyerCostCenterId.Split(":");
+            var splits = invoice.BuyerCostCenterId.Split(':', 2);
             SelectedCustomerOption = CustomerOptions.Single(p => ((int)p.Id).ToString() == splits[0]);
             CustomerOptionValue    = splits[1];
         }
@@ -864,15 +864,15 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                     throw new InvalidOperationException();
                 }
 
-                // Linking a document turns on the buyer section; clearing the number turns it off.
-                HasCustomer = !string.IsNullOrWhiteSpace(ReferenceDocumentNumber);
-
                 var invoice8 = GetInvoice();
 
                 if (invoice8.ReferentDocumentNumber == ReferenceDocumentNumber)
                 {
                     return;
                 }
+
+                // Linking a document turns on the buyer section; clearing the number turns it off.
+                HasCustomer = !string.IsNullOrWhiteSpace(ReferenceDocumentNumber);
 
                 invoice8.ReferentDocumentNumber = ReferenceDocumentNumber;
                 // The number is saved before any lookup, so it stays stored even if no invoice
@@ -1209,6 +1209,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
         invoice.BuyerId = referencedInvoice.BuyerId;
 
         await esirInvoiceRepository.AddOrUpdateAsync(invoice, appContext.CancellationToken);
+        await InitInvoiceAsync();
 
         // The loop iterates a snapshot because it removes entries from the live collection, which
         // would break enumeration of that collection.
