@@ -4,7 +4,7 @@
  * SelectedInvoiceItem and reloads the line's product through InitAsync. Its own PropertyChanged
  * handler copies quantity and discount from the newly selected line, and routes later changes to
  * Quantity or DiscountPercentage into UpdateInvoiceItemAsync. The add and remove unit commands
- * call that same update directly. The update finds the matching line in the context's invoice
+ * set Quantity, so they reach that same update. The update finds the matching line in the context's invoice
  * lines, changes it in place, and stores it only if a value actually differs.
  */
 using System;
@@ -191,7 +191,7 @@ public class CurrentInvoiceItemViewModel : BindableObject, IInitializableView
         }
     }
 
-    private async void OnAddUnitAsync()
+    private void OnAddUnitAsync()
     {
         if (SelectedInvoiceItem == null)
         {
@@ -200,10 +200,10 @@ public class CurrentInvoiceItemViewModel : BindableObject, IInitializableView
 
         // Starts from the line's stored quantity rather than the Quantity property, so 2 becomes 3
         // and is saved.
-        await UpdateInvoiceItemAsync(newQuantity: SelectedInvoiceItem!.Quantity + 1);
+        Quantity = SelectedInvoiceItem!.Quantity + 1;
     }
 
-    private async void OnRemoveUnitAsync()
+    private void OnRemoveUnitAsync()
     {
         // Stops at zero: a quantity of 1 becomes 0, and a further removal does nothing.
         if (SelectedInvoiceItem == null || SelectedInvoiceItem!.Quantity <= 0)
@@ -211,7 +211,7 @@ public class CurrentInvoiceItemViewModel : BindableObject, IInitializableView
             return;
         }
 
-        await UpdateInvoiceItemAsync(newQuantity: SelectedInvoiceItem!.Quantity - 1);
+        Quantity = SelectedInvoiceItem!.Quantity - 1;
     }
 
     private async Task UpdateInvoiceItemAsync(decimal? newQuantity = default, decimal? newDiscount = default)
