@@ -631,7 +631,7 @@ public class CurrentInvoiceViewModel : BindableObject
         }
 
         // Update items
-        var items = appContext.CurrentInvoiceItems;
+        var items = await invoiceItemRepository.GetAllAsync(invoice.Id, invoice.PartitionKey, appContext.CancellationToken);
 
         // Remove old items
         for (var counter = 0; counter < appContext.CurrentInvoiceItems.Count;)
@@ -646,7 +646,7 @@ public class CurrentInvoiceViewModel : BindableObject
         // Add and update merged items
         foreach (var invoiceItem in items)
         {
-            var existingItem = appContext.CurrentInvoiceItems.SingleOrDefault(p => p.ProductId == invoiceItem.ProductId);
+            var existingItem = appContext.CurrentInvoiceItems.SingleOrDefault(p => p.Id == invoiceItem.Id);
             if (existingItem == null)
             {
                 appContext.CurrentInvoiceItems.Add(invoiceItem);
