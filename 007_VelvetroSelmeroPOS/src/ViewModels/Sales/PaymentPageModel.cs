@@ -968,6 +968,26 @@ public class PaymentPageModel : BindableObject, IInitializableView
         // The custom button passes -1, which OnCashPay reads as the remaining unpaid amount, and
         // it uses selection index 99.
         this.PayCustom = new RelayCommand(_ => { this.OnCashPay(-1, 99); });
+        // Quick amounts from an earlier bill are cleared before the new ones are offered.
+        this.PayExact = null;
+        this.PayOne = null;
+        this.PayTwo = null;
+        this.PayThree = null;
+        this.PayFour = null;
+        this.PayFive = null;
+        this.PaySix = null;
+        this.PaySeven = null;
+        this.PayEight = null;
+        this.PayNine = null;
+        this.AmountOne = null;
+        this.AmountTwo = null;
+        this.AmountThree = null;
+        this.AmountFour = null;
+        this.AmountFive = null;
+        this.AmountSix = null;
+        this.AmountSeven = null;
+        this.AmountEight = null;
+        this.AmountNine = null;
         // i counts the quick amounts offered so far; from PayFive on, the checks on i < 5 stop new
         // offers once five are set.
         var i = 0;
@@ -1140,12 +1160,12 @@ public class PaymentPageModel : BindableObject, IInitializableView
             // value.
             if (decimal.TryParse(paymentAmount!.ToString(), out var parsedAmount))
             {
-                // The custom request pays what is left after all payments, including the current
-                // cash amount; for a 1000 bill with 600 on card and no cash this gives 400, and
-                // with cash already covering the bill it gives 0.
+                // The custom request pays what is left after the non-cash payments, since it
+                // replaces the current cash amount; for a 1000 bill with 600 on card this gives
+                // 400.
                 if (parsedAmount == -1)
                 {
-                    parsedAmount = this.Amount - this.GetTotalPaidAmount();
+                    parsedAmount = this.Amount - this.GetTotalNonCashPaidAmount();
                     if (parsedAmount < 0) parsedAmount = 0;
                 }
 
