@@ -148,6 +148,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
             if (string.IsNullOrWhiteSpace(SearchCriteria))
             {
                 Products = new ObservableCollection<Product> (appContext.GetCurrentStoreProducts ().Take (EsirClientConstants.PRODUCTS_PAGE_COUNT));
+                SelectedProductIndex = -1;
                 SelectedProductIndex = Products.Count > 0 ? 0 : -1;
                 CanSearch = true;
                 return;
@@ -169,6 +170,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
                            .ToList();
 
             Products = new ObservableCollection<Product>(filtered);
+            SelectedProductIndex = -1;
             SelectedProductIndex = Products.Count > 0 ? 0 : -1;
             CanSearch = true;
         }
