@@ -284,10 +284,14 @@ public class CompanyInfoViewModel : BindableObject, IInitializableView
         // becomes null when none match.
         var companyInfo = await this.companyDataService.SearchAsync(this.CompanyIdentifier, this.appContext.CancellationToken);
         this.CompanyInfo = companyInfo.FirstOrDefault();
-        // With no company found, Location is left as it was, not cleared.
+        // With no company found, Location is cleared.
         if (this.companyInfo != null)
         {
             this.Location = await this.locationsDataService.GetAsync(this.companyInfo.Address.LocationId, this.appContext.CancellationToken);
+        }
+        else
+        {
+            this.Location = null;
         }
     }
 
