@@ -48,6 +48,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
         private bool pfrConnected;
         private bool pfrTestMode;
         private ICommand save;
+        private readonly SemaphoreSlim productSeedLock = new SemaphoreSlim(1, 1);
 
         public LpfrSettingsViewModel(IEsirSettingsRepository esirSettingsRepository, IPfrHealthService pfrHealthService,
             IProductRepository productRepository, INavigationService navigationService)
@@ -338,6 +339,10 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
         {
             if (!tenantId.HasValue) return;
 
+            // Runs one at a time, so a later call sees the products an earlier call created.
+            await this.productSeedLock.WaitAsync(cancellationToken);
+            try
+            {
             if (await this.productRepository.CountAsync(tenantId.Value, cancellationToken) > 0) return;
             if (this.appContext.SelectedStore == null) return;
             if (!this.appContext.IsDevelopmentVsdc.HasValue) return;
@@ -393,6 +398,11 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
             };
             await this.productRepository.AddOrUpdateAsync(productRegular, cancellationToken);
             this.appContext.AllProducts.Add(productRegular);
+            }
+            finally
+            {
+                this.productSeedLock.Release();
+            }
         }
     }
 
