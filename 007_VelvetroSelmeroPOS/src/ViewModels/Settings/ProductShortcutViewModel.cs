@@ -7,6 +7,7 @@
  * InitAsync.
  */
 using Microsoft.Xaml.Behaviors.Core;
+using System.ComponentModel;
 using Velvetro.Mercury.Products;
 using Velvetro.Selmero.POS.Contexts;
 using System.Windows.Input;
@@ -115,18 +116,23 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
                 if (shortcut == value)
                     return;
 
+                if (shortcut is not null)
+                    shortcut.PropertyChanged -= HandleShortcutPropertyChanged;
+
                 shortcut = value;
 
                 // Forwarding the shortcut's own change events as a Shortcut change makes bindings
                 // on its members, such as the colour, refresh.
                 if (shortcut is not null)
-                    shortcut.PropertyChanged += (_, _) =>
-                    {
-                        OnPropertyChanged(nameof(Shortcut));
-                    };
+                    shortcut.PropertyChanged += HandleShortcutPropertyChanged;
 
                 OnPropertyChanged(nameof(Shortcut));
             }
+        }
+
+        private void HandleShortcutPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            OnPropertyChanged(nameof(Shortcut));
         }
 
         public ICommand UpdateColor
