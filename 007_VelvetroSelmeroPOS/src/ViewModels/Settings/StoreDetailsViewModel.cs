@@ -384,6 +384,7 @@ public class StoreDetailsViewModel : BindableObject, IInitializableView
     {
         Stores = appContext.Stores;
         SelectedStore = appContext.SelectedStore;
+        OnPropertyChanged(nameof(SelectedStore));
     }
 
     private void OnAppContextPropertyChanged(object? sender, PropertyChangedEventArgs e)
