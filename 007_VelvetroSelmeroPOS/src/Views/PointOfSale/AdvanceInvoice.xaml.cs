@@ -30,9 +30,9 @@ namespace Velvetro.Selmero.POS.Views.PointOfSale
 
         private void NumberValidationTextBox(object sender, TextCompositionEventArgs e)
         {
-            // The pattern must end in a digit and a plus inside the brackets is a literal plus, so
-            // "5" passes while a lone "." or "," is marked handled and dropped.
-            Regex regex = new Regex("[\\d+\\.,]*\\d+");
+            // The pattern accepts digits and the "." or "," decimal separators, so "5", "." and ","
+            // pass while other keystrokes are marked handled and dropped.
+            Regex regex = new Regex("[\\d\\.,]+");
             e.Handled = !regex.IsMatch(e.Text);
         }
     }
