@@ -39,9 +39,9 @@ public partial class AdvancePayment
 
     private void NumberValidationTextBox(object sender, TextCompositionEventArgs e)
     {
-        // This uses the same digit-ending pattern as the invoice screen: "3" is accepted, while a
-        // lone "," is rejected.
-        var regex = new Regex("[\\d+\\.,]*\\d+");
+        // This accepts digits and decimal separators: "3" is accepted, and so is a
+        // lone ",".
+        var regex = new Regex("[\\d\\.,]+");
         e.Handled = !regex.IsMatch(e.Text);
     }
 
