@@ -47,9 +47,9 @@ public partial class Payment
 
     private void NumberValidationTextBox(object sender, TextCompositionEventArgs e)
     {
-        // The pattern needs at least one digit, so "5" or "1,5" passes, while a lone "," , "." or
-        // "+" is rejected.
-        var regex = new Regex("[\\d+\\.,]*\\d+");
+        // The pattern needs at least one digit or separator, so "5", "1,5", "," or "." passes, while
+        // a lone "+" is rejected.
+        var regex = new Regex("[\\d\\.,]");
         e.Handled = !regex.IsMatch(e.Text);
     }
 
