@@ -243,6 +243,6 @@ public partial class ProductSelector : UserControl
     /// </summary>
     private void ProductsList_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
     {
-        e.Handled = true;
+        e.Handled = e.NewFocus != SearchCriteriaTextBox;
     }
 }
