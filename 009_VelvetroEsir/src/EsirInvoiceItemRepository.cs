@@ -35,11 +35,11 @@ public class EsirInvoiceItemRepository : PartitionedRepository<InvoiceItem, Esir
 
     public async Task<IList<Guid>> GetInvoiceIdsAsync(string criteria, Guid tenantId, CancellationToken cancellationToken)
     {
-        // An item matches when its name or its barcode contains the text in any letter case. Items
-        // with no barcode can still match by name. Distinct ensures an invoice with two matching
+        // An item matches when its name or its barcode contains the text; SQLite's lower() folds
+        // the case of ASCII letters only. Items with no barcode can still match by name. Distinct ensures an invoice with two matching
         // items is returned only once.
         return await Data.Where(p => p.PartitionKey == tenantId && 
-            (p.Name.Contains(criteria, StringComparison.InvariantCultureIgnoreCase) || 
-             p.Gtin != null && p.Gtin.Contains(criteria, StringComparison.InvariantCultureIgnoreCase))).Select(p => p.InvoiceId).Distinct().ToListAsync(cancellationToken);
+            (p.Name.ToLower().Contains(criteria.ToLower()) || 
+             p.Gtin != null && p.Gtin.ToLower().Contains(criteria.ToLower()))).Select(p => p.InvoiceId).Distinct().ToListAsync(cancellationToken);
     }
 }
