@@ -116,8 +116,8 @@ public class InvoiceResponse : PartitionedEntity<InvoiceResponse>
     }
 
     /// <summary>
-    /// StringLength(2) caps the length at two and the Required rule forbids empty text. Validation
-    /// therefore accepts values such as "B" or "AB" and rejects "" and "ABC".
+    /// StringLength(2) caps the length at two and the Required rule forbids only null. Validation
+    /// therefore accepts values such as "", "B" or "AB" and rejects null and "ABC".
     /// </summary>
     private string invoiceCounterExtension = null;
     /// <summary>
@@ -128,7 +128,7 @@ public class InvoiceResponse : PartitionedEntity<InvoiceResponse>
     ///     "B".  In case this is first overflow reset the device's
     ///     counter and set property CounterExtension to "". STRING: 2
     /// </summary>
-    [Required(AllowEmptyStrings = false)]
+    [Required(AllowEmptyStrings = true)]
     [StringLength(2)]
     public string InvoiceCounterExtension
     {
