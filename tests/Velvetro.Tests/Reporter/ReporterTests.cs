@@ -33,7 +33,7 @@ public class ReporterTests
         var declaration = new PodaciPoreskeDeklaracijeTip
         {
             PodaciOPrijavi = new PodaciOPrijaviTip { KlijentskaOznakaDeklaracije = "1", VrstaPrijave = 1, ObracunskiPeriod = "2024-03" },
-            PodaciOIsplatiocu = new PodaciOIsplatiocuTip { TipIsplatioca = 1, PoreskiIdentifikacioniBroj = "100000001" },
+            PodaciOIsplatiocu = new PodaciOIsplatiocuTip { TipIsplatioca = 1, PoreskiIdentifikacioniBroj = "100000001", NazivPrezimeIme = "\"Mlin\" d.o.o." },
             DeklarisaniPrihodi = new PodaciPoreskeDeklaracijeTipDeklarisaniPrihodi { PodaciOPrihodima = new[] { income } }
         };
 
@@ -46,5 +46,6 @@ public class ReporterTests
         Assert.Equal("http://pid.purs.gov.rs", root.Attribute(XNamespace.Get("http://www.w3.org/2001/XMLSchema-instance") + "schemaLocation").Value);
         Assert.Equal("Петровић", root.Descendants(tns + "Prezime").Single().Value);
         Assert.Equal("2024-03", root.Descendants(tns + "ObracunskiPeriod").Single().Value);
+        Assert.Equal("\"Mlin\" d.o.o.", root.Descendants(tns + "NazivPrezimeIme").Single().Value);
     }
 }

@@ -150,12 +150,15 @@ namespace Velvetro.Reporter.Shared.Chronos.xsd
                 }
 
                 document.Root.Add(new XAttribute(attributeName, "http://pid.purs.gov.rs"));
-                document.Save(stream);
+                using (var xmlWriter = new XmlTextWriter(stream, Encoding.UTF8) { Formatting = Formatting.Indented, QuoteChar = '\'' })
+                {
+                    document.Save(xmlWriter);
+                }
 
                 var resultBytes = stream.ToArray();
                 var serializedXml = Encoding.UTF8.GetString(resultBytes, 0, resultBytes.Length);
 
-                return serializedXml.Replace("\"", "'").Replace("\r\n", string.Empty).Replace("\uFEFF<?xml version='1.0' encoding='utf-8'?>", string.Empty);
+                return serializedXml.Replace("\r\n", string.Empty).Replace("\uFEFF<?xml version='1.0' encoding='utf-8'?>", string.Empty);
             }
         }
     }
