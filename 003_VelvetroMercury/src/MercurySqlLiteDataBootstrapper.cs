@@ -67,7 +67,7 @@ public class MercurySqlLiteDataBootstrapper : Bootstrapper
             // Every EF Core warning becomes an exception, so problems it would only log stop the
             // operation.
             options.ConfigureWarnings(cfg => cfg.Throw());
-            options.EnableSensitiveDataLogging();
+            options.EnableSensitiveDataLogging(false);
         });
     }
 }

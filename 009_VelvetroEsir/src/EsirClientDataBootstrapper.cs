@@ -49,8 +49,7 @@ public class EsirClientDataBootstrapper : Bootstrapper
             });
         
             options.ConfigureWarnings(cfg => cfg.Throw()); 
-            // Parameter values appear in logged messages and exception text.
-            options.EnableSensitiveDataLogging();
+            options.EnableSensitiveDataLogging(false);
         });
     }
 }
