@@ -276,11 +276,11 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
         // PfrNumber "AB12" and BuyerId "X9" is excluded because its BuyerId does not contain "12".
         if (!string.IsNullOrWhiteSpace(searchParams.SearchCriteria))
         {
-            q = q.Where(p => p.BuyerCostCenterId == null || p.BuyerCostCenterId.Contains(searchParams.SearchCriteria, StringComparison.InvariantCultureIgnoreCase));
-            q = q.Where(p => p.BuyerId == null || p.BuyerId.Contains(searchParams.SearchCriteria, StringComparison.InvariantCultureIgnoreCase));
-            q = q.Where(p => p.Tags == null || p.Tags.Contains(searchParams.SearchCriteria, StringComparison.InvariantCultureIgnoreCase));
-            q = q.Where(p => p.ReferentDocumentNumber == null || p.ReferentDocumentNumber.Contains(searchParams.SearchCriteria, StringComparison.InvariantCultureIgnoreCase));
-            q = q.Where(p => p.PfrNumber == null || p.PfrNumber.Contains(searchParams.SearchCriteria, StringComparison.InvariantCultureIgnoreCase));
+            q = q.Where(p => p.BuyerCostCenterId == null || p.BuyerCostCenterId.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
+            q = q.Where(p => p.BuyerId == null || p.BuyerId.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
+            q = q.Where(p => p.Tags == null || p.Tags.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
+            q = q.Where(p => p.ReferentDocumentNumber == null || p.ReferentDocumentNumber.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
+            q = q.Where(p => p.PfrNumber == null || p.PfrNumber.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
         }
 
         // The query runs only here, once with all the filters in place, and it returns an empty
