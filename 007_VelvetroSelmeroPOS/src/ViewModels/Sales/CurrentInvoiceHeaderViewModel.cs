@@ -841,17 +841,17 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
         {
             case nameof(ReferenceDocumentTimestamp):
             {
-                var invoice21 = GetInvoice();
+                var invoice = GetInvoice();
 
                 // Equal values mean the change came from loading the invoice, so nothing is
                 // written.
-                if (invoice21.ReferentDocumentDT == ReferenceDocumentTimestamp)
+                if (invoice.ReferentDocumentDT == ReferenceDocumentTimestamp)
                 {
                     return;
                 }
 
-                invoice21.ReferentDocumentDT = ReferenceDocumentTimestamp;
-                await esirInvoiceRepository.AddOrUpdateAsync(invoice21, appContext.CancellationToken);
+                invoice.ReferentDocumentDT = ReferenceDocumentTimestamp;
+                await esirInvoiceRepository.AddOrUpdateAsync(invoice, appContext.CancellationToken);
 
                 break;
             }
@@ -864,9 +864,9 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                     throw new InvalidOperationException();
                 }
 
-                var invoice8 = GetInvoice();
+                var invoice = GetInvoice();
 
-                if (invoice8.ReferentDocumentNumber == ReferenceDocumentNumber)
+                if (invoice.ReferentDocumentNumber == ReferenceDocumentNumber)
                 {
                     return;
                 }
@@ -874,21 +874,21 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                 // Linking a document turns on the buyer section; clearing the number turns it off.
                 HasCustomer = !string.IsNullOrWhiteSpace(ReferenceDocumentNumber);
 
-                invoice8.ReferentDocumentNumber = ReferenceDocumentNumber;
+                invoice.ReferentDocumentNumber = ReferenceDocumentNumber;
                 // The number is saved before any lookup, so it stays stored even if no invoice
                 // matches or the user declines copying.
-                await esirInvoiceRepository.AddOrUpdateAsync(invoice8, appContext.CancellationToken);
+                await esirInvoiceRepository.AddOrUpdateAsync(invoice, appContext.CancellationToken);
 
                 if (string.IsNullOrWhiteSpace(ReferenceDocumentNumber))
                 {
                     return;
                 }
 
-                var invoice = await invoiceRepository.GetByPfrNumberAsync(ReferenceDocumentNumber,
+                var referencedInvoice = await invoiceRepository.GetByPfrNumberAsync(ReferenceDocumentNumber,
                                                                           appContext.TenantId.Value,
                                                                           appContext.CancellationToken);
 
-                if (invoice is null)
+                if (referencedInvoice is null)
                 {
                     return;
                 }
@@ -906,7 +906,7 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                     return;
                 }
 
-                await TranscribeReferenceDocumentInvoiceItemsAsync(invoice);
+                await TranscribeReferenceDocumentInvoiceItemsAsync(referencedInvoice);
 
                 break;
             }
@@ -919,32 +919,32 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                     return;
                 }
 
-                var invoice18 = GetInvoice();
+                var invoice = GetInvoice();
                 // For example type id 1 with value "ABC" gives "1:ABC".
-                var val = $"{((int)SelectedIdentityType.Id).ToString()}:{IdentityValue}";
+                var buyerId = $"{((int)SelectedIdentityType.Id).ToString()}:{IdentityValue}";
 
-                if (val == invoice18.BuyerId)
+                if (buyerId == invoice.BuyerId)
                 {
                     return;
                 }
 
-                invoice18.BuyerId = val;
-                await esirInvoiceRepository.AddOrUpdateAsync(invoice18, appContext.CancellationToken);
+                invoice.BuyerId = buyerId;
+                await esirInvoiceRepository.AddOrUpdateAsync(invoice, appContext.CancellationToken);
 
                 break;
             }
             case nameof(IdentityValue):
             {
-                var invoice17 = GetInvoice();
+                var invoice = GetInvoice();
 
                 // A blank value clears the buyer and its error and resets SelectedCompany; the
                 // error is removed only when a BuyerId had been stored.
                 if (string.IsNullOrWhiteSpace(IdentityValue))
                 {
-                    if (invoice17.BuyerId is not null)
+                    if (invoice.BuyerId is not null)
                     {
-                        invoice17.BuyerId = null;
-                        await esirInvoiceRepository.AddOrUpdateAsync(invoice17, appContext.CancellationToken);
+                        invoice.BuyerId = null;
+                        await esirInvoiceRepository.AddOrUpdateAsync(invoice, appContext.CancellationToken);
                         RemoveValidationError(nameof(IdentityValue));
                     }
 
@@ -960,21 +960,21 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
 
                 // Built from IdentityValue as it stands after validation, so the normalized value
                 // is what gets stored.
-                var val2 = $"{((int)SelectedIdentityType.Id).ToString()}:{IdentityValue}";
+                var buyerId = $"{((int)SelectedIdentityType.Id).ToString()}:{IdentityValue}";
 
-                if (val2 == invoice17.BuyerId)
+                if (buyerId == invoice.BuyerId)
                 {
                     return;
                 }
 
-                invoice17.BuyerId = val2;
-                await esirInvoiceRepository.AddOrUpdateAsync(invoice17, appContext.CancellationToken);
+                invoice.BuyerId = buyerId;
+                await esirInvoiceRepository.AddOrUpdateAsync(invoice, appContext.CancellationToken);
 
                 break;
             }
             case nameof(SelectedCustomerOption):
             {
-                var invoice6 = GetInvoice();
+                var invoice = GetInvoice();
 
                 // Null or NotDefined means no cost-center reference: the stored value is removed
                 // and the value box blanked; setting it to "" re-enters the CustomerOptionValue
@@ -982,13 +982,13 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                 if (SelectedCustomerOption == null
                  || SelectedCustomerOption.Id == PredefinedInvoiceCustomerOptionType.UNDEFINED)
                 {
-                    if (invoice6.BuyerCostCenterId == null)
+                    if (invoice.BuyerCostCenterId == null)
                     {
                         return;
                     }
 
-                    invoice6.BuyerCostCenterId = null;
-                    await esirInvoiceRepository.AddOrUpdateAsync(invoice6, appContext.CancellationToken);
+                    invoice.BuyerCostCenterId = null;
+                    await esirInvoiceRepository.AddOrUpdateAsync(invoice, appContext.CancellationToken);
                     CustomerOptionValue = "";
 
                     break;
@@ -1001,15 +1001,15 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                     return;
                 }
 
-                var val3 = $"{((int)SelectedCustomerOption.Id).ToString()}:{CustomerOptionValue}";
+                var costCenterId = $"{((int)SelectedCustomerOption.Id).ToString()}:{CustomerOptionValue}";
 
-                if (invoice6.BuyerCostCenterId == val3)
+                if (invoice.BuyerCostCenterId == costCenterId)
                 {
                     return;
                 }
 
-                invoice6.BuyerCostCenterId = val3;
-                await esirInvoiceRepository.AddOrUpdateAsync(invoice6, appContext.CancellationToken);
+                invoice.BuyerCostCenterId = costCenterId;
+                await esirInvoiceRepository.AddOrUpdateAsync(invoice, appContext.CancellationToken);
 
                 break;
             }
@@ -1023,14 +1023,14 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                     return;
                 }
 
-                var invoice2 = GetInvoice();
+                var invoice = GetInvoice();
 
                 if (string.IsNullOrWhiteSpace(CustomerOptionValue))
                 {
-                    if (invoice2.BuyerCostCenterId != null)
+                    if (invoice.BuyerCostCenterId != null)
                     {
-                        invoice2.BuyerCostCenterId = null;
-                        await esirInvoiceRepository.AddOrUpdateAsync(invoice2, appContext.CancellationToken);
+                        invoice.BuyerCostCenterId = null;
+                        await esirInvoiceRepository.AddOrUpdateAsync(invoice, appContext.CancellationToken);
                         // Whitespace-only text such as "  " is normalized to "", which re-enters
                         // this case and stops at the now-null BuyerCostCenterId.
                         CustomerOptionValue = "";
@@ -1039,15 +1039,15 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
                     return;
                 }
 
-                var val4 = $"{((int)SelectedCustomerOption.Id).ToString()}:{CustomerOptionValue}";
+                var costCenterId = $"{((int)SelectedCustomerOption.Id).ToString()}:{CustomerOptionValue}";
 
-                if (invoice2.BuyerCostCenterId == val4)
+                if (invoice.BuyerCostCenterId == costCenterId)
                 {
                     return;
                 }
 
-                invoice2.BuyerCostCenterId = val4;
-                await esirInvoiceRepository.AddOrUpdateAsync(invoice2, appContext.CancellationToken);
+                invoice.BuyerCostCenterId = costCenterId;
+                await esirInvoiceRepository.AddOrUpdateAsync(invoice, appContext.CancellationToken);
 
                 break;
             }
