@@ -329,37 +329,37 @@ namespace Velvetro.Mercury.Documents
                     case PredefinedDocumentNumberingOption.COUNT_DOC_TYPE:
                         // Counts with the tenant and document type only, so the sequence runs
                         // across all business units.
-                        var anotherCount = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, null, null, null, cancellationToken);
-                        parsedSchema = parsedSchema.Replace($"({match.Value})", (anotherCount + 1).ToString());
+                        var typeCount = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, null, null, null, cancellationToken);
+                        parsedSchema = parsedSchema.Replace($"({match.Value})", (typeCount + 1).ToString());
                         break;
                     case PredefinedDocumentNumberingOption.COUNT_DOC_TYPE_OBJ:
                         // Narrows the count to the type and business unit together, so each unit
                         // keeps its own sequence.
-                        var anotherDeepCount = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, null, null, cancellationToken);
-                        parsedSchema = parsedSchema.Replace($"({match.Value})", (anotherDeepCount + 1).ToString());
+                        var typeAndUnitCount = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, null, null, cancellationToken);
+                        parsedSchema = parsedSchema.Replace($"({match.Value})", (typeAndUnitCount + 1).ToString());
                         break;
                     case PredefinedDocumentNumberingOption.COUNT_DOC_TYPE_OBJ_DATE:
                         // Adds the given date to the type and business unit filters. How the date
                         // narrows the count is left to CountAsync.
-                        var anotherDeeperCount = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, date, null, cancellationToken);
-                        parsedSchema = parsedSchema.Replace($"({match.Value})", (anotherDeeperCount + 1).ToString());
+                        var typeUnitAndDateCount = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, date, null, cancellationToken);
+                        parsedSchema = parsedSchema.Replace($"({match.Value})", (typeUnitAndDateCount + 1).ToString());
                         break;
                     case PredefinedDocumentNumberingOption.COUNT_DOC_TYPE_OBJ_MONTH:
                         // Counts the type and business unit within the month of the given date.
-                        var count1 = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, date, true, cancellationToken);
-                        parsedSchema = parsedSchema.Replace($"({match.Value})", (count1 + 1).ToString());
+                        var monthCount = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, date, true, cancellationToken);
+                        parsedSchema = parsedSchema.Replace($"({match.Value})", (monthCount + 1).ToString());
                         break;
                     case PredefinedDocumentNumberingOption.COUNT_PARTNER:
                         // Counts by tenant and partner, with the type argument null. A null
                         // partnerId is passed through as null rather than rejected.
-                        var count2 = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, null, partnerId, null, null, null, cancellationToken);
-                        parsedSchema = parsedSchema.Replace($"({match.Value})", (count2 + 1).ToString());
+                        var partnerCount = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, null, partnerId, null, null, null, cancellationToken);
+                        parsedSchema = parsedSchema.Replace($"({match.Value})", (partnerCount + 1).ToString());
                         break;
                     case PredefinedDocumentNumberingOption.COUNT_DOC_TYPE_OBJ_YEAR:
                         // Passes exactly the same arguments as COUNT_DOC_TYPE_OBJ, so both
                         // options yield the same value.
-                        var count3 = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, null, null, cancellationToken);
-                        parsedSchema = parsedSchema.Replace($"({match.Value})", (count3 + 1).ToString());
+                        var yearCount = await GetCountableDocument(documentType.TypeId).CountAsync(tenantId, documentType.TypeId, null, businessUnitId, null, null, cancellationToken);
+                        parsedSchema = parsedSchema.Replace($"({match.Value})", (yearCount + 1).ToString());
                         break;
                     default:
                         // Reached for a parsed number that is not one of the handled options,
