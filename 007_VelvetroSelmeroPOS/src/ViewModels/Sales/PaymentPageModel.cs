@@ -991,9 +991,9 @@ public class PaymentPageModel : BindableObject, IInitializableView
         // i counts the quick amounts offered so far; from PayFive on, the checks on i < 5 stop new
         // offers once five are set.
         var i = 0;
-        // prev2 holds the highest amount offered so far and starts at the bill, so every offer
-        // must be strictly above the bill or the previous offer.
-        var prev2 = this.Amount;
+        // highestOffer holds the highest amount offered so far and starts at the bill, so every
+        // offer must be strictly above the bill or the previous offer.
+        var highestOffer = this.Amount;
         // A whole-number bill gets the exact-amount button; a bill with cents gets the next whole
         // amount instead, so only one of the two is ever created.
         if (this.Amount == Math.Floor(this.Amount))
@@ -1002,16 +1002,16 @@ public class PaymentPageModel : BindableObject, IInitializableView
             this.PayExact = new RelayCommand(_ => { this.OnCashPay(this.Amount, 0); });
         }
 
-        // prev is the bill rounded down to a thousand, the base for the +100, +200, +500 and +1000
-        // offers; for 1234.50 it is 1000.
-        var prev = Math.Floor(this.Amount / 1000) * 1000;
+        // thousandBase is the bill rounded down to a thousand, the base for the +100, +200, +500
+        // and +1000 offers; for 1234.50 it is 1000.
+        var thousandBase = Math.Floor(this.Amount / 1000) * 1000;
         // Rounds a bill with cents up to the next whole unit; for 1234.50 this offers 1235.
         if (Math.Floor(this.Amount) != this.Amount)
         {
             this.PayOne = new RelayCommand(_ => { this.OnCashPay(Math.Floor(this.Amount) + 1, 1); });
             this.AmountOne = $"{Math.Floor(this.Amount) + 1} din";
             i++;
-            prev2 = Math.Floor(this.Amount) + 1;
+            highestOffer = Math.Floor(this.Amount) + 1;
         }
 
         // Next multiple of ten above the bill; for 1234.50, 1230 + 10 = 1240, which is above 1235,
@@ -1022,11 +1022,11 @@ public class PaymentPageModel : BindableObject, IInitializableView
             var value = targetSum + 10;
             // A bill that is already a multiple of ten skips this step, because targetSum equals
             // the bill.
-            if (value > prev2)
+            if (value > highestOffer)
             {
                 this.PayTwo = new RelayCommand(_ => { this.OnCashPay(value, 2); });
                 this.AmountTwo = $"{value} din";
-                prev2 = value;
+                highestOffer = value;
                 i++;
             }
         }
@@ -1036,78 +1036,78 @@ public class PaymentPageModel : BindableObject, IInitializableView
         if (targetSum2 < this.Amount)
         {
             var value = targetSum2 + 100;
-            if (value > prev2)
+            if (value > highestOffer)
             {
                 this.PayThree = new RelayCommand(_ => { this.OnCashPay(value, 3); });
                 this.AmountThree = $"{value} din";
-                prev2 = value;
+                highestOffer = value;
                 i++;
             }
         }
 
         // Offers the thousand base plus 100 only while the bill is below it; for 1234.50, 1100 is
         // not above the bill, so nothing is offered.
-        if (this.Amount < prev + 100)
+        if (this.Amount < thousandBase + 100)
         {
-            var value = prev + 100;
-            if (value > prev2)
+            var value = thousandBase + 100;
+            if (value > highestOffer)
             {
                 this.PayFour = new RelayCommand(_ => { this.OnCashPay(value, 4); });
                 this.AmountFour = $"{value} din";
-                prev2 = value;
+                highestOffer = value;
                 i++;
             }
         }
 
         // The thousand base plus 200 is offered only when the bill rounded down to hundreds is
         // under 500; for 150 the value 200 equals the previous offer of 200 and is skipped.
-        if (this.Amount < prev + 200 && targetSum2 < 500)
+        if (this.Amount < thousandBase + 200 && targetSum2 < 500)
         {
-            var value = prev + 200;
-            if (value > prev2 && i < 5)
+            var value = thousandBase + 200;
+            if (value > highestOffer && i < 5)
             {
                 this.PayFive = new RelayCommand(_ => { this.OnCashPay(value, 5); });
                 this.AmountFive = $"{value} din";
-                prev2 = value;
+                highestOffer = value;
                 i++;
             }
         }
 
         // Thousand base plus 500; for 1234.50 this offers 1500, which is the fourth amount.
-        if (this.Amount < prev + 500)
+        if (this.Amount < thousandBase + 500)
         {
-            var value = prev + 500;
-            if (value > prev2 && i < 5)
+            var value = thousandBase + 500;
+            if (value > highestOffer && i < 5)
             {
                 this.PaySix = new RelayCommand(_ => { this.OnCashPay(value, 6); });
                 this.AmountSix = $"{value} din";
-                prev2 = value;
+                highestOffer = value;
                 i++;
             }
         }
 
         if (this.Amount < 1000)
         {
-            var value = prev + 500;
-            if (value > prev2 && i < 5)
+            var value = thousandBase + 500;
+            if (value > highestOffer && i < 5)
             {
                 this.PaySix = new RelayCommand(_ => { this.OnCashPay(value, 6); });
                 this.AmountSix = $"{value} din";
-                prev2 = value;
+                highestOffer = value;
                 i++;
             }
         }
 
         // Thousand base plus 1000; for 1234.50 this offers 2000, reaching five, so the 2000 and
         // 5000 steps below are skipped and the offers are 1235, 1240, 1300, 1500 and 2000.
-        if (this.Amount < prev + 1000)
+        if (this.Amount < thousandBase + 1000)
         {
-            var value = prev + 1000;
-            if (value > prev2 && i < 5)
+            var value = thousandBase + 1000;
+            if (value > highestOffer && i < 5)
             {
                 this.PaySeven = new RelayCommand(_ => { this.OnCashPay(value, 7); });
                 this.AmountSeven = $"{value} din";
-                prev2 = value;
+                highestOffer = value;
                 i++;
             }
         }
@@ -1117,11 +1117,11 @@ public class PaymentPageModel : BindableObject, IInitializableView
         if (this.Amount < 2000 && targetSum2 < 5000)
         {
             var value = 2000;
-            if (value > prev2 && i < 5)
+            if (value > highestOffer && i < 5)
             {
                 this.PayEight = new RelayCommand(_ => { this.OnCashPay(value, 8); });
                 this.AmountEight = $"{value} din";
-                prev2 = value;
+                highestOffer = value;
                 i++;
             }
         }
@@ -1131,7 +1131,7 @@ public class PaymentPageModel : BindableObject, IInitializableView
         if (this.Amount < 5000)
         {
             var value = 5000;
-            if (value > prev2 && i < 5)
+            if (value > highestOffer && i < 5)
             {
                 this.PayNine = new RelayCommand(_ => { this.OnCashPay(value, 9); });
                 this.AmountNine = $"{value} din";
@@ -1238,12 +1238,7 @@ public class PaymentPageModel : BindableObject, IInitializableView
             // selected; for a 1000 bill with 400 cash this gives 600.
             var parsedAmount = this.Amount - this.GetTotalPaidAmount();
             if (parsedAmount < 0) parsedAmount = 0;
-            // The remainder is converted to text and parsed back, which gives the same decimal to
-            // the card amount.
-            if (decimal.TryParse(parsedAmount.ToString(), out var parsedAmount2))
-            {
-                this.CardPayedAmount = parsedAmount2;
-            }
+            this.CardPayedAmount = parsedAmount;
         }
     }
 
