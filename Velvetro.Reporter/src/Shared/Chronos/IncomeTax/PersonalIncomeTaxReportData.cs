@@ -12,7 +12,6 @@ using System.Data;
 using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using Edata = Velvetro.DateExtensions;
 
 
 namespace Velvetro.Reporter.Shared.Chronos.IncomeTax
@@ -100,12 +99,13 @@ namespace Velvetro.Reporter.Shared.Chronos.IncomeTax
             reportData.Relations.Add(incomeTaxDocumentIdColumn, incomerIncomeTaxDocumentIdColumn);
 
             // Values follow the header column order: id, number, month text from
-            // Edata.GetMonthName, year, company name and city, then the created and paid dates.
+            // DateExtensions.GetMonthName, year, company name and city, then the created and paid
+            // dates.
             table.Rows.Add(new object[]
             {
                 DocumentId,
                 DocumentNumber,
-                Edata.GetMonthName(Month),
+                DateExtensions.GetMonthName(Month),
                 Year,
                 CompanyName,
                 CompanyCity,
@@ -200,7 +200,7 @@ namespace Velvetro.Reporter.Shared.Chronos.IncomeTax
             {
                 DocumentId,
                 DocumentNumber,
-                Edata.GetMonthName(Month),
+                DateExtensions.GetMonthName(Month),
                 Year,
                 CompanyName,
                 CompanyCity,

@@ -14,8 +14,6 @@ using System.Collections.Generic;
 
 using Velvetro.Framework.Extensions;
 
-using DateExtensions = Velvetro.DateExtensions;
-using LinqExtensions = Velvetro.CollectionExtensions;
 using System.ComponentModel.DataAnnotations;
 
 
