@@ -34,7 +34,7 @@ public class EsirClientDataBootstrapper : Bootstrapper
         // or blank connection string fails at first use of the context.
         Services.AddDbContext<EsirDbContext>(options =>
         {
-            var local = Configuration.GetValue<string?>("azure-sql-esir");
+            var local = Configuration.GetValue<string?>(EsirSettingsKeys.SQL_CONNECTION_KEY);
             if (string.IsNullOrWhiteSpace(local))
                 throw new InvalidOperationException("No connection string found for key:azure-sql-esir");
         

@@ -263,12 +263,12 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
         if (searchParams.CashierId.HasValue)
             q = q.Where(p => p.CashierId == searchParams.CashierId);
 
-        // A value of -1 is treated the same as null and adds no invoice type filter, and the
+        // UNDEFINED is treated the same as null and adds no invoice type filter, and the
         // transaction type check below follows the same rule.
-        if (searchParams.InvoiceType.HasValue && searchParams.InvoiceType != (PredefinedEsirInvoiceType)(-1))
+        if (searchParams.InvoiceType.HasValue && searchParams.InvoiceType != PredefinedEsirInvoiceType.UNDEFINED)
             q = q.Where(p => p.EsirInvoiceType == searchParams.InvoiceType);
 
-        if (searchParams.TransactionType.HasValue && searchParams.TransactionType != (PredefinedTransactionType)(-1))
+        if (searchParams.TransactionType.HasValue && searchParams.TransactionType != PredefinedTransactionType.UNDEFINED)
             q = q.Where(p => p.TransactionType == searchParams.TransactionType);
 
         // The five Where calls are combined with AND, and each one lets a null field pass. A row

@@ -200,7 +200,7 @@ namespace Velvetro.Mercury.Accounting
             CancellationToken cancellationToken
         )
         {
-            var connectionString = configuration.SafeGetValue("sql-mercury-db");
+            var connectionString = configuration.SafeGetValue(MercurySettingsKeys.SQL_CONNECTION_KEY);
             // The inner join keeps only transactions that have an entry, and the range is tested
             // on the entry's DateCreated. Both bounds are inclusive, so a to value at midnight
             // leaves out entries created later that same day.
@@ -284,7 +284,7 @@ namespace Velvetro.Mercury.Accounting
         )
         {
             var result = new List<AccountState>();
-            var connectionString = configuration.SafeGetValue("sql-mercury-db");
+            var connectionString = configuration.SafeGetValue(MercurySettingsKeys.SQL_CONNECTION_KEY);
             var query = @"SELECT t.AccountId, t.BusinessUnitId, t.PartnerId, SUM(t.Credit) AS TotalCredit, SUM(t.Debit) AS TotalDebit
         FROM   dbo.GeneralLedgerTransaction AS t INNER JOIN dbo.GeneralLedgerEntries e
         ON t.GeneralLedgerEntryId = e.Id

@@ -21,7 +21,7 @@ public class PartnerRepository : PartitionedRepository<Partner, Velvetro.Mercury
     /// </summary>
     public async Task<Partner> GetOrCreateDefaultAsync(Guid locationId, Guid companyId, Guid tenantId, CancellationToken cancellationToken)
     {
-        var partner = await GetByCodeAsync("999999", tenantId, cancellationToken);
+        var partner = await GetByCodeAsync(MercuryConstants.OTHERS_PARTNER_CODE, tenantId, cancellationToken);
 
         if (partner != null)
         {
@@ -33,7 +33,7 @@ public class PartnerRepository : PartitionedRepository<Partner, Velvetro.Mercury
         partner = new Partner
         {
             PartitionKey = tenantId,
-            Code = "999999",
+            Code = MercuryConstants.OTHERS_PARTNER_CODE,
             Name = "Ostali",
             CompanyId = companyId,
             CustomerFrom = DateTime.UtcNow,
