@@ -13,11 +13,7 @@ public static class StreamExtensions
         // Position is reset to 0 as a side effect, and any decompression error counts as not GZip.
         stream.Position = 0;
 
-        var array = ms.ToArray();
-
-        await using var memoryStream = new MemoryStream(array);
-
-        var compressedArray = memoryStream.ToArray();
+        var compressedArray = ms.ToArray();
 
         try
         {

@@ -241,17 +241,16 @@ public class Person : Entity<Person>
     /// </summary>
     public override bool Equals(Person other)
     {
-        var result = other != null && BaseEqual(other) &&
-                     AccountNumber == other.AccountNumber &&
-                     Address == other.Address &&
-                     Email == other.Email &&
-                     FirstName == other.FirstName &&
-                     FamilyName == other.FamilyName &&
-                     IdentificationNumber == other.IdentificationNumber &&
-                     IdentityTypeId == other.IdentityTypeId &&
-                     LocationId == other.LocationId &&
-                     Telephone == other.Telephone &&
-                     VerifiedAt == other.VerifiedAt;
-        return result;
+        return other != null && BaseEqual(other) &&
+               AccountNumber == other.AccountNumber &&
+               Address == other.Address &&
+               Email == other.Email &&
+               FirstName == other.FirstName &&
+               FamilyName == other.FamilyName &&
+               IdentificationNumber == other.IdentificationNumber &&
+               IdentityTypeId == other.IdentityTypeId &&
+               LocationId == other.LocationId &&
+               Telephone == other.Telephone &&
+               VerifiedAt == other.VerifiedAt;
     }
 }

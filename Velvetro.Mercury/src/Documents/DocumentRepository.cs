@@ -119,8 +119,7 @@ namespace Velvetro.Mercury.Documents
             }
 
             // The filtered query is counted in the database without loading documents.
-            var result = await data.CountAsync(cancellationToken);
-            return result;
+            return await data.CountAsync(cancellationToken);
         }
     }
 }

@@ -93,7 +93,7 @@ namespace Velvetro.Reporter.Shared.Chronos.Oz
                 // Adds one row per employee, in the column order of InitEmployeeTable. DocumentId
                 // goes into SalaryId so that each row points at the single heading row, and the
                 // full name passes through Latinizator.GetCyrilicText.
-                DataRow employeeRow = employeeTable.Rows.Add(
+                employeeTable.Rows.Add(
                     DocumentId,
                     employee.IncomerId,
                     Latinizator.GetCyrilicText(employee.IncomerFullName),
