@@ -34,11 +34,11 @@ public class EsirClientDataBootstrapper : Bootstrapper
         // or blank connection string fails at first use of the context.
         Services.AddDbContext<EsirDbContext>(options =>
         {
-            var local = Configuration.GetValue<string?>(EsirSettingsKeys.SQL_CONNECTION_KEY);
-            if (string.IsNullOrWhiteSpace(local))
+            var connectionString = Configuration.GetValue<string?>(EsirSettingsKeys.SQL_CONNECTION_KEY);
+            if (string.IsNullOrWhiteSpace(connectionString))
                 throw new InvalidOperationException("No connection string found for key:azure-sql-esir");
         
-            options.UseSqlite(local, sqlOptions => 
+            options.UseSqlite(connectionString, sqlOptions => 
             {
                 // Queries that include collections run as separate SQL statements rather than one
                 // joined query.

@@ -231,7 +231,7 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
     {
         // The base filter is tenant plus business unit, and each optional parameter after this
         // narrows the query further.
-        var q = Data.Where(p => p.PartitionKey == tenantId &&
+        var query = Data.Where(p => p.PartitionKey == tenantId &&
             p.BusinessUnitId == searchParams.BusinessUnitId);
         if (searchParams.From.HasValue)
         {
@@ -244,7 +244,7 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
                 // caller's object changes. The query keeps the captured from value, which still
                 // carries its time of day.
                 searchParams.From = new DateTime(from.Value.Year, from.Value.Month, from.Value.Day, 0, 0, 0);
-                q = q.Where(p => p.DateAndTimeOfIssue.HasValue && p.DateAndTimeOfIssue.Value >= from);
+                query = query.Where(p => p.DateAndTimeOfIssue.HasValue && p.DateAndTimeOfIssue.Value >= from);
             }
         }
 
@@ -256,36 +256,35 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
                 // searchParams.To is likewise overwritten with 23:59:59 of the converted date,
                 // while the filter compares against the captured to value.
                 searchParams.To = new DateTime(to.Value.Year, to.Value.Month, to.Value.Day, 23, 59, 59);
-                q = q.Where(p => p.DateAndTimeOfIssue.HasValue && p.DateAndTimeOfIssue.Value <= to);
+                query = query.Where(p => p.DateAndTimeOfIssue.HasValue && p.DateAndTimeOfIssue.Value <= to);
             }
         }
 
         if (searchParams.CashierId.HasValue)
-            q = q.Where(p => p.CashierId == searchParams.CashierId);
+            query = query.Where(p => p.CashierId == searchParams.CashierId);
 
         // UNDEFINED is treated the same as null and adds no invoice type filter, and the
         // transaction type check below follows the same rule.
         if (searchParams.InvoiceType.HasValue && searchParams.InvoiceType != PredefinedEsirInvoiceType.UNDEFINED)
-            q = q.Where(p => p.EsirInvoiceType == searchParams.InvoiceType);
+            query = query.Where(p => p.EsirInvoiceType == searchParams.InvoiceType);
 
         if (searchParams.TransactionType.HasValue && searchParams.TransactionType != PredefinedTransactionType.UNDEFINED)
-            q = q.Where(p => p.TransactionType == searchParams.TransactionType);
+            query = query.Where(p => p.TransactionType == searchParams.TransactionType);
 
         // The five Where calls are combined with AND, and each one lets a null field pass. A row
         // is kept only when every non-null field contains the text. For the text "12", a row with
         // PfrNumber "AB12" and BuyerId "X9" is excluded because its BuyerId does not contain "12".
         if (!string.IsNullOrWhiteSpace(searchParams.SearchCriteria))
         {
-            q = q.Where(p => p.BuyerCostCenterId == null || p.BuyerCostCenterId.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
-            q = q.Where(p => p.BuyerId == null || p.BuyerId.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
-            q = q.Where(p => p.Tags == null || p.Tags.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
-            q = q.Where(p => p.ReferentDocumentNumber == null || p.ReferentDocumentNumber.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
-            q = q.Where(p => p.PfrNumber == null || p.PfrNumber.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
+            query = query.Where(p => p.BuyerCostCenterId == null || p.BuyerCostCenterId.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
+            query = query.Where(p => p.BuyerId == null || p.BuyerId.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
+            query = query.Where(p => p.Tags == null || p.Tags.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
+            query = query.Where(p => p.ReferentDocumentNumber == null || p.ReferentDocumentNumber.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
+            query = query.Where(p => p.PfrNumber == null || p.PfrNumber.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
         }
 
         // The query runs only here, once with all the filters in place, and it returns an empty
         // list when nothing matches.
-        var result = await q.ToListAsync(cancellationToken);
-        return result;
+        return await query.ToListAsync(cancellationToken);
     }
 }

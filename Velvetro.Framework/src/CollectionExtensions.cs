@@ -49,9 +49,9 @@ public static class CollectionExtensions
         // All items are validated before any is added. Because items is enumerated twice, a lazy
         // sequence runs twice. Repeats within items are added only once, since later Contains
         // calls see the earlier additions.
-        foreach (var i in items)
+        foreach (var item in items)
         {
-            i.Validate();
+            item.Validate();
         }
 
         foreach (var item in items)

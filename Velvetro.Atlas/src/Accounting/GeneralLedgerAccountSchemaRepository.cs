@@ -53,10 +53,10 @@ public class GeneralLedgerAccountSchemaRepository : Repository<GeneralLedgerAcco
         var result = new List<GeneralLedgerAccountSchema>();
         // There is one output entry per default schema. Tenant rows for a schema without a default
         // are dropped, and two tenant rows for one schema make SingleOrDefault throw.
-        foreach (var defaultType in defaultSchemas)
+        foreach (var defaultSchema in defaultSchemas)
         {
-            var tenantSchema = tenantSchemas.SingleOrDefault(p => p.Schema == defaultType.Schema);
-            result.Add(tenantSchema ?? defaultType);
+            var tenantSchema = tenantSchemas.SingleOrDefault(p => p.Schema == defaultSchema.Schema);
+            result.Add(tenantSchema ?? defaultSchema);
         }
 
         return result;

@@ -115,14 +115,14 @@ namespace Velvetro.Mercury.Accounting
             );
             // An unknown account returns null without running the totals query.
             if (account is null) return null;
-            return await this.GeneralLedgerAccountState(tenantId, from, to, account, cancellationToken);
+            return await this.GetGeneralLedgerAccountStateAsync(tenantId, from, to, account, cancellationToken);
         }
 
         /// <summary>
         /// Builds the state for one account; unlike GetAllAsync, it always loads totals and also
         /// copies Note.
         /// </summary>
-        private async Task<GeneralLedgerAccountState> GeneralLedgerAccountState(
+        private async Task<GeneralLedgerAccountState> GetGeneralLedgerAccountStateAsync(
             Guid tenantId,
             DateTime from,
             DateTime to,
@@ -139,7 +139,7 @@ namespace Velvetro.Mercury.Accounting
             );
             // A null accountState, meaning no posted entries in the range, becomes zero totals
             // rather than null.
-            var state = new GeneralLedgerAccountState
+            return new GeneralLedgerAccountState
             {
                 Code = account.Code,
                 Description = account.Description,
@@ -153,7 +153,6 @@ namespace Velvetro.Mercury.Accounting
                 TotalDebit = accountState?.TotalDebit ?? decimal.Zero,
                 Note = account.Note
             };
-            return state;
         }
 
         /// <summary>

@@ -97,10 +97,10 @@ public class MercuryDbContext(DbContextOptions<MercuryDbContext> options) : DbCo
         var partnerContactBuilder = modelBuilder.Entity<PartnerContact>();
         partnerContactBuilder.Property(p => p.ContactType).HasConversion(new EnumToStringConverter<PredefinedContactType>());
         
-        var partnerBusinessUnitBuilder = modelBuilder.Entity<BusinessUnit>();
+        var businessUnitBuilder = modelBuilder.Entity<BusinessUnit>();
         // Because TypeId is part of the key, one tenant can reuse a code across business unit
         // types but not within the same type.
-        partnerBusinessUnitBuilder
+        businessUnitBuilder
             .HasIndex(p => new
             {
                 p.PartitionKey,
@@ -108,15 +108,15 @@ public class MercuryDbContext(DbContextOptions<MercuryDbContext> options) : DbCo
                 p.Code
             })
             .IsUnique();
-        partnerBusinessUnitBuilder.Property(p => p.TypeId).HasConversion(new EnumToStringConverter<PredefinedBusinessUnitType>());         
+        businessUnitBuilder.Property(p => p.TypeId).HasConversion(new EnumToStringConverter<PredefinedBusinessUnitType>());         
         
-        var gLedgerEntryBuilder = modelBuilder.Entity<GeneralLedgerEntry>();
-        gLedgerEntryBuilder.Property(p => p.Status).HasConversion(new EnumToStringConverter<PredefinedDocumentStatus>());
-        gLedgerEntryBuilder.Property(p => p.DocumentType).HasConversion(new EnumToStringConverter<PredefinedDocumentType>());
+        var generalLedgerEntryBuilder = modelBuilder.Entity<GeneralLedgerEntry>();
+        generalLedgerEntryBuilder.Property(p => p.Status).HasConversion(new EnumToStringConverter<PredefinedDocumentStatus>());
+        generalLedgerEntryBuilder.Property(p => p.DocumentType).HasConversion(new EnumToStringConverter<PredefinedDocumentType>());
         
-        var gLedgerBuilder = modelBuilder.Entity<GeneralLedgerTransaction>();
-        gLedgerBuilder.Property(p => p.Credit).HasColumnType("decimal(18, 4)");
-        gLedgerBuilder.Property(p => p.Debit).HasColumnType("decimal(18, 4)");
+        var generalLedgerTransactionBuilder = modelBuilder.Entity<GeneralLedgerTransaction>();
+        generalLedgerTransactionBuilder.Property(p => p.Credit).HasColumnType("decimal(18, 4)");
+        generalLedgerTransactionBuilder.Property(p => p.Debit).HasColumnType("decimal(18, 4)");
         
         var productBuilder = modelBuilder.Entity<Product>();
 

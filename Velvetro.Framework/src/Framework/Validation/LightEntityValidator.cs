@@ -63,11 +63,11 @@ public class LightEntityValidator : IEntityValidator
 		}
 		else {
 			var allowedType = typeof(AllwaysValidAttribute);
-			var attributes = entity.GetType().GetTypeInfo().IsDefined(allowedType, false);
+			var isAlwaysValid = entity.GetType().GetTypeInfo().IsDefined(allowedType, false);
 
 			// The attribute is looked up with inherit false, so only the entity's own class can
 			// exempt it, not a base class.
-			if (attributes) {
+			if (isAlwaysValid) {
 				return;
 			}
 
@@ -151,8 +151,7 @@ public class LightEntityValidator : IEntityValidator
 
 		// A failing entity counts as valid only when its own class has AllwaysValidAttribute.
 		var allowedType = typeof(AllwaysValidAttribute);
-		var attributes = entity.GetType().GetTypeInfo().IsDefined(allowedType, false);
-		return attributes;
+		return entity.GetType().GetTypeInfo().IsDefined(allowedType, false);
 	}
 
 	public static readonly IEntityValidator Current = new LightEntityValidator();

@@ -15,7 +15,7 @@ public static class PaymentDataSetFactory
     public static DataSet ToReportDataSet(this IEnumerable<PaymentTransactionInfo> paymentTransactions,
         bool withPayee = true)
     {
-        var ds = new DataSet();
+        var dataSet = new DataSet();
 
         var dataTable = new DataTable("PaymentOrder");
         // Rows.Add below fills values by position, so this column order must stay in step with the
@@ -33,16 +33,16 @@ public static class PaymentDataSetFactory
         dataTable.Columns.Add("ReceiverName", typeof(string));
         dataTable.Columns.Add("ReceiverVariableSymbols", typeof(string));
 
-        ds.Tables.Add(dataTable);
+        dataSet.Tables.Add(dataTable);
 
-        foreach (var paymentOrder in paymentTransactions)
+        foreach (var paymentTransaction in paymentTransactions)
         {
             // Only an amount of exactly zero is skipped; negative amounts still produce rows.
-            if (paymentOrder.Amount == decimal.Zero)
+            if (paymentTransaction.Amount == decimal.Zero)
                 continue;
-            if (withPayee && paymentOrder.Payee == null)
+            if (withPayee && paymentTransaction.Payee == null)
                 continue;
-            if (!withPayee && paymentOrder.Payee != null)
+            if (!withPayee && paymentTransaction.Payee != null)
                 continue;
 
             // Receiver columns default to empty strings, and orders without a payee keep these
@@ -52,28 +52,28 @@ public static class PaymentDataSetFactory
             var receiverName = string.Empty;
             var variableSymbol = string.Empty;
 
-            if (paymentOrder.Payee != null)
+            if (paymentTransaction.Payee != null)
             {
-                receiverBankAccountNumber = paymentOrder.Payee.BankAccountNumber;
+                receiverBankAccountNumber = paymentTransaction.Payee.BankAccountNumber;
                 // The payee's PaymentModel fills the ReceiverConstantSymbol column, just as the
                 // payer's PaymentModel fills PayerConstantSymbol.
-                constantSymbol = paymentOrder.Payee.PaymentModel;
-                receiverName = paymentOrder.Payee.Name;
-                variableSymbol = paymentOrder.Payee.VariableSymbol;
+                constantSymbol = paymentTransaction.Payee.PaymentModel;
+                receiverName = paymentTransaction.Payee.Name;
+                variableSymbol = paymentTransaction.Payee.VariableSymbol;
             }
 
             // Payer must be non-null for every kept order. The amount uses the "0.00" format in
             // the Serbian Cyrillic culture, so 1234.5 becomes "1234,50" with no group separator.
             dataTable.Rows.Add(
-                paymentOrder.Amount.ToString("0.00",
+                paymentTransaction.Amount.ToString("0.00",
                     CultureInfo.GetCultureInfo("sr-Cyrl-CS")),
-                paymentOrder.CurrencyCode,
-                paymentOrder.Payer.BankAccountNumber,
-                paymentOrder.Payer.PaymentModel,
-                paymentOrder.Payer.Name,
-                paymentOrder.Payer.VariableSymbol,
-                paymentOrder.PaymentCode,
-                paymentOrder.PaymentDescription,
+                paymentTransaction.CurrencyCode,
+                paymentTransaction.Payer.BankAccountNumber,
+                paymentTransaction.Payer.PaymentModel,
+                paymentTransaction.Payer.Name,
+                paymentTransaction.Payer.VariableSymbol,
+                paymentTransaction.PaymentCode,
+                paymentTransaction.PaymentDescription,
                 receiverBankAccountNumber,
                 constantSymbol,
                 receiverName,
@@ -81,6 +81,6 @@ public static class PaymentDataSetFactory
             );
         }
 
-        return ds;
+        return dataSet;
     }
 }
