@@ -94,8 +94,8 @@ public class PrintingService : IPrintingService
     this.invoiceResponse = response;
     // The invoice is looked up by response id and tenant partition key; a null result throws
     // InvalidOperationException.
-    Invoice p = await this.invoiceRepository.GetByResponseIdAsync(response.Id, response.PartitionKey, cancellationToken);
-    this.invoice = p ?? throw new InvalidOperationException("No invoice found for response id:" + response.Id);
+    this.invoice = await this.invoiceRepository.GetByResponseIdAsync(response.Id, response.PartitionKey, cancellationToken)
+      ?? throw new InvalidOperationException("No invoice found for response id:" + response.Id);
     this.ctoken = cancellationToken;
     this.settings = await this.esirSettingsRepository.GetDefaultAsync(response.PartitionKey, cancellationToken);
     if (this.settings == null)
@@ -298,7 +298,7 @@ public class PrintingService : IPrintingService
 
     // The QR helpers return the image's vertical resolution, for example 96. With a normal line
     // height of 12 that gives 8 lines, and 5 plus 1 more are added for spacing under the code.
-    int additionalLines = (int)Math.Round(qrCodeHeight / (float)normalFontHeight, 0);
+    int additionalLines = (int)Math.Round(qrCodeHeight / normalFontHeight, 0);
     countNormalLines += additionalLines + 5;
     countNormalLines++;
     // The block is inserted at endLineIndex - 1, where the tail loop starts, so the signature
@@ -381,8 +381,8 @@ public class PrintingService : IPrintingService
       throw new NeverShouldHappenException();
     }
 
-    string x = this.invoiceResponse.InvoiceCounterExtension;
-    if (!(x == "АП") && !(x == "АР"))
+    string counterExtension = this.invoiceResponse.InvoiceCounterExtension;
+    if (!(counterExtension == "АП") && !(counterExtension == "АР"))
       return;
     IList<InvoiceItem> invoiceItems = await this.invoiceItemsRepository.GetAllAsync(this.invoiceResponse.InvoiceId, this.invoiceResponse.PartitionKey, this.ctoken);
     if (!invoiceItems.Any())
@@ -425,8 +425,8 @@ public class PrintingService : IPrintingService
       return;
     if (invoice.ChangeAmount == Decimal.Zero)
       return;
-    int s = lines.FindIndex(p => p.Contains("Касир"));
-    lines.Insert(s, $"{"ИД Купца",-20}{invoice.BuyerId,20}");
+    int cashierLineIndex = lines.FindIndex(p => p.Contains("Касир"));
+    lines.Insert(cashierLineIndex, $"{"ИД Купца",-20}{invoice.BuyerId,20}");
   }
 
   /// <summary>
@@ -445,8 +445,8 @@ public class PrintingService : IPrintingService
     }
     if (invoice.ChangeAmount == Decimal.Zero)
       return;
-    int s = lines.FindIndex(p => p.Contains("Ознака"));
-    lines.Insert(s - 1, $"{"Повраћај",-30}{invoice.ChangeAmount,10:0.00}");
+    int taxLabelLineIndex = lines.FindIndex(p => p.Contains("Ознака"));
+    lines.Insert(taxLabelLineIndex - 1, $"{"Повраћај",-30}{invoice.ChangeAmount,10:0.00}");
   }
 
   /// <summary>
@@ -580,7 +580,7 @@ public class PrintingService : IPrintingService
     int leftMargin = 32;
     ev.Graphics.DrawImage(qrCodeImage, new Point(leftMargin, Convert.ToInt32(yPos)));
 
-    float ratio = (float)qrCodeImage.VerticalResolution / qrCodeImage.Height;
+    float ratio = qrCodeImage.VerticalResolution / qrCodeImage.Height;
     int additionalLines = Convert.ToInt32(qrCodeImage.Height * ratio);
     ms.Dispose();
     qrCodeImage.Dispose();
@@ -617,7 +617,7 @@ public class PrintingService : IPrintingService
     ev.Graphics.DrawImage(resized, new Point(0, Convert.ToInt32(yPos)));
     resized.Dispose();
 
-    float ratio = (float)qrCodeImage.VerticalResolution / qrCodeImage.Height;
+    float ratio = qrCodeImage.VerticalResolution / qrCodeImage.Height;
     int additionalLines = Convert.ToInt32(qrCodeImage.Height * ratio);
     ms.Dispose();
     qrCodeImage.Dispose();
@@ -640,7 +640,7 @@ public class PrintingService : IPrintingService
     Rectangle destRect = new Rectangle(0, 0, width, height);
     Bitmap destImage = new Bitmap(width, height);
     destImage.SetResolution(image.HorizontalResolution, image.VerticalResolution);
-    using (Graphics graphics = Graphics.FromImage((Image)destImage))
+    using (Graphics graphics = Graphics.FromImage(destImage))
     {
       graphics.CompositingMode = CompositingMode.SourceCopy;
       graphics.CompositingQuality = CompositingQuality.HighQuality;
