@@ -105,16 +105,16 @@ public partial class MainWindow : Window
 
     private void HamburgerMenuControl_OnItemInvoked(object sender, HamburgerMenuItemInvokedEventArgs e)
     {
-        var i = (HamburgerMenuIconItem)e.InvokedItem;
+        var menuItem = (HamburgerMenuIconItem)e.InvokedItem;
 
         // Items without a Tag do nothing, and while the app is unregistered every item does
         // nothing.
-        if (i.Tag == null || AppContext.Current.IsRegistered == false)
+        if (menuItem.Tag == null || AppContext.Current.IsRegistered == false)
         {
             return;
         }
 
-        navigationService.Navigate((PredefinedNavigationDestination)i.Tag);
+        navigationService.Navigate((PredefinedNavigationDestination)menuItem.Tag);
     }
 
     public void SetTheme(ControlzEx.Theming.Theme theme)

@@ -55,8 +55,8 @@ public class ProductImportingService : IProductImportingService
          var worksheet = workbook.Worksheets.First();
          // Reading starts at the first used row and moves down with RowBelow until a row's first
          // cell is empty, so one blank name ends the sheet even if rows follow it.
-         var lastRow = worksheet.FirstRowUsed();
-         var productRow = lastRow.RowUsed();
+         var firstRow = worksheet.FirstRowUsed();
+         var productRow = firstRow.RowUsed();
 
          while ( !productRow.Cell( 1 ).IsEmpty() )
          {

@@ -177,9 +177,9 @@ namespace Velvetro.Selmero.POS.Services
             // PIN; in every other case someone has to pick a cashier.
             if (appContext.Cashiers.Count == 1)
             {
-                var c = appContext.Cashiers.Single();
-                if (string.IsNullOrWhiteSpace(c.Pin))
-                    appContext.SelectedCashier = c;
+                var onlyCashier = appContext.Cashiers.Single();
+                if (string.IsNullOrWhiteSpace(onlyCashier.Pin))
+                    appContext.SelectedCashier = onlyCashier;
             }
 
             // The MinValue argument asks for the store's full history. The newest Timestamp
@@ -225,8 +225,7 @@ namespace Velvetro.Selmero.POS.Services
                 // off periodic calls for the throttle window.
                 appContext.LastRemoteSync = DateTime.UtcNow;
                 
-                var me = await meDataService.GetAsync(appContext.CancellationToken);
-                appContext.Me = me;
+                appContext.Me = await meDataService.GetAsync(appContext.CancellationToken);
                 
                 appContext.SyncStatus += $"\nSyncing settings...";
                 // Settings go first because the store selection on the next lines takes its

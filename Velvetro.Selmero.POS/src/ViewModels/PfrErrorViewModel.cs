@@ -325,9 +325,9 @@ public class PfrErrorViewModel : BindableObject, IInitializableView
 
             // Products is chosen only when the current store has no products and the tenant is
             // registered; every other case, such as a store with products, goes to PointOfSale.
-            var hasProducts = !this.appContext.HasProductsInCurrentStore() && this.appContext.IsRegistered;
+            var needsProducts = !this.appContext.HasProductsInCurrentStore() && this.appContext.IsRegistered;
             this.navigationService.Navigate(
-                !hasProducts ? PredefinedNavigationDestination.POS : PredefinedNavigationDestination.PRODUCTS);
+                !needsProducts ? PredefinedNavigationDestination.POS : PredefinedNavigationDestination.PRODUCTS);
             return;
         }
 

@@ -46,11 +46,11 @@ public static class StatusErrorCode
 
         // The pattern is unanchored: it matches any text containing four consecutive digits, so
         // both "0100" and "x12345" pass it.
-        Regex r = new Regex(@"\d{4}");
+        Regex fourDigitCode = new Regex(@"\d{4}");
         // Text without four digits in a row, such as "OK" or "123", returns null instead of
         // throwing. Text that passes still has to match a case below exactly, so "x12345" reaches
         // the default arm and throws.
-        if (!r.IsMatch(code)) return null;
+        if (!fourDigitCode.IsMatch(code)) return null;
 
         // Matches the whole string exactly. 0000 and 0100 map to CONNECTED_OK; 0210, 1500 and 2100
         // map to CONNECTING; every other listed code maps to CONNECTED_ERR. The message key is

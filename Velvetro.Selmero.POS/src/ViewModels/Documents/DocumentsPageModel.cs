@@ -1637,21 +1637,21 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
             {
                 if (item.Invoice.InvoiceResponseId != null)
                 {
-                    var s = item.Summary;
+                    var itemSummary = item.Summary;
 
-                    summary.TotalDiscount += s.TotalDiscount;
-                    summary.TotalPaid += s.TotalPaid;
-                    summary.ItemsCount += s.ItemsCount;
-                    summary.TotalAmount += s.TotalAmount;
-                    summary.TotalPaidCard += s.TotalPaidCard;
-                    summary.TotalPaidCash += s.TotalPaidCash;
-                    summary.TotalPaidCheque += s.TotalPaidCheque;
-                    summary.TotalAmountVat0 += s.TotalAmountVat0;
-                    summary.TotalAmountVat10 += s.TotalAmountVat10;
-                    summary.TotalAmountVat20 += s.TotalAmountVat20;
-                    summary.TotalVat0 += s.TotalVat0;
-                    summary.TotalVat10 += s.TotalVat10;
-                    summary.TotalVat20 += s.TotalVat20;
+                    summary.TotalDiscount += itemSummary.TotalDiscount;
+                    summary.TotalPaid += itemSummary.TotalPaid;
+                    summary.ItemsCount += itemSummary.ItemsCount;
+                    summary.TotalAmount += itemSummary.TotalAmount;
+                    summary.TotalPaidCard += itemSummary.TotalPaidCard;
+                    summary.TotalPaidCash += itemSummary.TotalPaidCash;
+                    summary.TotalPaidCheque += itemSummary.TotalPaidCheque;
+                    summary.TotalAmountVat0 += itemSummary.TotalAmountVat0;
+                    summary.TotalAmountVat10 += itemSummary.TotalAmountVat10;
+                    summary.TotalAmountVat20 += itemSummary.TotalAmountVat20;
+                    summary.TotalVat0 += itemSummary.TotalVat0;
+                    summary.TotalVat10 += itemSummary.TotalVat10;
+                    summary.TotalVat20 += itemSummary.TotalVat20;
                 }
             }
 

@@ -20,28 +20,28 @@ public class InvoiceInfoWithSummary
         IList<InvoiceItem> items,
         IList<InvoiceTaxItem> taxItems)
     {
-        var i = new InvoiceInfoWithSummary();
+        var result = new InvoiceInfoWithSummary();
 
 
-        i.Invoice = InvoiceInfo.Create(invoice, items);
-        i.Summary = new InvoiceSummaryInfo();
+        result.Invoice = InvoiceInfo.Create(invoice, items);
+        result.Summary = new InvoiceSummaryInfo();
         // Only the discount and paid totals are rounded to two decimals; the other sums keep full
         // precision. For example, a UnitDiscount of 0.333 on quantity 3 gives 0.999, which rounds
         // to 1.00.
-        i.Summary.TotalDiscount = Math.Round(items.Sum(p => p.UnitDiscount * p.Quantity), 2);
-        i.Summary.TotalPaid = Math.Round(invoice.Payments.Sum(p => p.Amount), 2);
-        i.Summary.ItemsCount = items.Count;
-        i.Summary.TotalAmount = items.Sum(p => p.TotalAmount);
+        result.Summary.TotalDiscount = Math.Round(items.Sum(p => p.UnitDiscount * p.Quantity), 2);
+        result.Summary.TotalPaid = Math.Round(invoice.Payments.Sum(p => p.Amount), 2);
+        result.Summary.ItemsCount = items.Count;
+        result.Summary.TotalAmount = items.Sum(p => p.TotalAmount);
         // Each payment-type total counts only payments of that exact type. Payments of any other
         // type are included in TotalPaid but in none of these three, and an empty payment list
         // gives 0.
-        i.Summary.TotalPaidCard = invoice.Payments
+        result.Summary.TotalPaidCard = invoice.Payments
             .Where(p => p.PaymentType == PredefinedEsirPaymentType.CARD)
             .Sum(p => p.Amount);
-        i.Summary.TotalPaidCash = invoice.Payments
+        result.Summary.TotalPaidCash = invoice.Payments
             .Where(p => p.PaymentType == PredefinedEsirPaymentType.CASH)
             .Sum(p => p.Amount);
-        i.Summary.TotalPaidCheque = invoice.Payments
+        result.Summary.TotalPaidCheque = invoice.Payments
             .Where(p => p.PaymentType == PredefinedEsirPaymentType.CHECK)
             .Sum(p => p.Amount);
 
@@ -57,32 +57,32 @@ public class InvoiceInfoWithSummary
 
         // An item is counted when any of its labels equals the id, so an item carrying several
         // matching labels is counted in each of those buckets.
-        i.Summary.TotalAmountVat0 = items
+        result.Summary.TotalAmountVat0 = items
             .Where(p => p.Labels.Contains(zeroTaxId))
             .Sum(p => p.TotalAmount);
-        i.Summary.TotalAmountVat10 = items
+        result.Summary.TotalAmountVat10 = items
             .Where(p => p.Labels.Contains(lowTaxId))
             .Sum(p => p.TotalAmount);
-        i.Summary.TotalAmountVat20 = items
+        result.Summary.TotalAmountVat20 = items
             .Where(p => p.Labels.Contains(regularTaxId))
             .Sum(p => p.TotalAmount);
 
-        i.Summary.TotalVat0 = taxItems
+        result.Summary.TotalVat0 = taxItems
             .Where(p => p.Label == zeroTaxId)
             .Sum(p => p.Amount);
-        i.Summary.TotalVat10 = taxItems
+        result.Summary.TotalVat10 = taxItems
             .Where(p => p.Label == lowTaxId)
             .Sum(p => p.Amount);
-        i.Summary.TotalVat20 = taxItems
+        result.Summary.TotalVat20 = taxItems
             .Where(p => p.Label == regularTaxId)
             .Sum(p => p.Amount);
 
         // Formats as "tax / base" with group separators in the current culture. For example, tax
         // 1234.5 on base 6172.5 gives "1,234.50 / 6,172.50" under comma grouping.
-        i.Summary.Vat0Info = $"{i.Summary.TotalVat0:#,0.00} / {i.Summary.TotalAmountVat0:#,0.00}";
-        i.Summary.Vat10Info = $"{i.Summary.TotalVat10:#,0.00} / {i.Summary.TotalAmountVat10:#,0.00}";
-        i.Summary.Vat20Info = $"{i.Summary.TotalVat20:#,0.00} / {i.Summary.TotalAmountVat20:#,0.00}";
+        result.Summary.Vat0Info = $"{result.Summary.TotalVat0:#,0.00} / {result.Summary.TotalAmountVat0:#,0.00}";
+        result.Summary.Vat10Info = $"{result.Summary.TotalVat10:#,0.00} / {result.Summary.TotalAmountVat10:#,0.00}";
+        result.Summary.Vat20Info = $"{result.Summary.TotalVat20:#,0.00} / {result.Summary.TotalAmountVat20:#,0.00}";
 
-        return i;
+        return result;
     }
 }

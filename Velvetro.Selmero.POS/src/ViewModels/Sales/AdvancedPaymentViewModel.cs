@@ -413,7 +413,7 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
             throw  new NeverShouldHappenException();
         }
         
-        var regularTaxId = PredefinedProductTaxExtensions.GetRegularTaxId(isDevelopmentVsdc.Value).GetLabel();
+        var regularTaxLabel = PredefinedProductTaxExtensions.GetRegularTaxId(isDevelopmentVsdc.Value).GetLabel();
         var lowTaxLabel = PredefinedProductTaxExtensions.GetLowTaxId(isDevelopmentVsdc.Value).GetLabel();
         // The no-tax label also depends on whether the company is a VAT payer, so the same item
         // can fall into this bucket or not depending on that flag.
@@ -424,7 +424,7 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
         // labels counts in each, and one with none counts only in the total.
         AmountNoVat = InvoiceItems.Where(p => p.Labels.Contains(zeroTaxLabel)).Sum(p => (p.UnitPrice - p.UnitDiscount) * p.Quantity);
         AmountReducedVat = InvoiceItems.Where(p => p.Labels.Contains(lowTaxLabel)).Sum(p => (p.UnitPrice - p.UnitDiscount) * p.Quantity);
-        AmountRegularVat = InvoiceItems.Where(p => p.Labels.Contains(regularTaxId)).Sum(p => (p.UnitPrice - p.UnitDiscount) * p.Quantity);
+        AmountRegularVat = InvoiceItems.Where(p => p.Labels.Contains(regularTaxLabel)).Sum(p => (p.UnitPrice - p.UnitDiscount) * p.Quantity);
         
         // Fetches the invoices that reference the current one, which here are earlier advances
         // whose AdvancePaymentInfo holds what was already paid per rate.
@@ -591,12 +591,12 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
             // is written.
             if (!string.IsNullOrWhiteSpace(invoice.ReferentDocumentNumber))
             {
-                var r = await invoiceRepository.GetByPfrNumberAsync(invoice.ReferentDocumentNumber, invoice.PartitionKey,
+                var referencedInvoice = await invoiceRepository.GetByPfrNumberAsync(invoice.ReferentDocumentNumber, invoice.PartitionKey,
                     appContext.CancellationToken);
-                if (r != null)
+                if (referencedInvoice != null)
                 {
-                    r.ReferringInvoiceId = invoice.Id;
-                    await invoiceRepository.AddOrUpdateAsync(r, appContext.CancellationToken);
+                    referencedInvoice.ReferringInvoiceId = invoice.Id;
+                    await invoiceRepository.AddOrUpdateAsync(referencedInvoice, appContext.CancellationToken);
                 }
             }
 
@@ -653,46 +653,46 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
     /// </summary>
     private void ValidateProperty(string propertyName)
     {
-        string? er = null;
+        string? error = null;
 
         switch (propertyName)
         {
             case nameof(ZeroVatPayment):
                 if (ZeroVatPayment > AmountNoVat)
                 {
-                    er = string.Format(localizationService.GetLocalizedText("ADVANCE_PAYMENT_ERROR_NO_VAT_AMOUNT_TOO_BIG", null), AmountNoVat);
+                    error = string.Format(localizationService.GetLocalizedText("ADVANCE_PAYMENT_ERROR_NO_VAT_AMOUNT_TOO_BIG", null), AmountNoVat);
                 }
                 break;
             case nameof(NoVatPayment):
                 if (NoVatPayment > AmountNoVat)
                 {
-                    er = string.Format(localizationService.GetLocalizedText("ADVANCE_PAYMENT_ERROR_NO_VAT_AMOUNT_TOO_BIG", null), AmountNoVat);
+                    error = string.Format(localizationService.GetLocalizedText("ADVANCE_PAYMENT_ERROR_NO_VAT_AMOUNT_TOO_BIG", null), AmountNoVat);
                 }
                 break;
             case nameof(ReducedVatPayment):
                 if (ReducedVatPayment > AmountReducedVat)
                 {
-                    er = string.Format(localizationService.GetLocalizedText("ADVANCE_PAYMENT_ERROR_REDUCED_VAT_AMOUNT_TOO_BIG", null), AmountReducedVat);
+                    error = string.Format(localizationService.GetLocalizedText("ADVANCE_PAYMENT_ERROR_REDUCED_VAT_AMOUNT_TOO_BIG", null), AmountReducedVat);
                 }
                 break;
             case nameof(RegularVatPayment):
                 if (RegularVatPayment > AmountRegularVat)
                 {
-                    er = string.Format(localizationService.GetLocalizedText("ADVANCE_PAYMENT_ERROR_REGULAR_VAT_AMOUNT_TOO_BIG", null), AmountRegularVat);
+                    error = string.Format(localizationService.GetLocalizedText("ADVANCE_PAYMENT_ERROR_REGULAR_VAT_AMOUNT_TOO_BIG", null), AmountRegularVat);
                 }
                 break;
         }
 
         // A property with no message has its entry cleared, so a corrected value removes the
         // earlier error.
-        if (string.IsNullOrWhiteSpace(er))
+        if (string.IsNullOrWhiteSpace(error))
         {
             RemoveValidationError(propertyName);
 
             return;
         }
 
-        AddValidationError(propertyName, er);
+        AddValidationError(propertyName, error);
     }
 
     /// <summary>

@@ -141,8 +141,8 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
         Locale = TranslationSource.Instance.CurrentCulture.ToString();
         // EndDate becomes 23:59:59 of the previous UTC day, for example a UTC time of the 10th
         // gives the 9th at 23:59:59.
-        var beginOfDay = DateTime.UtcNow.AddDays(-1);
-        EndDate = new(beginOfDay.Year, beginOfDay.Month, beginOfDay.Day, 23, 59, 59);
+        var yesterday = DateTime.UtcNow.AddDays(-1);
+        EndDate = new(yesterday.Year, yesterday.Month, yesterday.Day, 23, 59, 59);
         // The enum lists must exist before the next line picks an identity type from them.
         InitEnums();
         // Tin, the first entry of the list. The own-change handler already runs here, but it
@@ -1229,20 +1229,16 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
         }
 
         // Each source item is cloned so the linked invoice's own items are left untouched.
-        var originInoviceItems = (
+        var originInvoiceItems = (
                                      from p
                                          in await esirInvoiceItemRepository
                                                   .GetAllAsync(referencedInvoice.Id,
                                                                referencedInvoice.PartitionKey,
                                                                appContext.CancellationToken)
                                      select (InvoiceItem)p.Clone()
-                                     into clonedItem
-                                     select clonedItem
-                                     into c
-                                     select c
                                  ).ToList();
 
-        foreach (var originInvoiceItem in originInoviceItems)
+        foreach (var originInvoiceItem in originInvoiceItems)
         {
             // Retargets every copy to the current invoice and clears its Id, so no copy keeps the
             // Id of its source item.
@@ -1252,8 +1248,8 @@ public class CurrentInvoiceHeaderViewModel : BindableObject, IInitializableView,
 
         // A new collection is assigned, so listeners to CurrentInvoiceItems see the replacement,
         // before the copies are saved.
-        appContext.CurrentInvoiceItems = new(originInoviceItems);
-        await esirInvoiceItemRepository.AddOrUpdateRangeAsync(originInoviceItems, appContext.CancellationToken);
+        appContext.CurrentInvoiceItems = new(originInvoiceItems);
+        await esirInvoiceItemRepository.AddOrUpdateRangeAsync(originInvoiceItems, appContext.CancellationToken);
     }
 
     /// <summary>

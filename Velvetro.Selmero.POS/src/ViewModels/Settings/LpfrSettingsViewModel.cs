@@ -325,8 +325,8 @@ namespace Velvetro.Selmero.POS.ViewModels.Settings
                 this.appContext.IsFirstRun = false;
                 await this.InitProductStoreIfNeededAsync(this.appContext.TenantId.Value,
                     this.appContext.CancellationToken);
-                var registration = !this.appContext.HasProductsInCurrentStore() && this.appContext.IsRegistered;
-                this.navigationService.Navigate(registration ? PredefinedNavigationDestination.PRODUCTS : PredefinedNavigationDestination.POS);
+                var needsProducts = !this.appContext.HasProductsInCurrentStore() && this.appContext.IsRegistered;
+                this.navigationService.Navigate(needsProducts ? PredefinedNavigationDestination.PRODUCTS : PredefinedNavigationDestination.POS);
             }
         }
 
