@@ -888,7 +888,7 @@ public class AppContext : INotifyPropertyChanged, IDisposable
         {
             return PfrHost;
         }
-        var hostname = configuration.GetValue<string>("selmero-api-base")!;
+        var hostname = configuration.GetValue<string>(AppSettingsKeys.SELMERO_HOST_BASE_KEY)!;
         return hostname + "/v1/esir/test-lpfr";
     }
 

@@ -226,7 +226,7 @@ namespace Velvetro.Selmero.POS
             // at that moment and is left out while the token is blank.
             services.AddHttpClient(PredefinedHttpClientConfig.DEFAULT.ToString(), client =>
             {
-                client.BaseAddress = new Uri(configuration.GetValue<string>("selmero-api-base"));
+                client.BaseAddress = new Uri(configuration.GetValue<string>(AppSettingsKeys.SELMERO_HOST_BASE_KEY));
                 client.DefaultRequestVersion = System.Net.HttpVersion.Version20;
                 client.Timeout = new TimeSpan(0, 0, 5);
                 client.DefaultRequestHeaders.Accept.Add(MediaTypeWithQualityHeaderValue.Parse("application/json"));
@@ -243,7 +243,7 @@ namespace Velvetro.Selmero.POS
             // responses and 408.
             services.AddHttpClient(PredefinedHttpClientConfig.GENERAL.ToString(), client =>
             {
-                client.BaseAddress = new Uri(configuration.GetValue<string>("selmero-api-base"));
+                client.BaseAddress = new Uri(configuration.GetValue<string>(AppSettingsKeys.SELMERO_HOST_BASE_KEY));
                 client.DefaultRequestVersion = System.Net.HttpVersion.Version20;
                 client.Timeout = GetDefaultTimeout();
                 client.DefaultRequestHeaders.Accept.Add(MediaTypeWithQualityHeaderValue.Parse("application/json"));

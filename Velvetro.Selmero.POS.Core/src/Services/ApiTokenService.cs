@@ -42,7 +42,7 @@ namespace Velvetro.Selmero.POS.Services
                 AppContext.Current!.ApiStatus = new ConnectionStatus
                 {
                     State = PredefinedConnectionState.CONNECTED_ERR,
-                    Message = string.Format(localizationService.GetLocalizedText("API_ERROR_NOT_ONLINE"), configuration.SafeGetValue("selmero-api-base")),
+                    Message = string.Format(localizationService.GetLocalizedText("API_ERROR_NOT_ONLINE"), configuration.SafeGetValue(AppSettingsKeys.SELMERO_HOST_BASE_KEY)),
                     Tag = "ApiStatus"
                 };
                 return;
@@ -53,7 +53,7 @@ namespace Velvetro.Selmero.POS.Services
                 AppContext.Current!.ApiStatus = new ConnectionStatus
                 {
                     State = PredefinedConnectionState.CONNECTED_ERR,
-                    Message = string.Format(localizationService.GetLocalizedText("API_ERROR_NOT_ONLINE"), configuration.SafeGetValue("selmero-api-base")),
+                    Message = string.Format(localizationService.GetLocalizedText("API_ERROR_NOT_ONLINE"), configuration.SafeGetValue(AppSettingsKeys.SELMERO_HOST_BASE_KEY)),
                     Tag = "ApiStatus"
                 };
                 return;
@@ -63,7 +63,7 @@ namespace Velvetro.Selmero.POS.Services
                 AppContext.Current!.ApiStatus = new ConnectionStatus
                 {
                     State = PredefinedConnectionState.CONNECTING,
-                    Message = string.Format(localizationService.GetLocalizedText("API_ERROR_NO_SETTINGS"), configuration.SafeGetValue("selmero-api-base")),
+                    Message = string.Format(localizationService.GetLocalizedText("API_ERROR_NO_SETTINGS"), configuration.SafeGetValue(AppSettingsKeys.SELMERO_HOST_BASE_KEY)),
                     Tag = "ApiStatus"
                 };
                 return;

@@ -293,7 +293,7 @@ internal class InvoiceCreationService : IInvoiceCreationService
                         throw new InvalidOperationException("No tenant registration");
                     }
 
-                    buyerId = "10:" + registration.CompanyIdentifier;
+                    buyerId = $"{(int)PredefinedIdentityType.COMPANY_TAX_ID}:{registration.CompanyIdentifier}";
                     break;
                 }
 

@@ -201,7 +201,7 @@ public class PfrHealthService : IPfrHealthService
         }
 
         logger.LogInformation($"({DateTime.UtcNow}) [PfrHealthService][ExecuteAsync]::<----START--->");
-        using var timer = new PeriodicTimer(TimeSpan.FromSeconds(10));
+        using var timer = new PeriodicTimer(TimeSpan.FromSeconds(EsirClientConstants.TIMEOUT_PFR_HEALTH_CHECK));
         while (await timer.WaitForNextTickAsync(appContext.PfrHealthServiceToken))
         {
             if (appContext.PfrHealthServiceToken.IsCancellationRequested) return;

@@ -86,7 +86,7 @@ public class EventsSubscriber : IEventsSubscriber
 
         apiToken = appContext.ApiToken;
 
-        var baseUrl = configuration.SafeGetValue("selmero-api-base");
+        var baseUrl = configuration.SafeGetValue(AppSettingsKeys.SELMERO_HOST_BASE_KEY);
 
         if (hubConnection is not null)
         {
