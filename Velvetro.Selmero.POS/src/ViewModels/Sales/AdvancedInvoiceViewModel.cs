@@ -1107,10 +1107,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
                     remainingAmount = decimal.Zero;
                 }
 
-                if (decimal.TryParse(remainingAmount.ToString(), out var result))
-                {
-                    CardPayedAmount = result;
-                }
+                CardPayedAmount = remainingAmount;
             }
         }
 

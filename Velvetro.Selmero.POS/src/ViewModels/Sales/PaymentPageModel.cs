@@ -988,9 +988,9 @@ public class PaymentPageModel : BindableObject, IInitializableView
         this.AmountSeven = null;
         this.AmountEight = null;
         this.AmountNine = null;
-        // i counts the quick amounts offered so far; from PayFive on, the checks on i < 5 stop new
-        // offers once five are set.
-        var i = 0;
+        // offerCount counts the quick amounts offered so far; from PayFive on, the checks on
+        // offerCount < 5 stop new offers once five are set.
+        var offerCount = 0;
         // highestOffer holds the highest amount offered so far and starts at the bill, so every
         // offer must be strictly above the bill or the previous offer.
         var highestOffer = this.Amount;
@@ -998,7 +998,7 @@ public class PaymentPageModel : BindableObject, IInitializableView
         // amount instead, so only one of the two is ever created.
         if (this.Amount == Math.Floor(this.Amount))
         {
-            i++;
+            offerCount++;
             this.PayExact = new RelayCommand(_ => { this.OnCashPay(this.Amount, 0); });
         }
 
@@ -1010,38 +1010,38 @@ public class PaymentPageModel : BindableObject, IInitializableView
         {
             this.PayOne = new RelayCommand(_ => { this.OnCashPay(Math.Floor(this.Amount) + 1, 1); });
             this.AmountOne = $"{Math.Floor(this.Amount) + 1} din";
-            i++;
+            offerCount++;
             highestOffer = Math.Floor(this.Amount) + 1;
         }
 
         // Next multiple of ten above the bill; for 1234.50, 1230 + 10 = 1240, which is above 1235,
         // so it is offered.
-        var targetSum = Math.Floor(this.Amount / 10) * 10;
-        if (targetSum < this.Amount)
+        var tenBase = Math.Floor(this.Amount / 10) * 10;
+        if (tenBase < this.Amount)
         {
-            var value = targetSum + 10;
-            // A bill that is already a multiple of ten skips this step, because targetSum equals
+            var value = tenBase + 10;
+            // A bill that is already a multiple of ten skips this step, because tenBase equals
             // the bill.
             if (value > highestOffer)
             {
                 this.PayTwo = new RelayCommand(_ => { this.OnCashPay(value, 2); });
                 this.AmountTwo = $"{value} din";
                 highestOffer = value;
-                i++;
+                offerCount++;
             }
         }
 
         // Next multiple of a hundred above the bill; for 1234.50, 1200 + 100 = 1300.
-        var targetSum2 = Math.Floor(this.Amount / 100) * 100;
-        if (targetSum2 < this.Amount)
+        var hundredBase = Math.Floor(this.Amount / 100) * 100;
+        if (hundredBase < this.Amount)
         {
-            var value = targetSum2 + 100;
+            var value = hundredBase + 100;
             if (value > highestOffer)
             {
                 this.PayThree = new RelayCommand(_ => { this.OnCashPay(value, 3); });
                 this.AmountThree = $"{value} din";
                 highestOffer = value;
-                i++;
+                offerCount++;
             }
         }
 
@@ -1055,21 +1055,21 @@ public class PaymentPageModel : BindableObject, IInitializableView
                 this.PayFour = new RelayCommand(_ => { this.OnCashPay(value, 4); });
                 this.AmountFour = $"{value} din";
                 highestOffer = value;
-                i++;
+                offerCount++;
             }
         }
 
         // The thousand base plus 200 is offered only when the bill rounded down to hundreds is
         // under 500; for 150 the value 200 equals the previous offer of 200 and is skipped.
-        if (this.Amount < thousandBase + 200 && targetSum2 < 500)
+        if (this.Amount < thousandBase + 200 && hundredBase < 500)
         {
             var value = thousandBase + 200;
-            if (value > highestOffer && i < 5)
+            if (value > highestOffer && offerCount < 5)
             {
                 this.PayFive = new RelayCommand(_ => { this.OnCashPay(value, 5); });
                 this.AmountFive = $"{value} din";
                 highestOffer = value;
-                i++;
+                offerCount++;
             }
         }
 
@@ -1077,24 +1077,24 @@ public class PaymentPageModel : BindableObject, IInitializableView
         if (this.Amount < thousandBase + 500)
         {
             var value = thousandBase + 500;
-            if (value > highestOffer && i < 5)
+            if (value > highestOffer && offerCount < 5)
             {
                 this.PaySix = new RelayCommand(_ => { this.OnCashPay(value, 6); });
                 this.AmountSix = $"{value} din";
                 highestOffer = value;
-                i++;
+                offerCount++;
             }
         }
 
         if (this.Amount < 1000)
         {
             var value = thousandBase + 500;
-            if (value > highestOffer && i < 5)
+            if (value > highestOffer && offerCount < 5)
             {
                 this.PaySix = new RelayCommand(_ => { this.OnCashPay(value, 6); });
                 this.AmountSix = $"{value} din";
                 highestOffer = value;
-                i++;
+                offerCount++;
             }
         }
 
@@ -1103,26 +1103,26 @@ public class PaymentPageModel : BindableObject, IInitializableView
         if (this.Amount < thousandBase + 1000)
         {
             var value = thousandBase + 1000;
-            if (value > highestOffer && i < 5)
+            if (value > highestOffer && offerCount < 5)
             {
                 this.PaySeven = new RelayCommand(_ => { this.OnCashPay(value, 7); });
                 this.AmountSeven = $"{value} din";
                 highestOffer = value;
-                i++;
+                offerCount++;
             }
         }
 
         // Fixed 2000 for bills under 2000 while fewer than five are offered; for 350 the offers
         // become 350, 400, 500, 1000 and 2000.
-        if (this.Amount < 2000 && targetSum2 < 5000)
+        if (this.Amount < 2000 && hundredBase < 5000)
         {
             var value = 2000;
-            if (value > highestOffer && i < 5)
+            if (value > highestOffer && offerCount < 5)
             {
                 this.PayEight = new RelayCommand(_ => { this.OnCashPay(value, 8); });
                 this.AmountEight = $"{value} din";
                 highestOffer = value;
-                i++;
+                offerCount++;
             }
         }
 
@@ -1131,7 +1131,7 @@ public class PaymentPageModel : BindableObject, IInitializableView
         if (this.Amount < 5000)
         {
             var value = 5000;
-            if (value > highestOffer && i < 5)
+            if (value > highestOffer && offerCount < 5)
             {
                 this.PayNine = new RelayCommand(_ => { this.OnCashPay(value, 9); });
                 this.AmountNine = $"{value} din";
@@ -1236,9 +1236,9 @@ public class PaymentPageModel : BindableObject, IInitializableView
 
             // The remainder includes the current card amount, which is 0 whenever the card is not
             // selected; for a 1000 bill with 400 cash this gives 600.
-            var parsedAmount = this.Amount - this.GetTotalPaidAmount();
-            if (parsedAmount < 0) parsedAmount = 0;
-            this.CardPayedAmount = parsedAmount;
+            var remainingAmount = this.Amount - this.GetTotalPaidAmount();
+            if (remainingAmount < 0) remainingAmount = 0;
+            this.CardPayedAmount = remainingAmount;
         }
     }
 
@@ -1256,9 +1256,9 @@ public class PaymentPageModel : BindableObject, IInitializableView
         else
         {
             this.SelectedChequePayment = true;
-            var parsedAmount = this.Amount - this.GetTotalPaidAmount();
-            if (parsedAmount < 0) parsedAmount = 0;
-            this.ChequePayedAmount = parsedAmount;
+            var remainingAmount = this.Amount - this.GetTotalPaidAmount();
+            if (remainingAmount < 0) remainingAmount = 0;
+            this.ChequePayedAmount = remainingAmount;
         }
     }
     /// <summary>
@@ -1275,9 +1275,9 @@ public class PaymentPageModel : BindableObject, IInitializableView
         else
         {
             this.SelectedWireTransferPayment = true;
-            var parsedAmount = this.Amount - this.GetTotalPaidAmount();
-            if (parsedAmount < 0) parsedAmount = 0;
-            this.WireTransferPayedAmount = parsedAmount;
+            var remainingAmount = this.Amount - this.GetTotalPaidAmount();
+            if (remainingAmount < 0) remainingAmount = 0;
+            this.WireTransferPayedAmount = remainingAmount;
         }
     }
     /// <summary>
@@ -1293,9 +1293,9 @@ public class PaymentPageModel : BindableObject, IInitializableView
         else
         {
             this.SelectedVoucherPayment = true;
-            var parsedAmount = this.Amount - this.GetTotalPaidAmount();
-            if (parsedAmount < 0) parsedAmount = 0;
-            this.VoucherPayedAmount = parsedAmount;
+            var remainingAmount = this.Amount - this.GetTotalPaidAmount();
+            if (remainingAmount < 0) remainingAmount = 0;
+            this.VoucherPayedAmount = remainingAmount;
         }
     }
     /// <summary>
@@ -1311,9 +1311,9 @@ public class PaymentPageModel : BindableObject, IInitializableView
         else
         {
             this.SelectedInstantPayment = true;
-            var parsedAmount = this.Amount - this.GetTotalPaidAmount();
-            if (parsedAmount < 0) parsedAmount = 0;
-            this.InstantPaymentPayedAmount = parsedAmount;
+            var remainingAmount = this.Amount - this.GetTotalPaidAmount();
+            if (remainingAmount < 0) remainingAmount = 0;
+            this.InstantPaymentPayedAmount = remainingAmount;
         }
     }
     /// <summary>
@@ -1329,9 +1329,9 @@ public class PaymentPageModel : BindableObject, IInitializableView
         else
         {
             this.SelectedOtherPayment = true;
-            var parsedAmount = this.Amount - this.GetTotalPaidAmount();
-            if (parsedAmount < 0) parsedAmount = 0;
-            this.OtherPaymentPayedAmount = parsedAmount;
+            var remainingAmount = this.Amount - this.GetTotalPaidAmount();
+            if (remainingAmount < 0) remainingAmount = 0;
+            this.OtherPaymentPayedAmount = remainingAmount;
         }
     }
 
