@@ -258,10 +258,10 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
             // Report print and download share one method and differ only by the downloadOnly flag.
             // PrintA4 and DownloadInvoice are paired the same way.
             this.PrintReport = new ActionCommand(
-                async () => await this.OntPrintReportAsync(false).ConfigureAwait(true));
+                async () => await this.OnPrintReportAsync(false).ConfigureAwait(true));
 
             this.DownloadReport = new ActionCommand(
-                async () => await this.OntPrintReportAsync(true).ConfigureAwait(true));
+                async () => await this.OnPrintReportAsync(true).ConfigureAwait(true));
 
             // The async lambda becomes an async void handler. Exceptions from the awaited
             // InitAsync therefore propagate to the dispatcher instead of to whoever raised the
@@ -1119,7 +1119,7 @@ namespace Velvetro.Selmero.POS.ViewModels.Documents
         /// and then tells the user which A4 printer is configured. The guard checks the unfiltered
         /// Invoices, so a report is still requested when the filters match nothing.
         /// </summary>
-        private async Task OntPrintReportAsync(bool downloadOnly)
+        private async Task OnPrintReportAsync(bool downloadOnly)
         {
             if (this.Invoices.Any() == false)
             {

@@ -152,23 +152,18 @@ namespace Velvetro.Selmero.POS.ViewModels.Sales
             // two saved shortcuts with the same Order make SingleOrDefault throw.
             for (int i = 0; i < 10; i++)
             {
-                var add = productShortcuts.SingleOrDefault(p => p.Order == i);
+                var shortcut = productShortcuts.SingleOrDefault(p => p.Order == i);
                 // An empty slot gets a placeholder that is never saved here, with a transparent
                 // color and the tenant as its PartitionKey.
-                if (add is null)
+                if (shortcut is null)
                 {
-                    var tempI = i;
-                    add = new ProductShortcut
-                          {
-                              Order = tempI,
-                              Color = "Transparent",
-                              PartitionKey = appContext.TenantId.Value
-                          };
+                    shortcut = new ProductShortcut
+                               {
+                                   Order = i,
+                                   Color = "Transparent",
+                                   PartitionKey = appContext.TenantId.Value
+                               };
                 }
-
-                // Declared inside the loop, so each button's lambdas capture their own shortcut
-                // and not the last one.
-                var shortcut = add;
 
                 var info = new ProductShortcutInfo
                            {

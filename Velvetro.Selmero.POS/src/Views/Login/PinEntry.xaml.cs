@@ -45,14 +45,14 @@ public partial class PinEntry : UserControl
             Model.Connect.Execute(null);
             return;
         }
-        var z = (TextBox)sender;
-        Model.PfrPin = z.Text;
+        var pinTextBox = (TextBox)sender;
+        Model.PfrPin = pinTextBox.Text;
     }
     private void NumberValidationTextBox(object sender, TextCompositionEventArgs e)
     {
         // The pattern is not anchored, so it matches any text that contains a digit. For example,
         // "5" is accepted while "a" and "+" are rejected, because "+" alone contains no digit.
-        var n = new Regex(@"[\d+]*\d+");
-        e.Handled = !n.IsMatch(e.Text);
+        var regex = new Regex(@"[\d+]*\d+");
+        e.Handled = !regex.IsMatch(e.Text);
     }
 }

@@ -116,8 +116,8 @@ public partial class ProductSelector : UserControl
 
         if (e.Key == Key.Enter)
         {
-            var x = Model.GetSelectedProduct();
-            SearchCriteriaTextBox.Text = x?.Code;
+            var selectedProduct = Model.GetSelectedProduct();
+            SearchCriteriaTextBox.Text = selectedProduct?.Code;
             Model.SearchCriteria = SearchCriteriaTextBox.Text;
             Model.Search.Execute(Model.SearchCriteria);
             SearchCriteriaTextBox.SelectAll();
@@ -143,11 +143,11 @@ public partial class ProductSelector : UserControl
                 // text present, adds the product.
                 if (string.IsNullOrWhiteSpace(SearchCriteriaTextBox.Text))
                 {
-                    var y = Model.GetSelectedProduct();
-                    if (y != null)
+                    var selectedProduct = Model.GetSelectedProduct();
+                    if (selectedProduct != null)
                     {
 
-                        SearchCriteriaTextBox.Text = y.Code;
+                        SearchCriteriaTextBox.Text = selectedProduct.Code;
                         Model.SearchCriteria = SearchCriteriaTextBox.Text;
                         Model.Search.Execute(Model.SearchCriteria);
                         SearchCriteriaTextBox.SelectAll();
