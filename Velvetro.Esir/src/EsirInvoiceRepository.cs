@@ -276,11 +276,12 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
         // PfrNumber "AB12" and BuyerId "X9" is excluded because its BuyerId does not contain "12".
         if (!string.IsNullOrWhiteSpace(searchParams.SearchCriteria))
         {
-            query = query.Where(p => p.BuyerCostCenterId == null || p.BuyerCostCenterId.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
-            query = query.Where(p => p.BuyerId == null || p.BuyerId.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
-            query = query.Where(p => p.Tags == null || p.Tags.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
-            query = query.Where(p => p.ReferentDocumentNumber == null || p.ReferentDocumentNumber.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
-            query = query.Where(p => p.PfrNumber == null || p.PfrNumber.ToLower().Contains(searchParams.SearchCriteria.ToLower()));
+            var criteria = searchParams.SearchCriteria.ToLower();
+            query = query.Where(p => p.BuyerCostCenterId == null || p.BuyerCostCenterId.ToLower().Contains(criteria));
+            query = query.Where(p => p.BuyerId == null || p.BuyerId.ToLower().Contains(criteria));
+            query = query.Where(p => p.Tags == null || p.Tags.ToLower().Contains(criteria));
+            query = query.Where(p => p.ReferentDocumentNumber == null || p.ReferentDocumentNumber.ToLower().Contains(criteria));
+            query = query.Where(p => p.PfrNumber == null || p.PfrNumber.ToLower().Contains(criteria));
         }
 
         // The query runs only here, once with all the filters in place, and it returns an empty

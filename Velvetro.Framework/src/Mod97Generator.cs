@@ -200,7 +200,7 @@ public static class Mod97Generator
         var quotient = number / 97;
         // The fractional part of number/97, times 97 and rounded, gives number mod 97 using
         // decimal arithmetic. For 101100 that is 26, since 97 × 1042 = 101074.
-        var fraction = quotient - Math.Floor(number / 97);
+        var fraction = quotient - Math.Floor(quotient);
         // 98 minus the remainder gives a check from 2 to 98; for "ab" this is 72, so the result is
         // "72-AB".
         var checkSum = 98 - Math.Round(fraction * 97, 0);

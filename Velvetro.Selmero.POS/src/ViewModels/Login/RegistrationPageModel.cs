@@ -518,9 +518,7 @@ public class RegistrationPageModel : BindableObject, IInitializableView, INotify
                             {
                                 IsInvalidCompany = true;
                                 Company = null;
-                                CanRegister = HasValidData();
                                 AddValidationError(nameof(CompanyIdentifier), localizationService.GetLocalizedText("REGISTRATION_ERROR_COMPANY_NOT_FOUND"));
-                                return;
                             }
                         }
                         else
