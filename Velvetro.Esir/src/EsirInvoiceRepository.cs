@@ -168,16 +168,16 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
         bool includeRefundedInvoices,
         CancellationToken cancellationToken)
     {
-        // Keeps only Sale transactions that have no RefundingDocumentNumber and no
-        // ReferringInvoiceId, so refunded or already referenced sales are left out in the database
+        // Keeps only Sale transactions that have no ReferringInvoiceId and, unless the flag is set,
+        // no RefundingDocumentNumber, so already referenced sales are left out in the database
         // query.
         var result = await Data.Where(p => p.PartitionKey == tenantId && p.BusinessUnitId == businessUnitId && p.EsirInvoiceType == esirInvoiceType
-                                          && p.TransactionType == PredefinedTransactionType.SALE && string.IsNullOrWhiteSpace(p.RefundingDocumentNumber)
+                                          && p.TransactionType == PredefinedTransactionType.SALE && (includeRefundedInvoices || string.IsNullOrWhiteSpace(p.RefundingDocumentNumber))
                                           && p.ReferringInvoiceId == null)
             .ToListAsync(cancellationToken);
         // This in-memory pass uses the same refund test as the query above, so it removes no
-        // further rows and the flag does not change the result.
-        if (includeRefundedInvoices)
+        // further rows.
+        if (!includeRefundedInvoices)
             result = result.Where(p => string.IsNullOrWhiteSpace(p.RefundingDocumentNumber)).ToList();
         return result;
     }
@@ -241,9 +241,8 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
             if (from.HasValue)
             {
                 // searchParams.From is overwritten with midnight of the converted date, so the
-                // caller's object changes. The query keeps the captured from value, which still
-                // carries its time of day.
-                searchParams.From = new DateTime(from.Value.Year, from.Value.Month, from.Value.Day, 0, 0, 0);
+                // caller's object changes, and the query compares against that midnight.
+                searchParams.From = from = new DateTime(from.Value.Year, from.Value.Month, from.Value.Day, 0, 0, 0);
                 query = query.Where(p => p.DateAndTimeOfIssue.HasValue && p.DateAndTimeOfIssue.Value >= from);
             }
         }
@@ -253,9 +252,9 @@ public class EsirInvoiceRepository : PartitionedRepository<Invoice, EsirDbContex
             var to = searchParams.To.ToUniversalTime();
             if (to.HasValue)
             {
-                // searchParams.To is likewise overwritten with 23:59:59 of the converted date,
-                // while the filter compares against the captured to value.
-                searchParams.To = new DateTime(to.Value.Year, to.Value.Month, to.Value.Day, 23, 59, 59);
+                // searchParams.To is likewise overwritten with 23:59:59 of the converted date, and
+                // the filter compares against that value.
+                searchParams.To = to = new DateTime(to.Value.Year, to.Value.Month, to.Value.Day, 23, 59, 59);
                 query = query.Where(p => p.DateAndTimeOfIssue.HasValue && p.DateAndTimeOfIssue.Value <= to);
             }
         }

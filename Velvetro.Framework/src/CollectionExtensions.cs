@@ -93,13 +93,14 @@ public static class CollectionExtensions
             item.PropertyChanged += (_, _) => action.Invoke();
         }
 
-        // After each collection change the action runs once more. Added items are also subscribed,
-        // and removed items keep their handlers.
+        // After each collection change the action runs once more. Added and replacing items are
+        // also subscribed, and removed items keep their handlers.
         collection.CollectionChanged += (_, args) =>
         {
             switch (args.Action)
             {
                 case NotifyCollectionChangedAction.Add:
+                case NotifyCollectionChangedAction.Replace:
                 {
                     // An Add event without NewItems returns before the action runs.
                     if (args.NewItems == null) return;
@@ -111,7 +112,6 @@ public static class CollectionExtensions
                 }
                 case NotifyCollectionChangedAction.Move:
                 case NotifyCollectionChangedAction.Remove:
-                case NotifyCollectionChangedAction.Replace:
                 case NotifyCollectionChangedAction.Reset:
                     break;
                 default:

@@ -84,15 +84,15 @@ public class GeneralLedgerEntryFactory : IGeneralLedgerEntryFactory
     }
 
     /// <summary>
-    /// Service invoice: debits the receivable for the gross total and credits material cost and VAT
+    /// Service invoice: debits the receivable for the gross total and credits service income and VAT
     /// for the net and tax parts. The two credits add up to the debit, so the entry balances
     /// whatever the item values are.
     /// </summary>
     private async Task<GeneralLedgerEntry> ProcessServiceCustomerInvoiceAsync(Document document, CancellationToken cancellationToken)
     {
-        // Gross is (price + tax) × quantity per item, and tax is tax × quantity; no discount is
-        // applied here. Example: price 100, tax 20, quantity 2 gives gross 240 and tax 40.
-        var totalValue = document.Items.Sum(p => (p.OutputPrice + p.OutputTax) * p.OutputQuantity);
+        // Gross is (price − discount + tax) × quantity per item, and tax is tax × quantity.
+        // Example: price 100, tax 20, quantity 2 gives gross 240 and tax 40.
+        var totalValue = document.Items.Sum(p => (p.OutputPrice - p.OutputDiscount + p.OutputTax) * p.OutputQuantity);
         var totalTaxAmount = document.Items.Sum(p => p.OutputTax * p.OutputQuantity);
 
         // The business unit and partner are needed for their Code values, which

@@ -52,7 +52,7 @@ namespace Velvetro.Mercury.Documents
             return await Data
                 .Include(p => p.Items)
                 .Where(p => p.PartitionKey == tenantId && p.DocumentTypeId == type && p.Status == status)
-                .OrderByDescending(p => p.Id)
+                .OrderByDescending(p => p.DateCreated)
                 .FirstOrDefaultAsync(cancellationToken);
         }
 

@@ -199,7 +199,7 @@ public class PaymentOrder : PartitionedEntity<PaymentOrder>, IDocumentDescribabl
             // 12.50 using that culture's decimal separator.
             paymentOrderTable.Rows.Add(
                 paymentTransaction.Amount.ToString("0.00", new CultureInfo("sr-Cyrl-CS")),
-                (int)paymentTransaction.Code,
+                (int)paymentTransaction.Currency,
                 paymentTransaction.Payer.BankAccountNumber,
                 paymentTransaction.Payer.PaymentModel,
                 paymentTransaction.Payer.Name,

@@ -55,11 +55,13 @@ public class AtlasMercuryTests
         var tenantId = Guid.NewGuid();
 
         var first = await numbering.GetNumberAsync(tenantId, PredefinedDocumentType.SALARIES, new DateTime(2024, 3, 5), null, null, null, None);
-        await documents.AddAsync(new Document { PartitionKey = tenantId, DocumentTypeId = PredefinedDocumentType.SALARIES, DateIssued = new DateTime(2024, 3, 5), Number = first }, None);
+        await documents.AddAsync(new Document { Id = Guid.Parse("ffffffff-ffff-ffff-ffff-ffffffffffff"), PartitionKey = tenantId, DocumentTypeId = PredefinedDocumentType.SALARIES, DateIssued = new DateTime(2024, 3, 5), Number = first }, None);
         var second = await numbering.GetNumberAsync(tenantId, PredefinedDocumentType.SALARIES, new DateTime(2024, 3, 20), null, null, null, None);
+        await documents.AddAsync(new Document { Id = Guid.Parse("00000000-0000-0000-0000-000000000001"), PartitionKey = tenantId, DocumentTypeId = PredefinedDocumentType.SALARIES, DateIssued = new DateTime(2024, 3, 20), Number = second }, None);
 
         Assert.Equal("PLATA-2024-03-1", first);
         Assert.Equal("PLATA-2024-03-2", second);
+        Assert.Equal(second, (await documents.GetLastAsync(PredefinedDocumentType.SALARIES, PredefinedDocumentStatus.UNDEFINED, tenantId, None)).Number);
     }
 
     [Fact]
@@ -77,13 +79,13 @@ public class AtlasMercuryTests
         var product = new Product { PartitionKey = tenantId, BusinessUnitId = store.Id, Code = "P1", Name = "Usluga", MeasurementUnitId = PredefinedMeasurementUnit.HUR, TaxId = PredefinedProductTax.VAT_20_Ђ };
         await services.GetRequiredService<IProductRepository>().AddAsync(product, None);
         var invoice = new Document { PartitionKey = tenantId, DocumentTypeId = PredefinedDocumentType.SERVICE_CUSTOMER_INVOICE, DateIssued = new DateTime(2024, 3, 5), Number = "UFAK-1", BusinessUnitId = store.Id, PartnerId = partner.Id };
-        invoice.Items.Add(new DocumentItem { PartitionKey = tenantId, ProductId = product.Id, OutputPrice = 100m, OutputTax = 20m, OutputQuantity = 2m });
+        invoice.Items.Add(new DocumentItem { PartitionKey = tenantId, ProductId = product.Id, OutputPrice = 100m, OutputDiscount = 10m, OutputTax = 20m, OutputQuantity = 2m });
         await services.GetRequiredService<IDocumentRepository>().AddAsync(invoice, None);
 
         var entry = await services.GetRequiredService<IGeneralLedgerEntryFactory>().CreateDocumentEntryAsync(invoice.Id, tenantId, None);
 
         Assert.Equal("20010503", entry.Number);
-        Assert.Equal(new[] { ("2040", 240m, 0m), ("6140", 0m, 200m), ("47001", 0m, 40m) }, entry.Transactions.Select(p => (p.Account.Code, p.Debit, p.Credit)));
+        Assert.Equal(new[] { ("2040", 220m, 0m), ("6140", 0m, 180m), ("47001", 0m, 40m) }, entry.Transactions.Select(p => (p.Account.Code, p.Debit, p.Credit)));
         Assert.NotNull(await services.GetRequiredService<IGeneralLedgerEntryRepository>().GetAsync(entry.Id, tenantId, None));
     }
 

@@ -60,11 +60,19 @@ public class EsirDatabaseTests : IDisposable
         var signed = NewInvoice();
         signed.InvoiceResponseId = Guid.NewGuid();
         signed.PfrNumber = "AB12CD34-AB12CD34-7";
+        signed.DateAndTimeOfIssue = new DateTime(2024, 3, 5, 8, 0, 0, DateTimeKind.Utc);
+        signed.RefundingDocumentNumber = "AB12CD34-AB12CD34-8";
         await invoices.AddOrUpdateAsync(signed, CancellationToken.None);
 
         Assert.Equal(draft.Id, (await invoices.GetLastAsync(true, storeId, tenantId, CancellationToken.None)).Id);
         Assert.Equal(signed.Id, (await invoices.GetByPfrNumberAsync("AB12CD34-AB12CD34-7", tenantId, CancellationToken.None)).Id);
         Assert.Null(await invoices.GetByPfrNumberAsync("AB12CD34-AB12CD34-7", Guid.NewGuid(), CancellationToken.None));
+        // A time of day on the search bound still takes in the whole day.
+        var sameDay = new InvoiceSearchParams { BusinessUnitId = storeId, From = new DateTime(2024, 3, 5, 10, 0, 0, DateTimeKind.Utc) };
+        Assert.Equal(signed.Id, Assert.Single(await invoices.GetAllAsync(sameDay, tenantId, CancellationToken.None)).Id);
+        // The refunded sale is listed only when refunded invoices are asked for.
+        Assert.Contains(signed.Id, (await invoices.GetUnreferencedInvoicesAsync(PredefinedEsirInvoiceType.NORMAL, storeId, tenantId, true, CancellationToken.None)).Select(p => p.Id));
+        Assert.DoesNotContain(signed.Id, (await invoices.GetUnreferencedInvoicesAsync(PredefinedEsirInvoiceType.NORMAL, storeId, tenantId, false, CancellationToken.None)).Select(p => p.Id));
     }
 
     [Fact]

@@ -1,5 +1,7 @@
+using System.Collections.ObjectModel;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Velvetro.Esir.Invoices;
 using Velvetro.Framework;
 using Velvetro.Framework.i18n;
 
@@ -28,5 +30,19 @@ public class FrameworkServicesTests
         Assert.Equal("Љубљана, Његош и џем", Latinizator.GetCyrilicText("Ljubljana, Njegoš i džem"));
         Assert.Equal("ЉУБАВ", Latinizator.GetCyrilicText("LJUBAV"));
         Assert.Equal("Djordje-Petrovic-d-o-o-", Latinizator.GetWebSafeString("Ђорђе Petrović d.o.o."));
+    }
+
+    [Fact]
+    public void WiredCollectionReportsChangesOfAnItemPutInByIndex()
+    {
+        var items = new ObservableCollection<InvoiceItem> { new() };
+        var calls = 0;
+        items.WireUpPropertyChange(() => calls++);
+        var replacing = new InvoiceItem();
+
+        items[0] = replacing;
+        replacing.Quantity = 2;
+
+        Assert.Equal(2, calls);
     }
 }

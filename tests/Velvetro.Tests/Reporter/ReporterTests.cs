@@ -1,5 +1,7 @@
 using System.Data;
 using System.Xml.Linq;
+using Velvetro.Framework.Enums;
+using Velvetro.Mercury.Payments;
 using Velvetro.Reporter.Shared.Chronos.IncomeTax;
 using Velvetro.Reporter.Shared.Chronos.Nz1;
 using Velvetro.Reporter.Shared.Chronos.xsd;
@@ -23,6 +25,20 @@ public class ReporterTests
         var item = Assert.Single(dataSet.Tables["Items"].Rows.Cast<DataRow>());
         Assert.Equal(report.DocumentId, item["SalaryId"]);
         Assert.Equal(1000m, item["TotalNetAmount"]);
+    }
+
+    [Fact]
+    public void SalaryTaxAndPaymentOrderRowsCarryTheItemsOwnValues()
+    {
+        var report = new SalaryTaxReportData { DocumentId = Guid.NewGuid(), Month = 3, Year = 2024 };
+        report.Items.Add(new SalaryTaxReportItemData { NetAmount = 1000m, NetAmountContributions = 150m, BankCode = "160" });
+        Assert.Equal(150m, report.ToPaymentSummaryReportDataSet().Tables["Employee"].Rows[0]["ContributionsNetAmount"]);
+        Assert.Equal(150m, report.ToPaymentListReportDatasets().Tables["Employee"].Rows[0]["ContributionsNetAmount"]);
+
+        var order = new PaymentOrder();
+        order.PaymentTransactions.Add(new PaymentTransaction { Amount = 12.5m, Currency = PredefinedCurrencyType.RSD, Code = PredefinedPaymentCode.ZARADE_I_DRUGA_PRIMANJA_ZAPOSLENIH_140, Payer = new PaymentTransactionSubject { Name = "Pekara" } });
+        var row = order.ToReportDataSet(false).Tables["PaymentOrder"].Rows[0];
+        Assert.Equal("941", row["CurrencySymboi"]);
     }
 
     [Fact]

@@ -28,9 +28,9 @@ public class WorkdayAttribute : ValidationAttribute
         {
 	        // A value that is not a DateTime makes this cast throw and lands in the catch below.
 	        var date = (DateTime)value;
-	        // ToLocalTime treats an Unspecified Kind as UTC, so a midnight date can move to the
-	        // previous day in zones behind UTC.
-	        var localDateTime = date.ToLocalTime();
+	        // ToLocalTime would treat an Unspecified Kind as UTC and move a midnight date to the
+	        // previous day in zones behind UTC, so such a value is read as local time already.
+	        var localDateTime = date.Kind == DateTimeKind.Unspecified ? date : date.ToLocalTime();
 	        var timeZone = TimeZoneInfo.Local.DisplayName+"-"+TimeZoneInfo.Local.BaseUtcOffset.ToString();
 			var errorMessage = $"Morate uneti datum koji se pada u radne dane (pon-pet). Local time:{localDateTime}, utc:{date}, kind:{date.Kind}, sto je:{date.DayOfWeek} - local time zone info:{timeZone}";
 

@@ -127,7 +127,7 @@ namespace Velvetro.Reporter.Shared.Chronos.IncomeTax
             {
 
                 // Employee contributions come before employer contributions, matching the column
-                // order; the literal 0 fills ContributionsNetAmount.
+                // order; NetAmountContributions fills ContributionsNetAmount.
                 incomerTable.Rows.Add(new object[]
                 {
                     DocumentId,
@@ -142,7 +142,7 @@ namespace Velvetro.Reporter.Shared.Chronos.IncomeTax
                     item.EmployerUnemploymentContributionsAmount,
                     item.TaxAmount,
                     item.NetAmount,
-                    0,
+                    item.NetAmountContributions,
                     item.Credits.Sum(p => p.Amount),
                     item.PayeeAccountNumber
                 });
@@ -237,8 +237,8 @@ namespace Velvetro.Reporter.Shared.Chronos.IncomeTax
             foreach (var item in Items)
             {
 
-                // Same column mapping as the summary: the literal 0 fills ContributionsNetAmount
-                // and the credits sum fills CreditsAmount.
+                // Same column mapping as the summary: NetAmountContributions fills
+                // ContributionsNetAmount and the credits sum fills CreditsAmount.
                 incomerTable.Rows.Add(new object[]
                 {
                     DocumentId,
@@ -253,7 +253,7 @@ namespace Velvetro.Reporter.Shared.Chronos.IncomeTax
                     item.EmployerUnemploymentContributionsAmount,
                     item.TaxAmount,
                     item.NetAmount,
-                    0,
+                    item.NetAmountContributions,
                     item.Credits.Sum(p => p.Amount),
                     item.PayeeAccountNumber
                 });
