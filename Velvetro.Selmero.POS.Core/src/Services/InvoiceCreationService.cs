@@ -512,9 +512,9 @@ internal class InvoiceCreationService : IInvoiceCreationService
                 label = product.TaxId.GetLabel();
             }
 
-            // Any positive percentage gives REGULAR. At zero or below, VAT companies get
-            // ZERO and other tenants get NO_VAT. Example: 20 gives REGULAR; 0 for a
-            // non-VAT tenant gives NO_VAT.
+            // Above 10 percent gives REGULAR and above zero up to 10 gives REDUCED. At zero or
+            // below, VAT companies get ZERO and other tenants get NO_VAT. Example: 20 gives
+            // REGULAR; 0 for a non-VAT tenant gives NO_VAT.
             decimal taxPercentage = product.TaxId.GetPercentage();
             PredefinedTaxType taxType;
             if (taxPercentage > 10)
@@ -523,7 +523,7 @@ internal class InvoiceCreationService : IInvoiceCreationService
             }
             else if (taxPercentage > 0)
             {
-                taxType = PredefinedTaxType.REGULAR;
+                taxType = PredefinedTaxType.REDUCED;
             }
             else
             {

@@ -46,6 +46,8 @@ public class PosJobsTests(PosFixture fixture) : IClassFixture<PosFixture>
         await service.AddProductAsync(new Product { Id = Guid.NewGuid(), Name = "Oil", Code = "OIL", Price = 3m, TaxId = PredefinedProductTax._TEST_VAT_19_Ж, PartitionKey = context.TenantId.Value }, context);
         Assert.Equal(new[] { "Ж" }, context.CurrentInvoiceItem!.Labels);
         Assert.Equal(PredefinedTaxType.REGULAR, context.CurrentInvoiceItem.TaxType);
+        await service.AddProductAsync(new Product { Id = Guid.NewGuid(), Name = "Flour", Code = "FLOUR", Price = 2m, TaxId = PredefinedProductTax._TEST_VAT_9_A, PartitionKey = context.TenantId.Value }, context);
+        Assert.Equal(PredefinedTaxType.REDUCED, context.CurrentInvoiceItem!.TaxType);
     }
 
     /// <summary>

@@ -172,12 +172,10 @@ internal class CashierLoginPageModel : BindableObject, IInitializableView
             appContext.IsLoggedIn = true;
             appContext.SelectedCashier = SelectedCashier;
             await invoiceCreationService.GetOrCreateCurrentInvoiceAsync(appContext, false);
-            // Goes to Products when the current store has products and to Dashboard otherwise;
-            // then Dashboard is always navigated with the flag set to true, the same call
-            // InitAsync makes.
-            var destination = appContext.HasProductsInCurrentStore() ? PredefinedNavigationDestination.PRODUCTS : PredefinedNavigationDestination.POS;
-            navigationService.Navigate(destination, false);
-            navigationService.Navigate(PredefinedNavigationDestination.POS, true);
+            // Goes to Products when the current store has no products and to Dashboard otherwise,
+            // with the flag set to true, as InitAsync does.
+            var destination = !appContext.HasProductsInCurrentStore() ? PredefinedNavigationDestination.PRODUCTS : PredefinedNavigationDestination.POS;
+            navigationService.Navigate(destination, true);
             return;
         }
 

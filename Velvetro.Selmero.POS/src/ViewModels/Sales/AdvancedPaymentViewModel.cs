@@ -545,7 +545,8 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
         invoice.AdvancePaymentInfo.RegularVatAmount = Math.Round(RegularVatPayment, 4);
 
         // A single non-cash payment records the sum of the four rounded amounts; for example 100
-        // regular plus 20 reduced gives 120.
+        // regular plus 20 reduced gives 120. It replaces any payment of an earlier failed attempt.
+        invoice.Payments = new();
         invoice.Payments.Add(new InvoicePayment
         {
             PaymentType = PredefinedEsirPaymentType.OTHER,
@@ -649,7 +650,7 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
     /// <summary>
     /// Each payment may equal its open amount but not exceed it; for example 180 entered against
     /// 180 open passes, while 180.01 fails with a message showing 180. Zero-VAT and no-VAT payments
-    /// are each checked separately against the same no-VAT open amount.
+    /// together are checked against the same no-VAT open amount.
     /// </summary>
     private void ValidateProperty(string propertyName)
     {
@@ -658,15 +659,23 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
         switch (propertyName)
         {
             case nameof(ZeroVatPayment):
-                if (ZeroVatPayment > AmountNoVat)
+                if (ZeroVatPayment + NoVatPayment > AmountNoVat)
                 {
                     error = string.Format(localizationService.GetLocalizedText("ADVANCE_PAYMENT_ERROR_NO_VAT_AMOUNT_TOO_BIG", null), AmountNoVat);
                 }
+                else
+                {
+                    RemoveValidationError(nameof(NoVatPayment));
+                }
                 break;
             case nameof(NoVatPayment):
-                if (NoVatPayment > AmountNoVat)
+                if (ZeroVatPayment + NoVatPayment > AmountNoVat)
                 {
                     error = string.Format(localizationService.GetLocalizedText("ADVANCE_PAYMENT_ERROR_NO_VAT_AMOUNT_TOO_BIG", null), AmountNoVat);
+                }
+                else
+                {
+                    RemoveValidationError(nameof(ZeroVatPayment));
                 }
                 break;
             case nameof(ReducedVatPayment):
