@@ -659,15 +659,6 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
         switch (propertyName)
         {
             case nameof(ZeroVatPayment):
-                if (ZeroVatPayment + NoVatPayment > AmountNoVat)
-                {
-                    error = string.Format(localizationService.GetLocalizedText("ADVANCE_PAYMENT_ERROR_NO_VAT_AMOUNT_TOO_BIG", null), AmountNoVat);
-                }
-                else
-                {
-                    RemoveValidationError(nameof(NoVatPayment));
-                }
-                break;
             case nameof(NoVatPayment):
                 if (ZeroVatPayment + NoVatPayment > AmountNoVat)
                 {
@@ -675,7 +666,9 @@ public class AdvancedPaymentViewModel : BindableObject, IInitializableView, INot
                 }
                 else
                 {
+                    // A sum back in range also clears the twin field's earlier error.
                     RemoveValidationError(nameof(ZeroVatPayment));
+                    RemoveValidationError(nameof(NoVatPayment));
                 }
                 break;
             case nameof(ReducedVatPayment):
