@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.DependencyInjection;
 using Velvetro.Esir;
 using Velvetro.Esir.Enums;
@@ -163,6 +164,10 @@ public class CloudJobsTests(PosFixture fixture) : IClassFixture<PosFixture>, IAs
             .Build();
         hub.On<ReportInfo>("ReportStateChanged", info => announced.TrySetResult(info));
         await hub.StartAsync();
+        // The server runs OnConnectedAsync, which joins the tenant's group, after the handshake
+        // that StartAsync waits for, and answers a call only after it; the hub has no methods, so
+        // the answer is an error.
+        await Assert.ThrowsAsync<HubException>(() => hub.InvokeAsync("Ping"));
 
         await print();
 
